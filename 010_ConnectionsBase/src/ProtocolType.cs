@@ -1,0 +1,15 @@
+namespace Connections.Base
+{
+    /// <summary>
+    /// Names are written into log messages by RunCommandInfo.LogMessage.
+    /// </summary>
+    public enum ProtocolType
+    {
+        FTP,
+        Kermit,
+        PSCP,
+        SSH,
+        SSHNet,
+        Telnet
+    }
+}

@@ -1,0 +1,20 @@
+using DR60Configurator.Util;
+using IEC61850.SCL;
+using Components.IEC61850.Base;
+using Components.IEC61850.Util;
+using Components.IEC61850.Base.Types;
+
+namespace DR60Configurator.Model.IEC61850
+{
+    /// <summary>
+    /// MMXU statistics restricted to the phase voltages PhV.
+    /// </summary>
+    public class MMXUVolStatisticsLN : MMXUStatisticsBaseLN
+    {
+        protected WyeDOI Phv = new WyeDOI("PhV");
+
+        public MMXUVolStatisticsLN(string lnClass, string lnPrefix, string lnInst, string lnType) : base(lnClass, lnPrefix, lnInst, lnType)
+        {
+        }
+    }
+}

@@ -1,0 +1,21 @@
+using System.ComponentModel;
+
+namespace Components.Base.ViewModel
+{
+    public class ViewModelBase : INotifyPropertyChanged
+    {
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        /// <summary>
+        /// Raise the Property Changed event in order to update that field in the view
+        /// </summary>
+        /// <param name="property">The name of the property to be updated</param>
+        protected virtual void RaisePropertyChanged(string property)
+        {
+            if (PropertyChanged != null)
+            {
+                PropertyChanged(this, new PropertyChangedEventArgs(property));
+            }
+        }
+    }
+}
