@@ -10,6 +10,14 @@ namespace Components.Base.Util
     public class Constants
     {
         /// <summary>
+        /// Serial port speeds (bits per second)
+        /// </summary>
+        public static System.Collections.Generic.List<string> SerialSpeed
+        {
+            get { return new System.Collections.Generic.List<string> { "9600", "19200", "38400", "57600", "115200" }; }
+        }
+
+        /// <summary>
         /// Default DST time zone..
         /// </summary>
         public const string DEFAULT_DST_TIMEZONE = "E. South America Standard Time";

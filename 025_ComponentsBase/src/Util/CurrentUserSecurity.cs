@@ -11,7 +11,7 @@ namespace Components.Base.Util
         {
             try
             {
-                return HasAccess(Directory.GetAccessControl(path), rights);
+                return HasAccess(new DirectoryInfo(path).GetAccessControl(), rights);
             }
             catch (System.Exception)
             {
@@ -23,7 +23,7 @@ namespace Components.Base.Util
         {
             try
             {
-                return HasAccess(File.GetAccessControl(path), rights);
+                return HasAccess(new FileInfo(path).GetAccessControl(), rights);
             }
             catch (System.Exception)
             {

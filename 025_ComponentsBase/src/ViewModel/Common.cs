@@ -1,8 +1,8 @@
 using System;
 using Components.Base.Util;
-using LanguageResources = Components.LanguageResources.Properties.Resources;
 namespace Components.Base.ViewModel
 {
+    using LanguageResources = Components.LanguageResources.Properties.Resources;
     public class Common
     {
         public static string GetNameToolTip()

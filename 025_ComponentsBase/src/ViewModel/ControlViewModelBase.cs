@@ -99,7 +99,7 @@ namespace Components.Base.ViewModel
         /// Raise the close message in order to close the user control and open another one
         /// </summary>
         /// <param name="dialogResult"></param>
-        protected virtual void RaiseCloseRequested(bool? dialogResult)
+        protected virtual void RaiseCloseRequested(bool? dialogResult = null)
         {
             if (CloseRequested != null)
             {
@@ -111,7 +111,7 @@ namespace Components.Base.ViewModel
         /// Event raised to lunch a dialog with a message to user.
         /// </summary>
         /// <param name="param">Object Array</param>
-        protected virtual void RaiseOpenDialog(Object[] param)
+        protected virtual void RaiseOpenDialog(params Object[] param)
         {
             if (OpenDialogRequested != null)
             {
@@ -151,7 +151,7 @@ namespace Components.Base.ViewModel
         /// Raise the message that the data has been updated
         /// </summary>
         /// <param name="updated"></param>
-        protected virtual void RaiseDataUpdated(bool? updated)
+        protected virtual void RaiseDataUpdated(bool? updated = null)
         {
             DataUpdated(this, new ParameterEventArgs(new object[] { updated }));
         }

@@ -9,7 +9,7 @@ namespace Components.Base.ViewModel
     {
         private readonly object[] parameters;
 
-        public ParameterEventArgs(object[] parameters)
+        public ParameterEventArgs(params object[] parameters)
         {
             this.parameters = parameters;
         }

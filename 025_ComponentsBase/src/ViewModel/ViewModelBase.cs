@@ -1,4 +1,6 @@
+using System;
 using System.ComponentModel;
+using System.Linq.Expressions;
 
 namespace Components.Base.ViewModel
 {
@@ -16,6 +18,14 @@ namespace Components.Base.ViewModel
             {
                 PropertyChanged(this, new PropertyChangedEventArgs(property));
             }
+        }
+
+        /// <summary>
+        /// Raise the Property Changed event for the property the expression names
+        /// </summary>
+        protected virtual void RaisePropertyChanged<T>(Expression<Func<T>> property)
+        {
+            RaisePropertyChanged(((MemberExpression)property.Body).Member.Name);
         }
     }
 }
