@@ -43,7 +43,7 @@ namespace Components.ConfigurationHistory.Model
                 {
                     when = DateTime.Now.ToString(ConfigurationHistory.Util.Constants.DATETIME_FORMAT, CultureInfo.InvariantCulture),
                     what = logMessage,
-                    who = WindowsIdentity.GetCurrent().Name,
+                    who = Environment.UserDomainName + "\\" + Environment.UserName,
                     revision = "1.0",
                     version = (historyList.Count() + 1).ToString()
                 };
