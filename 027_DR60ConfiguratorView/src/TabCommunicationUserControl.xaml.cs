@@ -95,13 +95,13 @@ namespace DR60Configurator.View
             AddInnerTab(InnerTabType.Val.GOOSESubscriberTab, gooseSubscriberControl,
                 () => gooseSubscriberControl
                             .Load(
-                                dev_bse: viewModel.GetDevice("BSE"),
-                                dev_dig: viewModel.GetDevice("DIG"),
-                                extRefDoc: viewModel.GetExternalReference(),
-                                fileName: "DR60",
-                                isGooseInstalled: false,
-                                hasSubNetwork: viewModel.SupportSubNetworkName(),
-                                autoFill: false));
+                                bseDevice: viewModel.GetDevice("BSE"),
+                                digDevice: viewModel.GetDevice("DIG"),
+                                externalReference: viewModel.GetExternalReference(),
+                                model: "DR60",
+                                hasQuality: false,
+                                supportSubNetworkName: viewModel.SupportSubNetworkName(),
+                                supportFCD: false));
             SetTabItemHeaderBinding(InnerTabType.Val.GOOSESubscriberTab, "GOOSESubscriberLabel");
 
             // Both constructor arguments are passed as null.

@@ -4,7 +4,6 @@ using System.Text.RegularExpressions;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using Components.Communication.Dto;
 using Components.Communication.ViewModel;
 using OpenSCL;
 using Components.Base.ViewModel;

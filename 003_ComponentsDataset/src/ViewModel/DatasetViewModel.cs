@@ -1,9 +1,5 @@
 using Commands;
-using Components.Base.Model;
 using Components.Base.ViewModel;
-using Components.Base.ViewModel.AttributeList;
-using Components.Base.ViewModel.TreeListHorizontal;
-using Components.Base.Xaml;
 using Components.Dataset.Model;
 using Components.Dataset.Properties;
 using IEC61850.SCL;

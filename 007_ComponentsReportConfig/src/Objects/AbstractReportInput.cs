@@ -126,4 +126,17 @@ namespace Components.ReportConfig.Objects
       }
     }
   }
+
+  /// <summary>
+  /// One line of a structured file: its text and its indentation (number of tabs)
+  /// </summary>
+  [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.example/ReportConfig/StructuredFile.xsd")]
+  public class Line
+  {
+    [System.Xml.Serialization.XmlAttributeAttribute]
+    public string tabs { get; set; }
+
+    [System.Xml.Serialization.XmlTextAttribute]
+    public string Value { get; set; }
+  }
 }

@@ -10,10 +10,10 @@ namespace Components.ReportControlBlock.Model
     public class ReportControlBlockModel
     {
         private static Logger logger = LogManager.GetLogger("Components.ReportControlBlock.Model.ReportControlBlock");
-        private IEC61850.SCL.tLDevice device;
+        private global::IEC61850.SCL.tLDevice device;
         private tServiceConfReportControl confReportControl;
 
-        public ReportControlBlockModel(IEC61850.SCL.tLDevice device, tServiceConfReportControl confReportControl)
+        public ReportControlBlockModel(global::IEC61850.SCL.tLDevice device, tServiceConfReportControl confReportControl)
         {
             this.device = device;
             this.confReportControl = confReportControl;

@@ -2,7 +2,6 @@ using Components.Base.ViewModel;
 using Components.ReportControlBlock.ViewModel;
 using IEC61850.SCL;
 using Services;
-using Services.Commands;
 using System;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;

@@ -1,5 +1,4 @@
 using Commands;
-using Components.Base.Model;
 using Components.Base.ViewModel;
 using Components.ReportControlBlock.Model;
 using Components.ReportControlBlock.Objects;

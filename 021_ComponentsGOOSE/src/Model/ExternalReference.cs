@@ -8,6 +8,7 @@ using Components.Base.Util;
 using Components.GOOSE.Objects;
 using Components.IEC61850.Util;
 using IEC61850.SCL;
+using IED;
 using NLog;
 
 namespace Components.GOOSE.Model
@@ -71,7 +72,7 @@ namespace Components.GOOSE.Model
             {
                 // A deserialized file with no IED elements leaves the array null, and later LINQ
                 // calls on IED would throw.
-                References.IED = new List<IED>().ToArray();
+                References.IED = new List<IED.IED>().ToArray();
             }
         }
 
@@ -90,7 +91,7 @@ namespace Components.GOOSE.Model
             }
             else if (References.IED == null)
             {
-                References.IED = new List<IED>().ToArray();
+                References.IED = new List<IED.IED>().ToArray();
             }
         }
 
@@ -185,7 +186,7 @@ namespace Components.GOOSE.Model
         {
             References = new IEDs_t();
             // An empty array instead of null keeps Count and Exists calls on IED safe.
-            References.IED = new List<IED>().ToArray();
+            References.IED = new List<IED.IED>().ToArray();
         }
 
         /// <summary>

@@ -1,5 +1,5 @@
 using Components.Dataset.Model;
-using Components.GOOSE.Messages;
+using IED;
 using Components.GOOSE.Objects;
 using Components.IEC61850.Util;
 using IEC61850.SCL;
@@ -313,7 +313,7 @@ namespace Components.GOOSE.Model
         /// <summary>
         /// Create a GOOSE message.
         /// </summary>
-        public IEDObject CreateGOOSEMessage(IED ied)
+        public IEDObject CreateGOOSEMessage(IED.IED ied)
         {
             List<DatasetObject> datasetList = new List<DatasetObject>();
             IEDObject iedObj = new IEDObject();
@@ -437,14 +437,14 @@ namespace Components.GOOSE.Model
         /// Load IED with dataset (fcda elements) information.
         /// </summary>
         /// <param name="ln0Node">GSEControl nodes.</param>
-        public IED LoadIED(XmlDocument xmlDoc, XmlNamespaceManager xmlnsManager, XmlNode ln0Node, XmlNodeList gseControls)
+        public IED.IED LoadIED(XmlDocument xmlDoc, XmlNamespaceManager xmlnsManager, XmlNode ln0Node, XmlNodeList gseControls)
         {
             try
             {
                 XmlNode ldevNode = ln0Node.SelectSingleNode("ancestor::scl:LDevice", xmlnsManager);
                 XmlNode iedNode = ldevNode.SelectSingleNode("ancestor::scl:IED", xmlnsManager);
                 XmlNode ApNode = ldevNode.SelectSingleNode("ancestor::scl:AccessPoint", xmlnsManager);
-                IED ied = new IED();
+                IED.IED ied = new IED.IED();
                 ied.name = iedNode.Attributes["name"].Value;
                 if (iedNode.Attributes["configVersion"] != null) ied.cfgVer = iedNode.Attributes["configVersion"].Value;
                 List<dataSetRef> datasetList = new List<dataSetRef>();

@@ -18,6 +18,7 @@ using System.Windows.Input;
 using System.Xml;
 using ExtRefObject = Components.GOOSE.Objects.ExtRefObject;
 using MessageBoxResult = Services.MessageBoxResult;
+using Utility = Components.GOOSE.Util.Utility;
 
 namespace Components.GOOSE.ViewModel
 {
@@ -441,7 +442,7 @@ namespace Components.GOOSE.ViewModel
 
                 if (doc != null && iedNames != null)
                 {
-                    var iedList = new List<IED>();
+                    var iedList = new List<IED.IED>();
                     foreach (var iedName in iedNames)
                     {
                         var gseCount = 0;
@@ -450,7 +451,7 @@ namespace Components.GOOSE.ViewModel
                         var ieds = doc.SelectSingleNode(string.Format("//scl:{0}[@name='{1}']", "IED", iedName), manager.XMLManager);
                         foreach (XmlNode lDevice in ieds.SelectNodes("descendant::scl:LN0", manager.XMLManager))
                         {
-                            IED newIed;
+                            IED.IED newIed;
                             var gseControlList = lDevice.SelectNodes("descendant::scl:GSEControl", manager.XMLManager);
                             if (gseControlList.Count != 0)
                             {
@@ -579,7 +580,7 @@ namespace Components.GOOSE.ViewModel
         /// Compares a reloaded IED with the stored one. It asks the user before overwriting, and
         /// removes existing links if the user agrees.
         /// </summary>
-        private void UpdateIed(IED currentIed, IED newIed)
+        private void UpdateIed(IED.IED currentIed, IED.IED newIed)
         {
             var newDatasetList = newIed.dataSetRef.Where(o => currentIed.dataSetRef.All(p => p.name != o.name && p.deviceRef != o.deviceRef)).ToList();
             var oldDatasetList = currentIed.dataSetRef.Where(o => newIed.dataSetRef.All(p => p.name != o.name && p.deviceRef != o.deviceRef)).ToList();

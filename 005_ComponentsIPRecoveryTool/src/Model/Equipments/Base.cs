@@ -16,35 +16,25 @@ namespace Components.IPRecoveryTool.Model.Equipments
         /// Byte layout of the answer: header 0-5, ip/mask/broadcast/gateway 6-21, MAC 22-27, name
         /// 28-43, model 44-59.
         /// </summary>
-        [StructLayout(LayoutKind.Explicit, Pack = 1, Size = 60)]
+        [StructLayout(LayoutKind.Sequential, Pack = 1, Size = 60)]
         public class Query_Response : IMessage
         {
-            [FieldOffset(0)]
             public ushort magic;
-            [FieldOffset(2)]
             public ushort version;
-            [FieldOffset(4)]
             public ushort command_id;
-
-            [FieldOffset(6)]
             public uint ip;
-            [FieldOffset(10)]
             public uint mask;
-            [FieldOffset(14)]
             public uint broadcast;
-            [FieldOffset(18)]
             public uint gateway;
-            [FieldOffset(22)]
             public uint mac_low;
-            [FieldOffset(26)]
             public ushort mac_high;
 
             /// <summary>
             /// The marshaller reads one byte per char here, so each name is 16 ASCII bytes.
             /// </summary>
-            [FieldOffset(28), MarshalAs(UnmanagedType.ByValArray, SizeConst = 16)]
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 16)]
             public char[] iedName = new char[16];
-            [FieldOffset(44), MarshalAs(UnmanagedType.ByValArray, SizeConst = 16)]
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 16)]
             public char[] model = new char[16];
 
             /// <summary>

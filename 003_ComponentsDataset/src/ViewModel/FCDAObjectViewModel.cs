@@ -1,7 +1,7 @@
 using Components.Base.ViewModel;
 using Components.Dataset.Model;
 
-namespace DR60Configurator.ViewModel
+namespace Components.Dataset.ViewModel
 {
     /// <summary>
     /// Selectable list item wrapping one dataset entry; the displayed text is the entry's full

@@ -1,0 +1,30 @@
+// Stands in for the missing enums of the SCL element and attribute names that Goose reads with XPath.
+namespace Components.GOOSE.Model
+{
+    /// <summary>
+    /// Element and attribute names under an IED.
+    /// </summary>
+    public enum IEDTags
+    {
+        LDevice,
+        P,
+        inst,
+        lnClass,
+        type
+    }
+
+    /// <summary>
+    /// Element and attribute names under DataTypeTemplates.
+    /// </summary>
+    public enum DataObjectTemplateTags
+    {
+        DA,
+        DAType,
+        DOType,
+        bType,
+        fc,
+        id,
+        name,
+        type
+    }
+}
