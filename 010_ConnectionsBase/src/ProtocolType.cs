@@ -10,6 +10,8 @@ namespace Connections.Base
         PSCP,
         SSH,
         SSHNet,
-        Telnet
+        Telnet,
+        // the serial Kermit shell (011)
+        CLI
     }
 }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Configuration;
 using System.Linq;
 using DR60Configurator.Util;
+using Components.Communication.Objects;
 
 namespace DR60Configurator.Extra
 {

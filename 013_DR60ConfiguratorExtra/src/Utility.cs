@@ -11,7 +11,6 @@ using System.Windows;
 using System.Globalization;
 using Components.IEC61850.Util;
 using System.IO.Ports;
-using DR60DriverBase.Enums;
 using CryptAPI;
 using System.Text;
 using NLog;

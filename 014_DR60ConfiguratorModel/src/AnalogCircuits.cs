@@ -1050,7 +1050,7 @@ namespace DR60Configurator.Model
             dais.Add(Components.IEC61850.Util.SCLObjectManagerBase.CreateDAI("t", String.Format("{0}|{1}|{2}|{3}", lnAddr, dataIndex, doAddr, timeAddr)));
             dais.Add(Components.IEC61850.Util.SCLObjectManagerBase.CreateDAI("q", String.Format("{0}|{1}|{2}|{3}", lnAddr, dataIndex, doAddr, qualityAddr)));
 
-            return Components.IEC61850.Util.SCLObjectManagerBase.CreateSDI(sdiName, sDAI: dais, sSDIs: sdis);
+            return Components.IEC61850.Util.SCLObjectManagerBase.CreateSDI(sdiName, daiList: dais, sdiList: sdis);
         }
 
         /// <summary>
@@ -1130,7 +1130,7 @@ namespace DR60Configurator.Model
 
             tDAI dai = Components.IEC61850.Util.SCLObjectManagerBase.CreateDAI("setSrcRef", setSrcRefAddress, null, setSrcRef);
 
-            return Components.IEC61850.Util.SCLObjectManagerBase.CreateDOI(name, dais: new List<tDAI> { dai });
+            return Components.IEC61850.Util.SCLObjectManagerBase.CreateDOI(name, daiList: new List<tDAI> { dai });
         }
 
         /// <summary>
@@ -1139,18 +1139,18 @@ namespace DR60Configurator.Model
         public tSDI CreateMeasuredValue(string name, int dataIndex, int lnAddr, int doAddr, int magAddr, int angAddr, bool hasAng = true)
         {
             tDAI dai = Components.IEC61850.Util.SCLObjectManagerBase.CreateDAI("f", string.Format("{0}|{1}|{2}|{3}|{4}", lnAddr, dataIndex, doAddr, magAddr, "w6"));
-            tSDI sdi = Components.IEC61850.Util.SCLObjectManagerBase.CreateSDI("mag", sDAI: new List<tDAI> { dai });
+            tSDI sdi = Components.IEC61850.Util.SCLObjectManagerBase.CreateSDI("mag", daiList: new List<tDAI> { dai });
 
             List<tSDI> sdis = new List<tSDI> { sdi };
 
             if (hasAng)
             {
                 dai = Components.IEC61850.Util.SCLObjectManagerBase.CreateDAI("f", string.Format("{0}|{1}|{2}|{3}|{4}", lnAddr, dataIndex, doAddr, angAddr, "w6"));
-                tSDI ang = Components.IEC61850.Util.SCLObjectManagerBase.CreateSDI("ang", sDAI: new List<tDAI> { dai });
+                tSDI ang = Components.IEC61850.Util.SCLObjectManagerBase.CreateSDI("ang", daiList: new List<tDAI> { dai });
                 sdis.Add(ang);
             }
 
-            return Components.IEC61850.Util.SCLObjectManagerBase.CreateSDI(name, sSDIs: sdis);
+            return Components.IEC61850.Util.SCLObjectManagerBase.CreateSDI(name, sdiList: sdis);
         }
 
         /// <summary>
@@ -1180,7 +1180,7 @@ namespace DR60Configurator.Model
                         sdis.Add(CreatePhase(name, "phsB", lnAddr, doAddr, dataIndex));
                         sdis.Add(CreatePhase(name, "phsC", lnAddr, doAddr, dataIndex));
                         sdis.Add(CreatePhase(name, "neut", lnAddr, doAddr, dataIndex));
-                        doi = Components.IEC61850.Util.SCLObjectManagerBase.CreateDOI(name, sSDIs: sdis);
+                        doi = Components.IEC61850.Util.SCLObjectManagerBase.CreateDOI(name, sdiList: sdis);
                     }
                     break;
                 // Phase-to-phase voltage has three entries and no neutral.
@@ -1190,20 +1190,20 @@ namespace DR60Configurator.Model
                         sdis.Add(CreatePhase(name, "phsBC", lnAddr, doAddr, dataIndex));
                         sdis.Add(CreatePhase(name, "phsCA", lnAddr, doAddr, dataIndex));
 
-                        doi = Components.IEC61850.Util.SCLObjectManagerBase.CreateDOI(name, sSDIs: sdis);
+                        doi = Components.IEC61850.Util.SCLObjectManagerBase.CreateDOI(name, sdiList: sdis);
                     }
 
                     break;
                 default:
                     {
                         tDAI magDai = Components.IEC61850.Util.SCLObjectManagerBase.CreateDAI("f", string.Format("{0}|{1}|{2}|{3}|{4}", lnAddr, dataIndex, doAddr, magAddr, "w6"));
-                        tSDI magSdi = Components.IEC61850.Util.SCLObjectManagerBase.CreateSDI("mag", sDAI: new List<tDAI> { magDai });
+                        tSDI magSdi = Components.IEC61850.Util.SCLObjectManagerBase.CreateSDI("mag", daiList: new List<tDAI> { magDai });
 
                         List<tDAI> dais = new List<tDAI>();
                         dais.Add(Components.IEC61850.Util.SCLObjectManagerBase.CreateDAI("t", String.Format("{0}|{1}|{2}|{3}", lnAddr, dataIndex, doAddr, timeAddr)));
                         dais.Add(Components.IEC61850.Util.SCLObjectManagerBase.CreateDAI("q", String.Format("{0}|{1}|{2}|{3}", lnAddr, dataIndex, doAddr, qualityAddr)));
 
-                        doi = Components.IEC61850.Util.SCLObjectManagerBase.CreateDOI(name, sSDIs: new List<tSDI> { magSdi }, dais: dais);
+                        doi = Components.IEC61850.Util.SCLObjectManagerBase.CreateDOI(name, sdiList: new List<tSDI> { magSdi }, daiList: dais);
                         break;
                     }
             }
@@ -1217,7 +1217,7 @@ namespace DR60Configurator.Model
 
             tDAI dai = Components.IEC61850.Util.SCLObjectManagerBase.CreateDAI("setVal", setValAddr, null, value);
 
-            return Components.IEC61850.Util.SCLObjectManagerBase.CreateDOI(name, dais: new List<tDAI> { dai });
+            return Components.IEC61850.Util.SCLObjectManagerBase.CreateDOI(name, daiList: new List<tDAI> { dai });
         }
 
         /// <summary>

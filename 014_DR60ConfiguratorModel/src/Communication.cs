@@ -7,7 +7,6 @@ using NLog;
 using DR60Configurator.Util;
 using DR60Configurator.Extra;
 using DR60Configurator.Util.Properties;
-using Components.Base.Constants;
 
 
 
@@ -207,7 +206,7 @@ namespace DR60Configurator.Model
                 // The serial port is the LSRL logical node in the BSE logical device whose inst
                 // equals the serial argument, for example "1" or "2". The class name is
                 // upper-cased before comparing, so any casing matches.
-                tLN serialPortLN = Parameters.ActiveConfiguration.GetLDevice(Components.Base.Constants.ModelConstants.DEVICE_BSE).LN.FirstOrDefault(o => o.lnClass.ToUpper() == Components.Base.Constants.ModelConstants.CLASS_LSRL && o.inst == serial);
+                tLN serialPortLN = Parameters.ActiveConfiguration.GetLDevice(ModelConstants.DEVICE_BSE).LN.FirstOrDefault(o => o.lnClass.ToUpper() == ModelConstants.CLASS_LSRL && o.inst == serial);
 
                 tDOI speedDOI = ((tAnyLN)serialPortLN).DOI.Where(o => o.name == "Spd").ToList()[0];
                 // Reads only the first Val of the setVal attribute, stored as raw text.
@@ -236,7 +235,7 @@ namespace DR60Configurator.Model
         {
             try
             {
-                tLN serialPortLN = Parameters.ActiveConfiguration.GetLDevice(Components.Base.Constants.ModelConstants.DEVICE_BSE).LN.FirstOrDefault(o => o.lnClass.ToUpper() == Components.Base.Constants.ModelConstants.CLASS_LSRL && o.inst == serial);
+                tLN serialPortLN = Parameters.ActiveConfiguration.GetLDevice(ModelConstants.DEVICE_BSE).LN.FirstOrDefault(o => o.lnClass.ToUpper() == ModelConstants.CLASS_LSRL && o.inst == serial);
 
                 tDOI speedDOI = ((tAnyLN)serialPortLN).DOI.Where(o => o.name == "Spd").ToList()[0];
                 speedDOI.DAI.Where(o => o.name == "setVal").ToList()[0].Val[0].Value = Speed;
@@ -287,7 +286,7 @@ namespace DR60Configurator.Model
                 communicationSection.AddSpaceAfter = true;
 
                 // The second Ethernet block is printed only when there is no redundancy.
-                Components.Communication.Util.NetworkRedundancyType redundancytype = Components.Communication.Model.Communication.GetNetworkRedundancy(Parameters.ActiveConfiguration.GetLDevice(Components.Base.Constants.ModelConstants.DEVICE_BSE), Parameters.ActiveConfiguration.SCLObject);
+                Components.Communication.Util.NetworkRedundancyType redundancytype = Components.Communication.Model.Communication.GetNetworkRedundancy(Parameters.ActiveConfiguration.GetLDevice(ModelConstants.DEVICE_BSE), Parameters.ActiveConfiguration.SCLObject);
 
                 dictionaryFields.Add(Resources.Network_Redundancy, redundancytype.ToString());
                 pdfFields.TextFields = dictionaryFields;

@@ -59,7 +59,7 @@ namespace DR60Configurator.Model
                 if (protocol == CommunicationProtocol.SSH)
                 {
                     Parameters.CommunicationConnection = new SSHNetConnection(ipAddress, user, Parameters.Password);
-                    connectResult = Parameters.CommunicationConnection.Connect(false);
+                    connectResult = (DR60Result)Parameters.CommunicationConnection.Connect(false);
                 }
                 else
                 {
@@ -71,7 +71,7 @@ namespace DR60Configurator.Model
                         // must parse as numbers, and parity must be a key in Constants.Parity.
                         Parameters.CommunicationConnection = new KermitConnection(!string.IsNullOrEmpty(Settings.Port) ? Convert.ToInt32(Settings.Port) : 0, string.Empty, string.Empty,
                                                             uint.Parse(Settings.Speed), int.Parse(Settings.DataBits), Constants.Parity[Settings.Parity], int.Parse(Settings.StopBits));
-                        connectResult = Parameters.CommunicationConnection.Connect(false);
+                        connectResult = (DR60Result)Parameters.CommunicationConnection.Connect(false);
                         Parameters.CommunicationConnection.User = user;
                     }
                 }
@@ -154,11 +154,11 @@ namespace DR60Configurator.Model
 
                     string stdout = string.Empty;
 
-                    result = connection.RunCommand("sudo /bin/downloadconfig", ref stdout);
+                    result = (DR60Result)connection.RunCommand("sudo /bin/downloadconfig", ref stdout);
 
                     if (result == DR60Result.OK)
                     {
-                        result = connection.ReceiveFile("cfg.tar", Path.Combine(Constants.TEMP_PATH, "cfg.tar"));
+                        result = (DR60Result)connection.ReceiveFile("cfg.tar", Path.Combine(Constants.TEMP_PATH, "cfg.tar"));
                     }
 
                     // A download that succeeds but cannot be unpacked is treated as a
@@ -278,12 +278,12 @@ namespace DR60Configurator.Model
                         {
                             // Name the new file with the date and hour
                             string fileTo = string.Format("{0}{1}.tar", "cfg.tar".Split('.')[0], DateTime.Now.ToString("_ddMMyyyy_HHmmss"));
-                            result = connection.SendFile(fileTo, tarFile);
+                            result = (DR60Result)connection.SendFile(fileTo, tarFile);
 
                             if (result == DR60Result.OK)
                             {
                                 string stdout = string.Empty;
-                                result = connection.RunCommand(string.Format("sudo /bin/updateconfig {0}", fileTo), ref stdout);
+                                result = (DR60Result)connection.RunCommand(string.Format("sudo /bin/updateconfig {0}", fileTo), ref stdout);
                             }
 
                             // The local tar is deleted whether the upload succeeded or not.
@@ -343,7 +343,7 @@ namespace DR60Configurator.Model
                 {
                     // Get the DR60's MD5
                     string stdOut = string.Empty;
-                    res = connection.RunCommand(string.Format("sudo /usr/bin/md5sum {0}", "/config/cfg.cid"), ref stdOut);
+                    res = (DR60Result)connection.RunCommand(string.Format("sudo /usr/bin/md5sum {0}", "/config/cfg.cid"), ref stdOut);
 
                     if (res == DR60Result.OK)
                     {

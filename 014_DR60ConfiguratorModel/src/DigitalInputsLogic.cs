@@ -1,5 +1,6 @@
 using DR60Configurator.Util;
 using Components.IEC61850.Util;
+using Constants = DR60Configurator.Util.Constants;
 using IEC61850.SCL;
 using NLog;
 using System;

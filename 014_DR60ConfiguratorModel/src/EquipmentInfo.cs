@@ -52,10 +52,10 @@ namespace DR60Configurator.Model
 
                     string strOutputMessage = string.Empty;
 
-                    objResult = connection.RunCommand(RemoteInfoCommand(), out strOutputMessage);
+                    objResult = (DR60Result)connection.RunCommand(RemoteInfoCommand(), ref strOutputMessage);
 
                     if (objResult == DR60Result.Success)
-                        objResult = connection.ReceiveFile("info", strInfoFullPath);
+                        objResult = (DR60Result)connection.ReceiveFile("info", strInfoFullPath);
 
                     //Read the file
                     if (objResult == DR60Result.Success)

@@ -17,6 +17,25 @@ namespace DR60Configurator.Model
     /// </summary>
     public static class Parameters
     {
+        /// <summary>
+        /// Time source; the value is the key of Synchronization.GetTimeSourceItemSource.
+        /// </summary>
+        public enum TimeProtocolType
+        {
+            PTP = 1,
+            INTERNAL_CLOCK = 2
+        }
+
+        /// <summary>
+        /// PTP profile; the value is the key of Synchronization.GetProfileItemSource.
+        /// </summary>
+        public enum NetworkProfileType
+        {
+            POWER_UTILITY_PROFILE = 0,
+            IEC_61850_9_3 = 1,
+            SMPTE_ST_2059_2 = 2
+        }
+
         private static IConnection communicationConnection;
         private static Dictionary<string, string> activeNetworkConfiguration = null;
         public static bool IsSaved = false;
@@ -35,8 +54,8 @@ namespace DR60Configurator.Model
         public static StructuredTextConfiguration ActiveStructuredTextConfiguration { get; set; }
         public static Components.GOOSE.Model.ExternalReference ActiveExternalReferences { get; set; }
         public static DNP3Configuration ActiveDNP3Config { get; set; }
-        public static Communication BroadcastCommunication { get; set; }
-        public static Communication BroadcastCommunication2 { get; set; }
+        public static Components.IPRecoveryTool.Model.Communication BroadcastCommunication { get; set; }
+        public static Components.IPRecoveryTool.Model.Communication BroadcastCommunication2 { get; set; }
         public static HardwareInfo Hardware
         {
             get

@@ -1,4 +1,3 @@
-using Components.Base.Model;
 using DR60Configurator.Util;
 using DR60Configurator.Util.Properties;
 using System;

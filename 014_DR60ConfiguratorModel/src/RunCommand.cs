@@ -30,7 +30,7 @@ namespace DR60Configurator.Model
                 if (connection != null && connection.IsConnected)
                 {
                     string text = string.Empty;
-                    result = connection.RunCommand(command, ref text);
+                    result = (DR60Result)connection.RunCommand(command, ref text);
                     if (result == DR60Result.SUCCESS)
                     {
                         textFromStdout = text;
@@ -73,7 +73,7 @@ namespace DR60Configurator.Model
                 if (connection != null && connection.IsConnected)
                 {
                     //Send the file
-                    result = connection.SendFile(Path.GetFileName(fileName), fileName);
+                    result = (DR60Result)connection.SendFile(Path.GetFileName(fileName), fileName);
                     //If the file was sent do the update
                     string text = string.Empty;
                     if(result == DR60Result.SUCCESS)
@@ -84,7 +84,7 @@ namespace DR60Configurator.Model
 
                         // The name is quoted so spaces or shell characters in it reach the command
                         // as a single argument.
-                        result = connection.RunCommand(string.Format(_command, QuoteArgument(Path.GetFileName(fileName))), ref text);
+                        result = (DR60Result)connection.RunCommand(string.Format(_command, QuoteArgument(Path.GetFileName(fileName))), ref text);
                     }
                 }
                 else
@@ -119,12 +119,12 @@ namespace DR60Configurator.Model
                 if (connection != null && connection.IsConnected)
                 {
                     //Send the file
-                    result = connection.SendFile("license.dat", licenseFile);
+                    result = (DR60Result)connection.SendFile("license.dat", licenseFile);
                     //If the file was sent do the update
                     string text = string.Empty;
                     if (result == DR60Result.SUCCESS)
                     {
-                        result = connection.RunCommand("sudo /bin/updatelicense", ref text);
+                        result = (DR60Result)connection.RunCommand("sudo /bin/updatelicense", ref text);
                     }
                 }
                 else
@@ -154,7 +154,7 @@ namespace DR60Configurator.Model
                 if (connection != null && connection.IsConnected)
                 {
                     //Ignore any answer, dont check output
-                    result = connection.RunCommand("sudo /sbin/reboot > /dev/null 2>&1 &", ref text);                                         
+                    result = (DR60Result)connection.RunCommand("sudo /sbin/reboot > /dev/null 2>&1 &", ref text);                                         
                 }
                 else
                 {

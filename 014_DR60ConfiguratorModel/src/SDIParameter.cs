@@ -2,7 +2,6 @@ using System.Linq;
 using IEC61850.SCL;
 using DR60Configurator.Objects;
 using DR60Configurator.Extra;
-using Connections.DR60;
 
 namespace DR60Configurator.Model
 {

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using IEC61850.SCL;
+using static Components.IEC61850.Util.SCLObjectManagerBase;
 
 namespace DR60Configurator.Model
 {

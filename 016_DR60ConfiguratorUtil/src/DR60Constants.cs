@@ -11,6 +11,38 @@ namespace DR60Configurator.Util
     {
         /// <value>Model name</value>
         public const string MODEL = "DR60";
+        /// <value>Logical device of the measurements</value>
+        public const string LD_MET = "MET";
+        /// <value>Logical device of the binary inputs and outputs</value>
+        public const string LD_DIG = "DIG";
+        /// <value>IEC61850-7-4 logical node classes</value>
+        public const string LN_MMXU = "MMXU";
+        public const string LN_MMXN = "MMXN";
+        public const string LN_MSQI = "MSQI";
+        public const string LN_MHAI = "MHAI";
+        public const string LN_MHAN = "MHAN";
+        /// <value>IEC61850-7-4 data objects of MSQI, MHAI and MHAN</value>
+        public const string DOI_SeqA = "SeqA";
+        public const string DOI_SeqV = "SeqV";
+        public const string DOI_ThdA = "ThdA";
+        public const string DOI_ThdPhV = "ThdPhV";
+        public const string DOI_ThdAmp = "ThdAmp";
+        public const string DOI_ThdVol = "ThdVol";
+
+        /// <summary>
+        /// Kind of a node in the recorder measures tree (MeasuresHierarchicalObject.Type is a string).
+        /// </summary>
+        public static class ParentType
+        {
+            public const string GENERAL = "GENERAL";
+            public const string ANALOG_CIRCUIT = "ANALOG_CIRCUIT";
+            public const string TRANSDUCER_CHANNEL = "TRANSDUCER_CHANNEL";
+            public const string DIGITAL = "DIGITAL";
+            public const string GOOSE = "GOOSE";
+            public const string OUTPUT = "OUTPUT";
+            public const string STATISTICS_CIRCUIT = "STATISTICS_CIRCUIT";
+            public const string STATISTICS_TRANSDUCER = "STATISTICS_TRANSDUCER";
+        }
         /// <value>Model Name Private Configuration REASON_BINARY_INPUTS</value>
         public const string PRIVATE_REASON_BINARY_INPUTS = "REASON_BINARY_INPUTS"; 
         /// <value>Model Name Private Configuration BinaryInputs</value>

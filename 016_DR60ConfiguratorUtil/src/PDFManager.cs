@@ -1,9 +1,8 @@
 using DR60Configurator.Util.Properties;
-using MigraDoc.DocumentObjectModel;
-using MigraDoc.DocumentObjectModel.Shapes;
-using MigraDoc.DocumentObjectModel.Tables;
-using MigraDoc.DocumentObjectModel.Tables.Internal;
-using MigraDoc.Rendering;
+using MigraDocCore.DocumentObjectModel;
+using MigraDocCore.DocumentObjectModel.Shapes;
+using MigraDocCore.DocumentObjectModel.Tables;
+using MigraDocCore.Rendering;
 using NLog;
 using System;
 using System.Collections.Generic;
@@ -11,8 +10,8 @@ using System.Diagnostics;
 using System.Globalization;
 using System.Linq;
 using System.Text;
-using MigraDocColor = MigraDoc.DocumentObjectModel.Color;
-using MigraDocVerticalAlignment = MigraDoc.DocumentObjectModel.Tables.VerticalAlignment;
+using MigraDocColor = MigraDocCore.DocumentObjectModel.Color;
+using MigraDocVerticalAlignment = MigraDocCore.DocumentObjectModel.Tables.VerticalAlignment;
 
 namespace DR60Configurator.Util
 {
@@ -354,9 +353,9 @@ namespace DR60Configurator.Util
 
         }
 
-        private static MigraDoc.DocumentObjectModel.Hyperlink CreateHyperlink(MigraDoc.DocumentObjectModel.Paragraph paragraph, string text)
+        private static MigraDocCore.DocumentObjectModel.Hyperlink CreateHyperlink(MigraDocCore.DocumentObjectModel.Paragraph paragraph, string text)
         {
-            MigraDoc.DocumentObjectModel.Hyperlink? hyperlink = paragraph.AddHyperlink(text);
+            MigraDocCore.DocumentObjectModel.Hyperlink? hyperlink = paragraph.AddHyperlink(text);
             hyperlink.AddText(text + "\t");
             // The tab before this field lines up with the right tab stop in the TOC styles, which
             // fills the gap with dots before the page number.
@@ -433,7 +432,7 @@ namespace DR60Configurator.Util
             {
                 if (!string.IsNullOrEmpty(pdfPage.TitlePage))
                 {
-                    MigraDoc.DocumentObjectModel.Section section = SetVerticalOrientation(document);
+                    MigraDocCore.DocumentObjectModel.Section section = SetVerticalOrientation(document);
                     // The page's orientation comes from its first section. This throws if
                     // SectionPage is empty, and the title is then dropped and only logged.
                     if (pdfPage.SectionPage.First().IsHorizontal)
@@ -593,7 +592,7 @@ namespace DR60Configurator.Util
                 section.AddParagraph();
 
                 // Table
-                MigraDoc.DocumentObjectModel.Tables.Table table = section.AddTable();
+                MigraDocCore.DocumentObjectModel.Tables.Table table = section.AddTable();
                 table.Borders.Width = 0.5;
                 if (!string.IsNullOrEmpty(fields.LeftIndentTable))
                     table.Rows.LeftIndent = (Unit)fields.LeftIndentTable;
@@ -611,12 +610,12 @@ namespace DR60Configurator.Util
                 }
 
                 // First line header field
-                MigraDoc.DocumentObjectModel.Tables.Row row = table.AddRow();
+                MigraDocCore.DocumentObjectModel.Tables.Row row = table.AddRow();
                 row.Shading.Color = MigraDocColor.FromCmyk(0, 0, 0, 17);
                 row.Format.Font.Bold = true;
                 for (int i = 0; i < fields.HeaderFields.Count; i++)
                 {
-                    MigraDoc.DocumentObjectModel.Tables.Cell cell = row.Cells[i];
+                    MigraDocCore.DocumentObjectModel.Tables.Cell cell = row.Cells[i];
                     cell.AddParagraph(fields.HeaderFields[i]);
                 }
 
@@ -630,7 +629,7 @@ namespace DR60Configurator.Util
                     // then logs the error and the table stays partly built.
                     for (int i = 0; i < adress.Count; i++)
                     {
-                        MigraDoc.DocumentObjectModel.Tables.Cell cell2 = row.Cells[i];
+                        MigraDocCore.DocumentObjectModel.Tables.Cell cell2 = row.Cells[i];
 
                         cell2.VerticalAlignment = MigraDocVerticalAlignment.Center;
 
@@ -638,7 +637,7 @@ namespace DR60Configurator.Util
                         // lists that column index.
                         if (fields.HasUnicodeHex && fields.ColumnHasUnicode != null && fields.ColumnHasUnicode.Contains(i))
                         {
-                            cell2.Format.Font.ApplyFont(new MigraDoc.DocumentObjectModel.Font("Segoe UI Symbol"));
+                            cell2.Format.Font.ApplyFont(new MigraDocCore.DocumentObjectModel.Font("Segoe UI Symbol"));
                         }
 
                         cell2.Format.Alignment = ParagraphAlignment.Center;
@@ -665,7 +664,7 @@ namespace DR60Configurator.Util
         }
 
 
-        private static MigraDoc.DocumentObjectModel.Section SetHorizontalOrientation(Document document, bool isFirstSection = false)
+        private static MigraDocCore.DocumentObjectModel.Section SetHorizontalOrientation(Document document, bool isFirstSection = false)
         {
             // Only the first section of a page can reuse a landscape section that is already open,
             // such as the one opened for the page title. Later landscape sections always start a
@@ -673,7 +672,7 @@ namespace DR60Configurator.Util
             if (isFirstSection && document.LastSection.PageSetup.Orientation == Orientation.Landscape)
                 return document.LastSection;
 
-            MigraDoc.DocumentObjectModel.Section? newSection = document.AddSection();
+            MigraDocCore.DocumentObjectModel.Section? newSection = document.AddSection();
 
             // The page setup is cloned from the default setup before the format and orientation
             // are changed, so the default setup itself is never modified.
@@ -683,7 +682,7 @@ namespace DR60Configurator.Util
             newSection.PageSetup.Orientation = Orientation.Landscape;
             return newSection;
         }
-        private static MigraDoc.DocumentObjectModel.Section SetVerticalOrientation(Document document)
+        private static MigraDocCore.DocumentObjectModel.Section SetVerticalOrientation(Document document)
         {
             // This reuses any portrait section, including the cover and contents sections, so
             // consecutive portrait content shares one section. A switch back from landscape opens
@@ -691,7 +690,7 @@ namespace DR60Configurator.Util
             if (document.LastSection.PageSetup.Orientation == Orientation.Portrait)
                 return document.LastSection;
 
-            MigraDoc.DocumentObjectModel.Section? section = document.AddSection();
+            MigraDocCore.DocumentObjectModel.Section? section = document.AddSection();
 
             section.PageSetup = document.DefaultPageSetup.Clone();
 
@@ -718,7 +717,7 @@ namespace DR60Configurator.Util
         private static bool TooWide(Document document, string word, Unit width, string style)
         {
             // The style's font is cloned so that measuring it never changes the style.
-            return (new TextMeasurement(document.Styles[style].Font.Clone()).MeasureString(word).Width > (float)width);
+            return (new TextMeasurement(PdfSharpCore.Drawing.XGraphics.CreateMeasureContext(new PdfSharpCore.Drawing.XSize(2000, 2000), PdfSharpCore.Drawing.XGraphicsUnit.Point, PdfSharpCore.Drawing.XPageDirection.Downwards), document.Styles[style].Font.Clone()).MeasureString(word).Width > (float)width);
         }
 
 
@@ -754,7 +753,7 @@ namespace DR60Configurator.Util
             {
                 Dictionary<string, string> texts = fields.TextFields;
 
-                MigraDoc.DocumentObjectModel.Tables.Table table = document.LastSection.AddTable();
+                MigraDocCore.DocumentObjectModel.Tables.Table table = document.LastSection.AddTable();
 
 
                 table.Borders.Width = 0.5;
@@ -767,15 +766,15 @@ namespace DR60Configurator.Util
                 int numberOfTextReceiverIn = Convert.ToInt32(texts["NumberOfColumns"]);
                 for (int i = 0; i < numberOfTextReceiverIn; i++)
                 {
-                    MigraDoc.DocumentObjectModel.Tables.Column? column = table.AddColumn(Unit.FromMillimeter(5));
+                    MigraDocCore.DocumentObjectModel.Tables.Column? column = table.AddColumn(Unit.FromMillimeter(5));
                     column.Format.Alignment = ParagraphAlignment.Center;
                     column.Format.Font.Size = 10;
                 }
 
 
-                MigraDoc.DocumentObjectModel.Tables.Row row = table.AddRow();
+                MigraDocCore.DocumentObjectModel.Tables.Row row = table.AddRow();
                 row.Format.Font.Bold = true;
-                MigraDoc.DocumentObjectModel.Tables.Cell cell = row.Cells[1];
+                MigraDocCore.DocumentObjectModel.Tables.Cell cell = row.Cells[1];
                 cell.AddParagraph(texts["ColumnHeader"]);
                 // The column header spans every receiver column, while cell 0 above the row labels
                 // stays empty. With 8 columns, cell 1 merges the next 7 cells.
@@ -783,7 +782,7 @@ namespace DR60Configurator.Util
 
 
                 row = table.AddRow();
-                MigraDoc.DocumentObjectModel.Tables.Cell cell2 = row.Cells[0];
+                MigraDocCore.DocumentObjectModel.Tables.Cell cell2 = row.Cells[0];
                 cell2.AddParagraph(texts["RowHeader"]);
                 cell2.Format.Font.Bold = true;
 

@@ -16,6 +16,7 @@ using NLog;
 using DR60Configurator.Objects;
 using Components.IEC61850.Util;
 using DR60Configurator.Util;
+using Utility = DR60Configurator.Extra.Utility;
 
 namespace DR60Configurator.ViewModel
 {

@@ -15,6 +15,8 @@ using System.Threading;
 using System.Windows.Input;
 using Components.IPRecoveryTool.ViewModel;
 using Components.IPRecoveryTool.Model;
+using Components.Communication.Objects;
+using Communication = Components.IPRecoveryTool.Model.Communication;
 
 namespace DR60Configurator.ViewModel
 {

@@ -716,13 +716,13 @@ namespace DR60Configurator.ViewModel
             try
             {
                 var txtMessage = string.Empty;
-                result = RunCommand.Execute(Parameters.CommunicationConnection, string.Format("{0} {1}", Constants._LIST_DIRECTORY, Constants.LOG_FILE_PATH), out txtMessage);
+                result = RunCommand.Execute(Parameters.CommunicationConnection, string.Format("{0} {1}", Constants._LIST_DIRECTORY, Constants.LOG_FILE_PATH), ref txtMessage);
 
                 if (result == DR60Result.OK)
                 {
                     var records = new List<LogObject>();
 
-                    result = Log.ReadLogRecords(Parameters.CommunicationConnection, out records);
+                    result = Log.ReadLogRecords(Parameters.CommunicationConnection, ref records);
 
                     // ERROR_SIZE still lets the records that were read be saved.
                     if (result == DR60Result.OK || result == DR60Result.ERROR_SIZE)

@@ -29,6 +29,10 @@ using Drivers;
 using IEC61850.SCL;
 using NLog;
 using Services;
+using Constants = DR60Configurator.Util.Constants;
+using CommunicationProtocol = DR60Configurator.Util.CommunicationProtocol;
+using Communication = Components.Communication.Model.Communication;
+using Device = Components.ReportConfig.Util.Device;
 
 #endregion
 

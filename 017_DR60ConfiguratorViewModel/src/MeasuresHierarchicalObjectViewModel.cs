@@ -1,6 +1,5 @@
 using Components.Base.ViewModel;
 using DR60Configurator.Objects;
-using Services.Resource;
 using System.Collections.Generic;
 using System.Linq;
 

@@ -3,7 +3,6 @@ using DR60Configurator.Model;
 using DR60Configurator.Model.IEC61850;
 using DR60Configurator.Objects;
 using DR60Configurator.Util;
-using DR60Configurator.Util.Extensions;
 using Services;
 
 using System;

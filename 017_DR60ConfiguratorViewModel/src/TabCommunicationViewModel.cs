@@ -3,7 +3,6 @@ using Components.Communication.Model;
 using Components.Communication.Util;
 using Components.DNP3.Model;
 using Components.GOOSE.Model;
-using Components.IEC61850.Model;
 using Components.IEC61850.Util;
 using DR60Configurator.Model;
 using DR60Configurator.Util;
@@ -11,6 +10,8 @@ using DR60Configurator.Util.Properties;
 using IEC61850.SCL;
 using OpenSCL;
 using Services;
+using Constants = DR60Configurator.Util.Constants;
+using Communication = Components.Communication.Model.Communication;
 
 namespace DR60Configurator.ViewModel
 {

@@ -198,7 +198,7 @@ namespace DR60Configurator.ViewModel
             foreach (TransducerChannelObject channel in transducerChannels.Channels.Where(o => !o.Enabled))
             {
                 bool result = true;
-                List<string> aantares = Thresholds.GetRADRListAssociated(channel.Input, channel.Inst);
+                var aantares = Thresholds.GetRADRListAssociated(channel.Input, channel.Inst);
                 if (aantares.Count > 0 && !showQuestionToDeleteThresholds)
                 {
                     string messageToShow = $"{Properties.Resources.All_linked_thresholds_to_unselected_inputs_will_be_removed}\n{Properties.Resources.Would_you_like_to_continue}";

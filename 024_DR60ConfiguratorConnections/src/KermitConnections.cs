@@ -40,13 +40,13 @@ namespace DR60Configurator.Connections
             switch (Settings.Parity)
             {
                 case "E":
-                    mySerialPort.Parity = Parity.Even;
+                    mySerialPort.Parity = System.IO.Ports.Parity.Even;
                     break;
                 case "O":
-                    mySerialPort.Parity = Parity.Odd;
+                    mySerialPort.Parity = System.IO.Ports.Parity.Odd;
                     break;
                 default:
-                    mySerialPort.Parity = Parity.None;
+                    mySerialPort.Parity = System.IO.Ports.Parity.None;
                     break;
             }
             // Write timeout is CONNECT_TIMEOUT seconds, here 5000 ms.

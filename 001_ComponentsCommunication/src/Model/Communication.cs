@@ -13,6 +13,7 @@ using System.Linq;
 using System.Xml;
 using System.Xml.Serialization;
 using Object = OpenSCL.Object;
+using Utility = Components.Base.Util.Utility;
 
 namespace Components.Communication.Model
 {

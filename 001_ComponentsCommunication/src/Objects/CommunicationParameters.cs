@@ -1,5 +1,7 @@
 using Components.Communication.Util;
 using System;
+using DR60Configurator.Extra;
+using CommunicationProtocol = DR60Configurator.Util.CommunicationProtocol;
 using System.Collections.Generic;
 
 namespace Components.Communication.Objects

@@ -1,5 +1,6 @@
 using Components.Communication.Util;
 using System;
+using DR60Configurator.Extra;
 using System.Collections.Generic;
 
 namespace Components.Communication.Objects

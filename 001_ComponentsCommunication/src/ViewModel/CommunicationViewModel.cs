@@ -3,6 +3,7 @@ using Components.Base.Util;
 using Components.Communication.Model;
 using Components.Communication.Util;
 using Components.IEC61850.Util;
+using Constants = Components.Base.Util.Constants;
 using IEC61850.SCL;
 using NLog;
 using Services;

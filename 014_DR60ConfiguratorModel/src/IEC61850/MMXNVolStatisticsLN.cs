@@ -1,4 +1,3 @@
-using DR60Configurator.Model.Wrapper;
 using DR60Configurator.Util;
 
 namespace DR60Configurator.Model.IEC61850

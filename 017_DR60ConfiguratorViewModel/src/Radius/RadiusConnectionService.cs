@@ -36,14 +36,14 @@ namespace DR60Configurator.ViewModel.Radius
 
         public RadiusResult OpenConnection(bool withInfo = true)
         {
-            return ConfigurationTransfer.OpenConnection(withInfo);
+            return (RadiusResult)ConfigurationTransfer.OpenConnection(withInfo);
         }
 
         public RadiusResult RunCommand(string command, ref string stdout)
         {
             // The command runs on the shared connection from Parameters. Output comes back through
             // stdout.
-            return DR60Configurator.Model.RunCommand.Execute(Parameters.CommunicationConnection, command, ref stdout);
+            return (RadiusResult)DR60Configurator.Model.RunCommand.Execute(Parameters.CommunicationConnection, command, ref stdout);
         }
 
         public void SetProcessRunning(bool running)

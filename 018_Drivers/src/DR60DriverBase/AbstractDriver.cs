@@ -2,6 +2,7 @@ using Components.Base.Objects;
 using Components.Communication.Util;
 using Components.GOOSE.Model;
 using Components.IEC61850.Util;
+using Constants = DR60Configurator.Util.Constants;
 using DR60Configurator.Objects;
 using DR60Configurator.Util;
 using IEC61850.SCL;
@@ -123,7 +124,10 @@ namespace DR60DriverBase
             get;
         }
 
-        public abstract bool GenerateTemplate(string fileName, string cortec);
+        public bool GenerateTemplate(string fileName, string cortec)
+        {
+            return GenerateTemplate(fileName, cortec, (configuration, templates) => true);
+        }
 
         public abstract bool GenerateTemplate(string fileName, string cortec, Func<Object, tDataTypeTemplates, bool> createTGSNStatistics);
 

@@ -1,6 +1,7 @@
 using Components.Communication.Util;
 using Components.GOOSE.Model;
 using Components.IEC61850.Util;
+using Constants = DR60Configurator.Util.Constants;
 using Components.Base.Objects;
 using DR60Configurator.Model;
 using DR60Configurator.Objects;
@@ -1362,7 +1363,7 @@ namespace Drivers.DR60
                 XmlSerializer xsSubmit = new XmlSerializer(typeof(tBinaryInputs));
                 XmlDocument xmlList = new XmlDocument();
                 XmlSerializerNamespaces ns = new System.Xml.Serialization.XmlSerializerNamespaces();
-                ns.Add("eGE", "http://www.ge.com");
+                ns.Add("eGE", "http://www.vendor.example");
 
                 using (StringWriter sww = new StringWriter())
                 {

@@ -164,7 +164,7 @@ namespace Components.IEC61850.Base
             return isValid;
         }
 
-        public virtual tLN CreateSCLObject(int dataIndex)
+        public virtual tLN CreateSCLObject(int dataIndex = 0)
         {
             string sAddrKey = sAddrType;
             // An empty sAddrType normally finds no key, leaving the LN address empty.

@@ -1,9 +1,5 @@
 using System;
 using Components.Base.Objects;
-using Components.Base.Resources;
-using DR60Configurator.Model.Device;
-using DR60Configurator.Model.Language;
-using DR60Configurator.Objects.Device;
 using DR60DriverBase;
 using DR60Configurator.Util;
 using OpenSCL;

@@ -7,11 +7,11 @@ namespace Components.IEC61850.Base.Types {
 	/// <summary>
 	/// Starts at 1, so the default value 0 is not a named member.
 	/// </summary>
-	public enum ClcIntvTypEnum { MS = 1, PER_CYCLE, CYCLE, DAY, WEEK, MONTH, YEAR, EXTERNAL }
+	public enum ClcIntvTypEnum { MS = 1, PER_CYCLE, CYCLE, DAY, WEEK, MONTH, YEAR, EXTERNAL, TIME = MS }
 
-	public enum ClcModEnum { TOTAL = 1, PERIOD, SLIDING }
+	public enum ClcModEnum { TOTAL = 1, PERIOD, SLIDING, CURRENT_ROLLING = SLIDING }
 
-	public enum ClcMthEnum { UNSPECIFIED = 1, TRUE_RMS, PEAK_FUNDAMENTAL, RMS_FUNDAMENTAL, MIN, MAX, AVG, SDV, PREDICTION, RATE }
+	public enum ClcMthEnum { UNSPECIFIED = 1, TRUE_RMS, PEAK_FUNDAMENTAL, RMS_FUNDAMENTAL, MIN, MAX, AVG, SDV, PREDICTION, RATE, MINIMUM = MIN, MAXIMUM = MAX, AVERAGE = AVG, RMS = TRUE_RMS }
 
 	/// <summary>
 	/// No explicit values, so status_only is 0.
