@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using DR60DriverBase;
 
 // ReSharper disable once CheckNamespace
@@ -13,7 +14,17 @@ namespace Drivers
         static DriverConstructor()
         {
             drivers = new Dictionary<decimal, Type>();
-            var types = typeof(DriverConstructor).Assembly.GetTypes().ToList();
+            List<Type> types;
+            try
+            {
+                types = typeof(DriverConstructor).Assembly.GetTypes().ToList();
+            }
+            catch (ReflectionTypeLoadException exception)
+            {
+                // The drivers share one assembly with the windows: where the WPF runtime is
+                // missing (tests on Linux) the window types do not load, the drivers still do.
+                types = exception.Types.Where(type => type != null).ToList();
+            }
             var driverInfoType = typeof(DriverInfo);
             types.RemoveAll(type => type.GetCustomAttributes(driverInfoType, false).Length == 0);
             foreach (var type in types)

@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using Components.Base.Utils;
 using DR60Configurator.ViewModel;
 
 namespace DR60Configurator.View

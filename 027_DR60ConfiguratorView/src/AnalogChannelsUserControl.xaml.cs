@@ -122,7 +122,7 @@ namespace DR60Configurator.View
         {
             // Earlier text must not be restored into the boxes of newly loaded circuits.
             this.previousText.Clear();
-            analogChannelsViewModel.Load(circuits: circuits,showAlert: showAlert);
+            analogChannelsViewModel.Load(Circuits: circuits,showAlert: showAlert);
             // With the alert shown, OK and Cancel are usable before any edit starts.
             if (showAlert)
                 button_Cancel.IsEnabled = button_Ok.IsEnabled = true;

@@ -1,6 +1,5 @@
 using Components.Base.View;
 using Components.Base.ViewModel;
-using LibMessageBox;
 using Services;
 using DR60Configurator.ViewModel;
 using System;

@@ -29,7 +29,7 @@ namespace DR60Configurator.View
             this.InitializeComponent();
             this.previousText = new Dictionary<string, string>();
 
-            this.timerSettingViewModel = new TimerSettingViewModel(output);
+            this.timerSettingViewModel = new TimerSettingViewModel(output, output.Replace("DIGOUT", string.Empty));
 
             this.timerSettingViewModel.FocusRequested += this.SetFocusEvent;
             this.timerSettingViewModel.EditStarted += this.RaiseEditStarted;
@@ -128,7 +128,7 @@ namespace DR60Configurator.View
         /// </summary>
         private void button_Cancel_Click(object sender, RoutedEventArgs e)
         {
-            Services.MessageBoxResult result = this.timerSettingViewModel.GetService<IMessageBoxService>().ShowQuestionMessage(Resources.Cancel_Edition, false);
+            Services.MessageBoxResult result = this.timerSettingViewModel.GetService<IMessageBoxService>().ShowQuestionMessage(DR60Configurator.Util.Properties.Resources.Cancel_Edition, false);
 
             if (result == Services.MessageBoxResult.Yes)
             {

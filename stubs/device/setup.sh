@@ -84,7 +84,7 @@ else
 EOF
 fi
 chmod 644 /config/*
-echo SUCCESS > /tmp/config_status
+echo OK > /tmp/config_status
 mkdir -p /var/log/events
 printf '%s\n' '02/01/2024,08:00:00.000;LS01' '02/01/2024,08:00:05.250;LC01;cfg' > /var/log/events/events.log.1
 printf '%s\n' "$(date '+%d/%m/%Y,%H:%M:%S').000;LS01" "$(date '+%d/%m/%Y,%H:%M:%S').500;LA01;adm" > /var/log/events/events.log

@@ -1,5 +1,6 @@
 using System.Windows;
 using System.Windows.Forms;
+using DR60Configurator.View;
 using Utils.LibMessageBox;
 
 namespace DR60Configurator
