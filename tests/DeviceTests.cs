@@ -194,6 +194,11 @@ namespace Tests
                 string output = string.Empty;
                 Assert.Equal(Result.Failed, kermit.RunCommand("/bin/ls /config/missing", ref output));
                 Assert.Contains("missing", output);
+
+                // a closed link is reported, not waited on
+                kermit.Disconnect();
+                Assert.Equal(Result.ConnectionClosed, kermit.RunCommand("/bin/true", ref output));
+                Assert.Equal(Result.ConnectionClosed, kermit.SendFile("x", "y"));
             }
             finally
             {

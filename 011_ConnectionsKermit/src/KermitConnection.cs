@@ -10,8 +10,8 @@ using Connections.Base;
 namespace Connections.Kermit
 {
     /// <summary>
-    /// Every operation that uses the link takes the single-slot semaphore, so commands and
-    /// transfers never overlap on the serial line.
+    /// Every operation that uses the link takes the lock, so commands and transfers never
+    /// overlap on the serial line; the lock is re-entrant, so Disconnect can run under it.
     /// </summary>
     public class KermitConnection : IConnection, IDisposable
     {
@@ -22,7 +22,7 @@ namespace Connections.Kermit
 
         public event EventHandler OnTransferProgress;
 
-        private Semaphore Semaphore { get; set; }
+        private Mutex Semaphore { get; set; }
 
         protected int Port { get; set; }
         protected uint Baud { get; set; }
@@ -43,11 +43,11 @@ namespace Connections.Kermit
             Parity = parity;
             StopBits = stopBits;
 
-            Semaphore = new Semaphore(1, 1);
+            Semaphore = new Mutex();
         }
 
         /// <summary>
-        /// The finalizer goes through Disconnect, so it also waits on the semaphore.
+        /// The finalizer goes through Disconnect, so it also waits on the lock.
         /// </summary>
         ~KermitConnection()
         {
@@ -127,7 +127,7 @@ namespace Connections.Kermit
 
                 // The release always matches the WaitOne above, including when an exception was
                 // thrown.
-                Semaphore.Release();
+                Semaphore.ReleaseMutex();
             }
         }
         public RunCommandInfo RunCommand(string command)
@@ -140,8 +140,6 @@ namespace Connections.Kermit
 
                 if (connection == null || !connection.IsConnected())
                 {
-                    // Disconnect is called while this thread already holds the semaphore, and the
-                    // semaphore is not re-entrant.
                     Disconnect();
                     commandInfo.Result = Result.ConnectionClosed;
                     return commandInfo;
@@ -185,12 +183,9 @@ namespace Connections.Kermit
             }
             finally
             {
-                Semaphore.Release();
+                Semaphore.ReleaseMutex();
             }
 
-            // Disconnect takes the same semaphore, so it is called only after the release in the
-            // finally block; calling it earlier from this thread would block, because the count is
-            // 1.
             if (commandInfo.Result == Result.ConnectionClosed)
                 Disconnect();
 
@@ -235,7 +230,7 @@ namespace Connections.Kermit
             }
             finally
             {
-                Semaphore.Release();
+                Semaphore.ReleaseMutex();
             }
         }
         public Result ReceiveFile(string remoteFilePath, string localFilePath)
@@ -272,11 +267,11 @@ namespace Connections.Kermit
             }
             finally
             {
-                Semaphore.Release();
+                Semaphore.ReleaseMutex();
             }
         }
         /// <summary>
-        /// This does not take the semaphore, so it can abort while a transfer on another thread
+        /// This does not take the lock, so it can abort while a transfer on another thread
         /// holds it.
         /// </summary>
         public Result CancelFileTransfer()

@@ -9,7 +9,7 @@ namespace DR60Configurator.Extra
 {
     /// <summary>
     /// Settings stored in appSettings of the executable's config file, plus the SavedConnections
-    /// section. Changes stay in memory until the ConfHandler finalizer saves them.
+    /// section. Each change is written to the file at once.
     /// </summary>
     public static class Settings
     {
@@ -90,6 +90,7 @@ namespace DR60Configurator.Extra
                 return;
 
             Handler.Configuration.AppSettings.Settings[key].Value = value;
+            Handler.Save();
         }
 
         /// <summary>
@@ -117,6 +118,8 @@ namespace DR60Configurator.Extra
             {
                 savedConnection.Connections.Add(connection);
             }
+
+            Handler.Save();
         }
 
         public static List<ConnectionElement> GetSavedConnections()
@@ -159,11 +162,10 @@ namespace DR60Configurator.Extra
             }
 
             /// <summary>
-            /// Saving happens only when the finalizer runs, which is at best when the process shuts
-            /// down. A save that fails at that point is not reported to the user. RefreshSection
-            /// makes ConfigurationManager read the newly saved appSettings.
+            /// Called on each change: a finalizer does not run when a .NET process exits.
+            /// RefreshSection makes ConfigurationManager read the newly saved appSettings.
             /// </summary>
-            ~ConfHandler()
+            public void Save()
             {
                 Configuration.Save(ConfigurationSaveMode.Modified);
                 ConfigurationManager.RefreshSection("appSettings");

@@ -626,7 +626,9 @@ namespace DR60Configurator.Model
                     bool isDerivative = (description[1] == "DERIVATIVE") ? true : false;
                     string itemValue = description[2];
                     string node = description[3];
-                    if (rows.Exists(o => o.RowHeader.Node == node && o.RowHeader.Type == type && o.RowHeader.ItemValue == itemValue && o.RowHeader.IsDerivative == isDerivative))
+                    // Values compare as numbers: an edited threshold is written "1.30"
+                    // (UpdateValueThresholds) where its row shows "1.3000".
+                    if (rows.Exists(o => o.RowHeader.Node == node && o.RowHeader.Type == type && decimal.Parse(o.RowHeader.ItemValue) == decimal.Parse(itemValue) && o.RowHeader.IsDerivative == isDerivative))
                     {
                         return true;
                     }

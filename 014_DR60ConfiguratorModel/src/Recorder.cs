@@ -115,8 +115,9 @@ namespace DR60Configurator.Model
                         recType = "RDRE_TREND_TYPE";
                         recInst = "1";
                         break;
-                    // SOE shares the disturbance node type but is told apart by instance "2".
-                    case RecorderType.SOE:
+                    // The continuous recorder shares the disturbance node type but is told apart by
+                    // instance "2".
+                    case RecorderType.ContinuousDisturbance:
                         recInst = "2";
                         break;
                     case RecorderType.WAVEFORM:
@@ -203,7 +204,7 @@ namespace DR60Configurator.Model
 				if (device != null)
 				{
                     string recType  = (RecorderType == RecorderType.WAVEFORM) ? "RDRE_WAVEFORM_TYPE"   : "RDRE_DISTURBANCE_TYPE";
-                    string recInst  = (RecorderType == RecorderType.SOE)      ? "2"                     : "1";
+                    string recInst  = (RecorderType == RecorderType.ContinuousDisturbance)      ? "2"                     : "1";
                     // Waveform times are kept as read, other kinds scale them by 60.
                     decimal unit    = (RecorderType == RecorderType.WAVEFORM) ? 1 : 60;
 
@@ -257,7 +258,7 @@ namespace DR60Configurator.Model
 				if (device != null)
 				{
                     string recType = (RecorderType == RecorderType.WAVEFORM) ? "RDRE_WAVEFORM_TYPE"   : "RDRE_DISTURBANCE_TYPE";
-                    string recInst = (RecorderType == RecorderType.SOE)      ? "2"                     : "1";
+                    string recInst = (RecorderType == RecorderType.ContinuousDisturbance)      ? "2"                     : "1";
 
 					tLN recorder = device.LN.FirstOrDefault(o => o.lnType.ToUpper() == recType.ToUpper() && o.inst == recInst);
 					var mod = recorder.DOI.FirstOrDefault(o => o.name == "Mod").DAI.FirstOrDefault(p => p.name == "stVal");
@@ -298,7 +299,7 @@ namespace DR60Configurator.Model
 			MeasuresList = new List<string>();
 			try
 			{
-				var lnInst = (this.RecorderType == RecorderType.SOE) ? "2" : "1";
+				var lnInst = (this.RecorderType == RecorderType.ContinuousDisturbance) ? "2" : "1";
 				//Load DataSet
                 tLN disturbanceRecorder = device.LN.FirstOrDefault(o => o.lnType.ToUpper() == "RDRE_DISTURBANCE_TYPE".ToUpper() && o.inst == lnInst);
 				if (disturbanceRecorder == null)
@@ -331,7 +332,7 @@ namespace DR60Configurator.Model
 			{
 				if (device != null)
 				{
-                    var lnInst = (this.RecorderType == RecorderType.SOE) ? "2" : "1";
+                    var lnInst = (this.RecorderType == RecorderType.ContinuousDisturbance) ? "2" : "1";
                     //Load DataSet
                     tLN disturbanceRecorder = device.LN.FirstOrDefault(o => o.lnType.ToUpper() == "RDRE_DISTURBANCE_TYPE".ToUpper() && o.inst == lnInst);
                     if (disturbanceRecorder == null)

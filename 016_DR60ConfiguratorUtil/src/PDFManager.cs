@@ -60,7 +60,7 @@ namespace DR60Configurator.Util
 
                 // The saved file is opened with the shell's default handler. If that fails, the
                 // file stays saved but Save returns false.
-                Process.Start(filename);
+                Process.Start(new ProcessStartInfo(filename) { UseShellExecute = true });
 
                 return true;
             }

@@ -720,6 +720,7 @@ namespace DR60Configurator.ViewModel
                         }
 
                         this.Mediator.NotifyColleagues(ViewModelMessages.DeviceConfigurationSent, this);
+                        this.Mediator.NotifyColleagues(ViewModelMessages.ConfigurationHistory, this);
                         break;
 
                     case DR60Result.CommunicationPasswordExpired:

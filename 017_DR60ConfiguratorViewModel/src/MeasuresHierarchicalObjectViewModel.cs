@@ -83,14 +83,14 @@ namespace DR60Configurator.ViewModel
             {
                 // Colleagues are told of every attempted change, even one that is then refused
                 // below.
-                Mediator.NotifyColleagues(ViewModelMessages.PropertyChanged, new object[] { value, Data });
+                Mediator.NotifyColleagues(ViewModelMessages.CheckedItem, new object[] { value, Data });
                 // Only items whose CanChanged is true take the new value; any other item,
                 // including one with CanChanged null, keeps its state and a revert message carries
                 // the negated value (null stays null).
                 if (Data.CanChanged != null && (bool)Data.CanChanged == true)
                     SetIsChecked(value, true, true);
                 else
-                    Mediator.NotifyColleagues(ViewModelMessages.PropertyChangedToOldState, new object[] { value == null ? (bool?)null : !value, Data });
+                    Mediator.NotifyColleagues(ViewModelMessages.UncheckedItem, new object[] { value == null ? (bool?)null : !value, Data });
             }
         }
 

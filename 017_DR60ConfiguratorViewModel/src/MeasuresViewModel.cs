@@ -318,7 +318,7 @@ namespace DR60Configurator.ViewModel
 
                     BitmapImage bi = new BitmapImage();
                     bi.BeginInit();
-                    bi.UriSource = new Uri(iconSource, UriKind.Relative);
+                    bi.UriSource = new Uri(iconSource, UriKind.Absolute);
                     // OnLoad reads the image while the header is built, so the icon file is not
                     // held open afterwards.
                     bi.CacheOption = BitmapCacheOption.OnLoad;

@@ -111,7 +111,7 @@ namespace DR60Configurator.ViewModel
                 RaisePropertyChanged(nameof(this.Enabled));
                 // Colleagues are notified even when the value did not change or was refused, so
                 // they can rely on getting every attempt.
-                Mediator.NotifyColleagues(ViewModelMessages.AdvancedCircuitStateChanged, this);
+                Mediator.NotifyColleagues(ViewModelMessages.UpdateNumberOfPMUsEnabled, this);
             }
         }
 

@@ -490,7 +490,7 @@ namespace DR60Configurator.ViewModel
             {
                 OnLanguageChanged(this, new ParameterEventArgs(new object[] { lang }));
             }
-            Mediator.NotifyColleagues(ViewModelMessages.CultureInfoChanged, lang);
+            Mediator.NotifyColleagues(ViewModelMessages.LanguageChanged, lang);
         }
     }
 }

@@ -1,0 +1,200 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Components.DNP3.Model;
+using Components.GOOSE.Model;
+using DR60Configurator.Model;
+using DR60Configurator.ViewModel;
+using Xunit;
+using Md5 = Components.Base.Util.Utility;
+using Names = DR60Configurator.Extra.Utility;
+
+namespace Tests
+{
+    /// <summary>
+    /// The jobs from their view models down: new, open, save as, and one editor per tab
+    /// </summary>
+    [Collection("ui services")]
+    public class ViewModelTests
+    {
+        /// <summary>
+        /// A new configuration as the Start window makes it: part number, version, default template
+        /// </summary>
+        internal static MainWindowViewModel NewConfiguration(TestMessageBox box)
+        {
+            var cortec = new CortecViewModel();
+            Assert.True(cortec.CheckCortecInputs());
+            var version = new ConfigVersionViewModel(new Dictionary<decimal, string> { { 2.4m, "2.4" }, { 2.5m, "2.5" } });
+            cortec.SetSelectedConfigVersion(version.ConfigVersion.Key);
+            var main = new MainWindowViewModel();
+            main.OpenDefaultConfiguration();
+            Assert.Empty(box.Errors);
+            return main;
+        }
+
+        internal static string SaveAs(MainWindowViewModel main, TestMessageBox box, string name)
+        {
+            box.FileToSave = Path.Combine(Path.GetTempPath(), "dr60tests", "vm", name);
+            Directory.CreateDirectory(Path.GetDirectoryName(box.FileToSave));
+            Assert.True(main.SaveFileAs());
+            return box.FileToSave;
+        }
+
+        [Fact]
+        public void NewConfigurationComesFromThePartNumberAndVersion()
+        {
+            var box = TestMessageBox.Register();
+            var main = NewConfiguration(box);
+            Assert.Equal("DR601OB1B1P1P1P1P10F102", Parameters.ActiveConfiguration.Model);
+            Assert.Equal(2.5m, Parameters.ActiveConfiguration.ConfigVersion);
+            Assert.False(main.IsSaved);
+            Assert.Equal("DR60 Configurator", main.WindowTitle);
+
+            var cortec = new CortecViewModel { SelectedBinaryInputsOutputs_2 = "B3" };
+            Assert.False(cortec.CheckCortecInputs());
+            Assert.Single(box.Errors);
+        }
+
+        [Fact]
+        public void SaveAsWritesTheCidAndItsCompanionsWithItsHash()
+        {
+            var box = TestMessageBox.Register();
+            var main = NewConfiguration(box);
+            string cid = SaveAs(main, box, "saveas.cid");
+
+            string hash = Md5.GetMd5Hash(cid, true);
+            Assert.Equal(hash, new StructuredTextConfiguration(Names.GetSTFileName(cid)).Hash);
+            Assert.Equal(hash, new ExternalReference(Names.GetExtRefFileName(cid)).References.hash);
+            Assert.Equal(hash, new DNP3Configuration(Components.DNP3.Util.Utilities.GetDNP3FileName(cid)).DNP3Config.hash);
+            Assert.True(main.IsSaved);
+            Assert.False(Parameters.MustSave);
+            Assert.EndsWith("saveas.cid", main.WindowTitle);
+        }
+
+        [Fact]
+        public void OpenLoadsTheCompanionsAndRefusesOneWhoseHashDoesNotMatch()
+        {
+            var box = TestMessageBox.Register();
+            var main = NewConfiguration(box);
+            string cid = SaveAs(main, box, "open.cid");
+            string hash = Md5.GetMd5Hash(cid, true);
+            bool opened = false;
+            main.OnOpenFile += (s, e) => opened = true;
+
+            Assert.Equal(DR60Configurator.Util.DR60Result.Success, main.Open(cid));
+            Assert.True(opened);
+            Assert.Empty(box.Infos);
+            Assert.False(Parameters.MustSave);
+
+            string extRef = Names.GetExtRefFileName(cid);
+            File.WriteAllText(extRef, File.ReadAllText(extRef).Replace(hash, new string('0', hash.Length)));
+            Assert.Equal(DR60Configurator.Util.DR60Result.Success, main.Open(cid));
+            Assert.Single(box.Infos);
+            Assert.True(Parameters.MustSave);
+            Assert.Equal(hash, Parameters.ActiveStructuredTextConfiguration.Hash);
+        }
+
+        [Fact]
+        public void EachTabSavesAnEditThroughItsViewModelIntoTheSavedFiles()
+        {
+            var box = TestMessageBox.Register();
+            var main = NewConfiguration(box);
+            string cid = SaveAs(main, box, "edit.cid");
+
+            var identification = new IdentificationViewModel();
+            identification.Load();
+            identification.Identifier = "IED1";
+            identification.Location = "Substation 7";
+            identification.Owner = "Utility";
+            identification.Latitude = "23";
+            identification.Longitude = "46";
+            identification.Altitude = "700";
+            identification.OkCommand.Execute(null);
+
+            var circuits = new AnalogCircuitsViewModel();
+            circuits.Load();
+            circuits.NewCircuitCommand.Execute(null);
+            var circuit = circuits.Circuits[0];
+            circuit.Name = "Feeder 1";
+            var inputs = new AnalogCircuitsRowViewModel().GetAllInputs();
+            circuit.CurrentInputs.PhaseA = inputs.First(l => l.lnClass == "TCTR");
+            circuits.CurrentInputsSelectionChanged(circuit);
+            circuits.CurrentNominalValueSelectionChanged(circuit, true);
+            circuit.VoltageInputs.PhaseA = inputs.First(l => l.lnClass == "TVTR");
+            circuits.VoltageInputsSelectionChanged(circuit);
+            circuits.VoltageNominalValueSelectionChanged(circuit, true);
+            circuits.NominalFrequencyValue = 50;
+            circuits.OkCommand.Execute(null);
+
+            var binary = new BinaryInputsViewModel();
+            binary.Load();
+            binary.Inputs[0].Name = "Breaker";
+            binary.Inputs[0].DebouncingTime = 20;
+            binary.OkCommand.Execute(null);
+
+            var tab = new TabCommunicationViewModel();
+            var communication = new Components.Communication.ViewModel.CommunicationViewModel(tab.GetSCLObject(), tab.GetDefaultSCLObject(), tab.HasPRP, tab.HasFailover, false, "SUB02");
+            communication.DataUpdated += (s, e) => tab.SaveLCCHSettings();
+            communication.IpEthernet1 = "10.1.2.3";
+            communication.IpGateway1 = "10.1.2.1";
+            communication.OkCommand.Execute(null);
+
+            var synchronization = new SynchronizationViewModel();
+            synchronization.Load();
+            synchronization.HoldoverTime = "10";
+            synchronization.ManualTimeZone = true;
+            synchronization.AutoTimeZone = false;
+            synchronization.ManualTimeZoneValue = -5;
+            synchronization.ManualTimeZoneMinutesValue = 30;
+            synchronization.OkCommand.Execute(null);
+
+            var recorder = new GenericRecorderViewModel();
+            recorder.Load(DR60Configurator.Util.RecorderType.Disturbance);
+            recorder.Retrigger = !recorder.Retrigger;
+            Assert.True(recorder.Save());
+
+            Assert.Empty(box.Errors);
+            Assert.True(main.SaveFile());
+            Assert.Equal(DR60Configurator.Util.DR60Result.Success, main.Open(cid));
+            Assert.Empty(box.Infos);
+
+            identification = new IdentificationViewModel();
+            identification.Load();
+            Assert.Equal("Substation 7", identification.Location);
+            circuits = new AnalogCircuitsViewModel();
+            circuits.Load();
+            Assert.Equal("Feeder 1", circuits.Circuits.Single().Name);
+            Assert.Equal(50, circuits.NominalFrequencyValue);
+            binary = new BinaryInputsViewModel();
+            binary.Load();
+            Assert.Equal("Breaker", binary.Inputs[0].Name);
+            Assert.Equal(20, binary.Inputs[0].DebouncingTime);
+            Assert.Equal("10.1.2.3", Parameters.ActiveConfiguration.IPAddress);
+            synchronization = new SynchronizationViewModel();
+            synchronization.Load();
+            Assert.Equal(-5, synchronization.ManualTimeZoneValue);
+            Assert.Equal(30, synchronization.ManualTimeZoneMinutesValue);
+            var reloaded = new GenericRecorderViewModel();
+            reloaded.Load(DR60Configurator.Util.RecorderType.Disturbance);
+            Assert.Equal(recorder.Retrigger, reloaded.Retrigger);
+            // the continuous recorder is its own node
+            var continuous = new GenericRecorderViewModel();
+            continuous.Load(DR60Configurator.Util.RecorderType.ContinuousDisturbance);
+            Assert.NotEqual(recorder.Retrigger, continuous.Retrigger);
+        }
+    
+        [Fact]
+        public void ReportIsWrittenAsPdfWhereTheUserSavesIt()
+        {
+            var box = TestMessageBox.Register();
+            var main = NewConfiguration(box);
+            box.FileToSave = Path.Combine(Path.GetTempPath(), "dr60tests", "vm", "report.pdf");
+            Directory.CreateDirectory(Path.GetDirectoryName(box.FileToSave));
+            File.Delete(box.FileToSave);
+
+            // the viewer that PDFManager starts afterwards is not here, so the result is not checked
+            main.ExportConfigurationAsPDF();
+            Assert.StartsWith("%PDF", File.ReadAllText(box.FileToSave));
+        }
+    }
+}
