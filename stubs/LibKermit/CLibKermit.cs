@@ -116,28 +116,23 @@ namespace LibKermit
 
         public bool SendFile(string localFilePath, string remoteFilePath)
         {
-            try
-            {
-                using (FileStream from = File.OpenRead(localFilePath))
-                using (Stream to = sftp.Create(remoteFilePath))
-                    return Copy(from, to, from.Length);
-            }
-            catch (Exception ex) when (ex is SshConnectionException || ex is SocketException)
-            {
-                throw new Exception(MAX_RETRIES, ex);
-            }
-            catch (Exception)
-            {
-                return false;
-            }
+            return Transfer(() => File.OpenRead(localFilePath), () => sftp.Create(remoteFilePath));
         }
 
         public bool ReceiveFile(string localFilePath, string remoteFilePath)
         {
+            return Transfer(() => sftp.OpenRead(remoteFilePath), () => File.Create(localFilePath));
+        }
+
+        /// <summary>
+        /// Copies one file; a lost link throws "Max retries reached.", any other failure gives false.
+        /// </summary>
+        private bool Transfer(Func<Stream> openFrom, Func<Stream> openTo)
+        {
             try
             {
-                using (Stream from = sftp.OpenRead(remoteFilePath))
-                using (FileStream to = File.Create(localFilePath))
+                using (Stream from = openFrom())
+                using (Stream to = openTo())
                     return Copy(from, to, from.Length);
             }
             catch (Exception ex) when (ex is SshConnectionException || ex is SocketException)

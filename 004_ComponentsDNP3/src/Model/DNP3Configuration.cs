@@ -180,12 +180,17 @@ namespace Components.DNP3.Model
         /// </summary>
         public bool IsUnsolicitedMsgEnabled(int dnp3Class)
         {
-            return (DNP3Config.UnsolicitedMsg.eventClassMask & (1 << (dnp3Class - 1))) != 0;
+            return IsBitSet(DNP3Config.UnsolicitedMsg.eventClassMask, dnp3Class);
         }
 
         public void SetUnsolicitedMsgEnabled(int dnp3Class, bool value)
         {
             DNP3Config.UnsolicitedMsg.eventClassMask = SetBit(DNP3Config.UnsolicitedMsg.eventClassMask, dnp3Class, value);
+        }
+
+        private static bool IsBitSet(int mask, int dnp3Class)
+        {
+            return (mask & (1 << (dnp3Class - 1))) != 0;
         }
 
         private static int SetBit(int mask, int dnp3Class, bool value)
@@ -232,7 +237,7 @@ namespace Components.DNP3.Model
 
             public bool IsClassMaskEnabled(int dnp3Class)
             {
-                return (eventClassMask & (1 << (dnp3Class - 1))) != 0;
+                return IsBitSet(eventClassMask, dnp3Class);
             }
 
             public void SetClassMask(int dnp3Class, bool value)
