@@ -28,6 +28,11 @@ namespace DR60Configurator.View
             get { return new AbstractTabControlUserControl[] { tabGeneral, tabAnalog, tabBinary, tabCommunication, tabSynchronization, tabRecording, tabTriggering }; }
         }
 
+        private AbstractTabControlUserControl SelectedTab
+        {
+            get { return (AbstractTabControlUserControl)((TabItem)tabControl_Main.SelectedItem).Content; }
+        }
+
         /// <summary>
         /// Opens fileName, or with an empty name a new configuration (isNew) or the one received from the device.
         /// </summary>
@@ -76,7 +81,7 @@ namespace DR60Configurator.View
                 tab.Clear();
             }
             tabItem_Analog.IsEnabled = viewModel.TabAnalogEnabled;
-            ((AbstractTabControlUserControl)((TabItem)tabControl_Main.SelectedItem).Content).SelectDefaultTab();
+            SelectedTab.SelectDefaultTab();
         }
 
         private void tabControl_Main_SelectionChanged(object sender, SelectionChangedEventArgs e)
@@ -87,7 +92,7 @@ namespace DR60Configurator.View
                 return;
             }
             e.Handled = true;
-            ((AbstractTabControlUserControl)((TabItem)tabControl_Main.SelectedItem).Content).SelectDefaultTab();
+            SelectedTab.SelectDefaultTab();
         }
 
         /// <summary>
