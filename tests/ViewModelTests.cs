@@ -4,6 +4,7 @@ using System.Linq;
 using Components.DNP3.Model;
 using Components.GOOSE.Model;
 using DR60Configurator.Model;
+using DR60Configurator.Objects;
 using DR60Configurator.ViewModel;
 using Xunit;
 using Md5 = Components.Base.Util.Utility;
@@ -181,6 +182,34 @@ namespace Tests
             var continuous = new GenericRecorderViewModel();
             continuous.Load(DR60Configurator.Util.RecorderType.ContinuousDisturbance);
             Assert.NotEqual(recorder.Retrigger, continuous.Retrigger);
+        }
+
+        [Fact]
+        public void AnEquationIsCompiledOnOkAndSavedAndAnIncompleteOneIsRefused()
+        {
+            var box = TestMessageBox.Register();
+            var main = NewConfiguration(box);
+            string cid = SaveAs(main, box, "equation.cid");
+
+            var equations = new EquationViewModel();
+            equations.NewEquationCommand.Execute(null);
+            equations.EditExpressionText("DIG/DIGITALGGIO1.Ind1.stVal");
+            equations.EditExpressionText("AND");
+            equations.EditExpressionText("DIG/DIGITALGGIO1.Ind2.stVal");
+            equations.OkCommand.Execute(null);
+            Assert.Empty(box.Errors);
+
+            // an expression ending with an operator: the compiler refuses it, nothing is saved
+            equations.NewEquationCommand.Execute(null);
+            equations.EditExpressionText("DIG/DIGITALGGIO1.Ind1.stVal");
+            equations.EditExpressionText("OR");
+            equations.OkCommand.Execute(null);
+            Assert.Equal(new[] { DR60Configurator.Util.Properties.Resources.Unable_to_compile_the_equation_Please_check_the_log }, box.Errors);
+
+            Assert.True(main.SaveFile());
+            Assert.Equal(DR60Configurator.Util.DR60Result.Success, main.Open(cid));
+            EquationObject equation = Equation.Load().Single();
+            Assert.Equal(("EQ0", "DIGIN1 AND DIGIN2"), (equation.Name, equation.ExpressionValue));
         }
     
         [Fact]
