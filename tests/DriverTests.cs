@@ -6,12 +6,9 @@ using Components.DNP3.Model;
 using Components.GOOSE.Model;
 using Components.IEC61850.Util;
 using DR60Configurator.Model;
-using DR60Configurator.Util.Properties;
 using DR60DriverBase;
 using Drivers;
 using IEC61850.SCL;
-using PdfSharpCore.Pdf;
-using PdfSharpCore.Pdf.IO;
 using Xunit;
 using Constants = DR60Configurator.Util.Constants;
 
@@ -190,23 +187,6 @@ namespace Tests
             BinaryInputObject back = reloaded.BinaryInputs.Single(o => o.Input == first.Input);
             Assert.Equal(new object[] { "Breaker 52a", 25m, (short)1, 24 }, new object[] { back.Name, back.DebouncingTime, back.Polarity, back.Level });
             Assert.All(reloaded.BinaryInputs.Skip(1), o => Assert.Equal(new object[] { 10m, (short)0, 24 }, new object[] { o.DebouncingTime, o.Polarity, o.Level }));
-        }
-
-        [Fact]
-        public void ReportIsWrittenWithTheConfigurationSections()
-        {
-            NewConfiguration(2.5m);
-            string pdf = SclTests.Write("driver/report.pdf", "");
-            File.Delete(pdf);
-
-            // its result is false here: after writing the file, PDFManager.Save opens it with
-            // Process.Start, which cannot start a .pdf
-            Parameters.ActiveDriver.ExportConfigurationAsPDF(pdf);
-
-            PdfDocument document = PdfReader.Open(pdf, PdfDocumentOpenMode.Import);
-            Assert.Equal(new[] { Resources.General, Resources.Analog, Resources.Binary, Resources.Communication, Resources.Synchronization, Resources.Recording, Resources.Triggering },
-                document.Outlines.Skip(2).Select(o => o.Title));
-            Assert.Contains(document.Outlines[4].Outlines, o => o.Title == Resources.Binary_Inputs);
         }
     }
 }

@@ -13,8 +13,6 @@ using DR60Configurator.Objects;
 using DR60Configurator.Util;
 using DR60DriverBase;
 using IEC61850.SCL;
-using PdfSharpCore.Pdf;
-using PdfSharpCore.Pdf.IO;
 using Xunit;
 using ConfigurationManager = System.Configuration.ConfigurationManager;
 using ConfigurationUserLevel = System.Configuration.ConfigurationUserLevel;
@@ -363,25 +361,6 @@ namespace Tests
             SaveAndReopen("equation.cid");
             EquationObject equation = Equation.Load().Single();
             Assert.Equal(("EQ1", "Trip", expression), (equation.Name, equation.Description, equation.ExpressionValue));
-        }
-
-        [Fact]
-        public void ReportIsWrittenFromTheModelSections()
-        {
-            NewConfiguration();
-            var pdf = new PDFManager();
-            var pages = new List<PDFPage>();
-            pdf.AddContent(pages, "General", new List<PDFSection> { new Identification().LoadPDFSection(), new ConfigurationHistory().LoadPDFSection() });
-            pdf.AddContent(pages, "Triggering", new List<PDFSection> { new Thresholds().LoadPDFSection(), new Equation().LoadPDFSection(), new LogicMatrix().LoadPDFSection() });
-            string file = Temp("report.pdf");
-
-            // the result also tells whether a viewer opened the file: none can here
-            pdf.Save(file, pages, 2.5m);
-
-            PdfDocument report = PdfReader.Open(file, PdfDocumentOpenMode.Import);
-            Assert.Equal(new[] { "Configuration Version 2.5", "", "Physical Device (LPHD), Configuration History", "Thresholds, Equations, Matrix" },
-                report.Outlines.Select(o => string.Join(", ", o.Outlines.Select(p => p.Title))));
-            Assert.Equal(new[] { "CONTENTS", "General", "Triggering" }, report.Outlines.Skip(1).Select(o => o.Title));
         }
 
         [Fact]

@@ -5,7 +5,10 @@ using Components.DNP3.Model;
 using Components.GOOSE.Model;
 using DR60Configurator.Model;
 using DR60Configurator.Objects;
+using DR60Configurator.Util.Properties;
 using DR60Configurator.ViewModel;
+using PdfSharpCore.Pdf;
+using PdfSharpCore.Pdf.IO;
 using Xunit;
 using Md5 = Components.Base.Util.Utility;
 using Names = DR60Configurator.Extra.Utility;
@@ -221,9 +224,14 @@ namespace Tests
             Directory.CreateDirectory(Path.GetDirectoryName(box.FileToSave));
             File.Delete(box.FileToSave);
 
-            // the viewer that PDFManager starts afterwards is not here, so the result is not checked
-            main.ExportConfigurationAsPDF();
-            Assert.StartsWith("%PDF", File.ReadAllText(box.FileToSave));
+            Assert.True(main.ExportConfigurationAsPDF());
+            Assert.Empty(box.Errors);
+
+            PdfDocument report = PdfReader.Open(box.FileToSave, PdfDocumentOpenMode.Import);
+            Assert.Equal($"{Resources.Configuration_Version} 2.5", report.Outlines[0].Outlines.Single().Title);
+            Assert.Equal(new[] { Resources.General, Resources.Analog, Resources.Binary, Resources.Communication, Resources.Synchronization, Resources.Recording, Resources.Triggering },
+                report.Outlines.Skip(2).Select(o => o.Title));
+            Assert.Contains(report.Outlines[4].Outlines, o => o.Title == Resources.Binary_Inputs);
         }
     }
 }
