@@ -1,9 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
 using Components.IPRecoveryTool.Model;
+using Components.IPRecoveryTool.Objects;
 using Components.Radius.Service;
 using Components.Radius.Util;
 using Components.Radius.ViewModel;
@@ -14,6 +16,35 @@ namespace Tests
     [Collection("ui services")]
     public class ComponentsTests
     {
+        /// <summary>
+        /// A device's 60-byte answer to the scan, with the device at 10.1.2.<paramref name="host"/>
+        /// </summary>
+        private static byte[] Answer(byte host)
+        {
+            byte[] answer = new byte[60];
+            new byte[] { 10, 1, 2, host }.CopyTo(answer, 6);
+            new byte[] { 255, 255, 255, 0 }.CopyTo(answer, 10);
+            new byte[] { 10, 1, 2, 255 }.CopyTo(answer, 14);
+            new byte[] { 10, 1, 2, 254 }.CopyTo(answer, 18);
+            new byte[] { 0x00, 0x1A, 0x2B, 0x3C, 0x4D, 0x5E }.CopyTo(answer, 22);
+            System.Text.Encoding.ASCII.GetBytes("DR60").CopyTo(answer, 44);
+            return answer;
+        }
+
+        /// <summary>
+        /// The rows the scan lists, read until <paramref name="count"/> have come or 5 s have passed
+        /// </summary>
+        private static List<NetworkObject> Rows(Communication communication, int count)
+        {
+            var rows = new List<NetworkObject>();
+            for (int i = 0; i < 50 && rows.Count < count; i++)
+            {
+                Thread.Sleep(100);
+                rows.AddRange(communication.ProcessMessages());
+            }
+            return rows;
+        }
+
         [Fact]
         public void IpRecoveryTurnsA60ByteAnswerIntoARowAndDropsOtherSizes()
         {
@@ -21,13 +52,7 @@ namespace Tests
             Assert.True(communication.Connect());
             try
             {
-                byte[] answer = new byte[60];
-                new byte[] { 10, 1, 2, 3 }.CopyTo(answer, 6);
-                new byte[] { 255, 255, 255, 0 }.CopyTo(answer, 10);
-                new byte[] { 10, 1, 2, 255 }.CopyTo(answer, 14);
-                new byte[] { 10, 1, 2, 254 }.CopyTo(answer, 18);
-                new byte[] { 0x00, 0x1A, 0x2B, 0x3C, 0x4D, 0x5E }.CopyTo(answer, 22);
-                System.Text.Encoding.ASCII.GetBytes("DR60").CopyTo(answer, 44);
+                byte[] answer = Answer(3);
                 using (var device = new UdpClient())
                 {
                     var to = new IPEndPoint(IPAddress.Loopback, 47221);
@@ -36,18 +61,34 @@ namespace Tests
                     device.Send(answer, 60, to);
                 }
 
-                var rows = communication.ProcessMessages();
-                for (int i = 0; i < 50 && rows.Count == 0; i++)
-                {
-                    Thread.Sleep(100);
-                    rows = communication.ProcessMessages();
-                }
-
-                var row = Assert.Single(rows);
+                var row = Assert.Single(Rows(communication, 1));
                 Assert.Equal("10.1.2.3", row.IpAddress);
                 Assert.Equal("255.255.255.0", row.NetworkMask);
                 Assert.Equal("10.1.2.254", row.Gateway);
                 Assert.Equal("00:1A:2B:3C:4D:5E", row.MacAddress);
+            }
+            finally
+            {
+                communication.Disconnect();
+            }
+        }
+
+        [Fact]
+        public void IpRecoveryListsAnswersThatArriveTogether()
+        {
+            var communication = new Communication(47222);
+            Assert.True(communication.Connect());
+            try
+            {
+                // two devices answer at once: the second answer waits while the first is handled
+                using (var device = new UdpClient())
+                {
+                    var to = new IPEndPoint(IPAddress.Loopback, 47222);
+                    device.Send(Answer(3), 60, to);
+                    device.Send(Answer(4), 60, to);
+                }
+
+                Assert.Equal(new[] { "10.1.2.3", "10.1.2.4" }, Rows(communication, 2).Select(r => r.IpAddress).OrderBy(ip => ip));
             }
             finally
             {

@@ -87,7 +87,10 @@ namespace Components.IPRecoveryTool.Model
                 // rejected as having the wrong size.
                 args.SetBuffer(new byte[256], 0, 256);
                 args.RemoteEndPoint = endPoint;
-                UdpSocket.ReceiveFromAsync(args);
+                // A receive that completes at once (false) raises no Completed: it is handled on a
+                // pool thread as Completed would handle it.
+                if (!UdpSocket.ReceiveFromAsync(args))
+                    ThreadPool.QueueUserWorkItem(state => ArgsCompleted(UdpSocket, args));
 
                 IsConnected = true;
 
@@ -173,8 +176,8 @@ namespace Components.IPRecoveryTool.Model
 
             if (closing)
                 closing = false;
-            else
-                UdpSocket.ReceiveFromAsync(e);
+            else if (!UdpSocket.ReceiveFromAsync(e))
+                ThreadPool.QueueUserWorkItem(state => ArgsCompleted(sender, e));
         }
 
         /// <summary>
