@@ -9,6 +9,7 @@ using Components.GOOSE.Model;
 using Connections.Base;
 using Connections.Kermit;
 using Connections.SSHNet;
+using DR60Configurator.Connections;
 using DR60Configurator.Extra;
 using DR60Configurator.Model;
 using DR60Configurator.Objects;
@@ -182,28 +183,29 @@ namespace Tests
         }
 
         [Fact]
-        public void DeviceInfoIsReadOverTheKermitLink()
+        public void SerialLoginReadsTheDeviceInfoAndReceivesTheConfigurationOverTheLine()
         {
-            // the stand-in library logs in with the account (a real line is logged in by 024 ConnectSerial)
-            var kermit = new KermitConnection(0, "cfg", "cfg-pass1", 115200, 8, Constants.Parity["N"], 1);
-            Assert.Equal(Result.Success, kermit.Connect());
-            try
-            {
-                Assert.Equal(DR60Result.Success, EquipmentInfo.ReadInfo(kermit));
-                Assert.Equal(Serial, EquipmentInfo.Serial);
-                string output = string.Empty;
-                Assert.Equal(Result.Failed, kermit.RunCommand("/bin/ls /config/missing", ref output));
-                Assert.Contains("missing", output);
+            // the cable: COM1 where the program opens it, linked to the stand-in device's serial line (README)
+            Settings.Protocol = CommunicationProtocol.Serial;
+            Settings.Port = "1";
+            File.Delete("COM1");
+            File.CreateSymbolicLink("COM1", "/dev/standin-device-serial");
 
-                // a closed link is reported, not waited on
-                kermit.Disconnect();
-                Assert.Equal(Result.ConnectionClosed, kermit.RunCommand("/bin/true", ref output));
-                Assert.Equal(Result.ConnectionClosed, kermit.SendFile("x", "y"));
-            }
-            finally
-            {
-                kermit.Dispose();
-            }
+            Assert.Equal(DR60Result.LOGIN_INCORRECT, KermitConnections.ConnectSerial("cfg", "wrong-password"));
+            Assert.Equal(DR60Result.Success, Connect("CFG", "cfg-pass1"));
+            IConnection kermit = Parameters.CommunicationConnection;
+            Assert.IsType<KermitConnection>(kermit);
+            Assert.Equal(Serial, EquipmentInfo.Serial);
+            Assert.Equal(DR60Result.Success, ConfigurationTransfer.ReceiveConfiguration(kermit));
+            Assert.Equal(File.ReadAllBytes("/config/cfg.cid"), File.ReadAllBytes(Path.Combine(Constants.TEMP_PATH, "configuration.cid")));
+            string output = string.Empty;
+            Assert.Equal(Result.Failed, kermit.RunCommand("/bin/ls /config/missing", ref output));
+            Assert.Contains("missing", output);
+
+            // a closed link is reported, not waited on
+            kermit.Disconnect();
+            Assert.Equal(Result.ConnectionClosed, kermit.RunCommand("/bin/true", ref output));
+            Assert.Equal(Result.ConnectionClosed, kermit.SendFile("x", "y"));
         }
     }
 }

@@ -1,5 +1,6 @@
 #!/bin/bash
-# Stand-in device: sets up this machine (as root) as the recorder reached over SSH/SFTP on 127.0.0.1:22.
+# Stand-in device: sets up this machine (as root) as the recorder reached over SSH/SFTP on 127.0.0.1:22 and over
+# its serial line, the pseudo-terminal /dev/standin-device-serial.
 # Usage: bash stubs/device/setup.sh [configuration.cid]  (companions .st/.extref/.xml beside it are taken too)
 set -euo pipefail
 here=$(cd "$(dirname "$0")" && pwd)
@@ -10,19 +11,19 @@ if [ "$(id -u)" -ne 0 ]; then
 fi
 
 # Packages; a policy-rc.d keeps the system's own ssh service from starting on all addresses.
-if [ "$(dpkg-query -W -f='${db:Status-Status}\n' openssh-server sudo 2> /dev/null | grep -c '^installed$')" -ne 2 ]; then
+if [ "$(dpkg-query -W -f='${db:Status-Status}\n' openssh-server sudo socat 2> /dev/null | grep -c '^installed$')" -ne 3 ]; then
     policy=
     if [ ! -e /usr/sbin/policy-rc.d ]; then
         printf '#!/bin/sh\nexit 101\n' > /usr/sbin/policy-rc.d
         chmod 755 /usr/sbin/policy-rc.d
         policy=1
     fi
-    if ! apt-cache show openssh-server sudo > /dev/null 2>&1; then
+    if ! apt-cache show openssh-server sudo socat > /dev/null 2>&1; then
         apt-get update
     fi
     export DEBIAN_FRONTEND=noninteractive
-    apt-get install -y --no-install-recommends openssh-server sudo ||
-        { apt-get update && apt-get install -y --no-install-recommends openssh-server sudo; }
+    apt-get install -y --no-install-recommends openssh-server sudo socat ||
+        { apt-get update && apt-get install -y --no-install-recommends openssh-server sudo socat; }
     if [ -n "$policy" ]; then rm -f /usr/sbin/policy-rc.d; fi
 fi
 
@@ -97,6 +98,18 @@ while IFS=: read -r user password; do
     echo "$user:Password protected area:$(printf '%s' "$user:Password protected area:$password" | md5sum | cut -d' ' -f1)"
 done < "$here/accounts" > /etc/lighttpd/lighttpd.user
 
+# The serial line: a pseudo-terminal whose far end is the device's serial console; a running one is replaced.
+pidfile=/run/standin-device-serial.pid
+if [ -f "$pidfile" ] && kill -0 "$(cat "$pidfile")" 2> /dev/null; then
+    kill "$(cat "$pidfile")"
+    for _ in $(seq 50); do
+        if ! kill -0 "$(cat "$pidfile")" 2> /dev/null; then break; fi
+        sleep 0.1
+    done
+fi
+setsid socat PTY,link=/dev/standin-device-serial,raw,echo=0 EXEC:/bin/serialconsole < /dev/null > /dev/null 2>&1 &
+echo $! > "$pidfile"
+
 # sshd on 127.0.0.1:22 only, with a config of its own; a running one reloads it.
 mkdir -p /run/sshd
 ssh-keygen -A > /dev/null
@@ -109,10 +122,10 @@ else
     /usr/sbin/sshd -f /etc/ssh/sshd_config_standin_device
 fi
 for _ in $(seq 50); do
-    if (exec 3<> /dev/tcp/127.0.0.1/22) 2> /dev/null; then
+    if (exec 3<> /dev/tcp/127.0.0.1/22) 2> /dev/null && [ -e /dev/standin-device-serial ]; then
         exit 0
     fi
     sleep 0.2
 done
-echo "setup.sh: sshd does not answer on 127.0.0.1:22" >&2
+echo "setup.sh: sshd does not answer on 127.0.0.1:22, or the serial line is missing" >&2
 exit 1
