@@ -44,6 +44,24 @@ namespace Tests
             return box.FileToSave;
         }
 
+        /// <summary>
+        /// A new circuit named "Feeder 1" on the first current and voltage inputs
+        /// </summary>
+        internal static AnalogCircuitObject NewCircuit(AnalogCircuitsViewModel circuits)
+        {
+            circuits.NewCircuitCommand.Execute(null);
+            var circuit = circuits.Circuits[0];
+            circuit.Name = "Feeder 1";
+            var inputs = new AnalogCircuitsRowViewModel().GetAllInputs();
+            circuit.CurrentInputs.PhaseA = inputs.First(l => l.lnClass == "TCTR");
+            circuits.CurrentInputsSelectionChanged(circuit);
+            circuits.CurrentNominalValueSelectionChanged(circuit, true);
+            circuit.VoltageInputs.PhaseA = inputs.First(l => l.lnClass == "TVTR");
+            circuits.VoltageInputsSelectionChanged(circuit);
+            circuits.VoltageNominalValueSelectionChanged(circuit, true);
+            return circuit;
+        }
+
         [Fact]
         public void NewConfigurationComesFromThePartNumberAndVersion()
         {
@@ -117,16 +135,7 @@ namespace Tests
 
             var circuits = new AnalogCircuitsViewModel();
             circuits.Load();
-            circuits.NewCircuitCommand.Execute(null);
-            var circuit = circuits.Circuits[0];
-            circuit.Name = "Feeder 1";
-            var inputs = new AnalogCircuitsRowViewModel().GetAllInputs();
-            circuit.CurrentInputs.PhaseA = inputs.First(l => l.lnClass == "TCTR");
-            circuits.CurrentInputsSelectionChanged(circuit);
-            circuits.CurrentNominalValueSelectionChanged(circuit, true);
-            circuit.VoltageInputs.PhaseA = inputs.First(l => l.lnClass == "TVTR");
-            circuits.VoltageInputsSelectionChanged(circuit);
-            circuits.VoltageNominalValueSelectionChanged(circuit, true);
+            NewCircuit(circuits);
             circuits.NominalFrequencyValue = 50;
             circuits.OkCommand.Execute(null);
 
@@ -214,7 +223,30 @@ namespace Tests
             EquationObject equation = Equation.Load().Single();
             Assert.Equal(("EQ0", "DIGIN1 AND DIGIN2"), (equation.Name, equation.ExpressionValue));
         }
-    
+
+        public void AnEnabledStatisticsRowOfTheAdvancedCircuitsIsSavedAndReopened()
+        {
+            var box = TestMessageBox.Register();
+            var main = NewConfiguration(box);
+            string cid = SaveAs(main, box, "statistics.cid");
+            var circuits = new AnalogCircuitsViewModel();
+            circuits.Load();
+            var circuit = NewCircuit(circuits);
+            circuits.VerifyCircuitType(circuit);
+            var advanced = new AdvancedCircuitsViewModel(circuit, circuits.AvailableRFLOInstances, circuits.NominalFrequencyValue);
+            advanced.Rows.Single(r => r.Type == DR60Configurator.Util.MeasurementsType.Min).Enabled = true;
+            advanced.OkCommand.Execute(null);
+            circuits.OkCommand.Execute(null);
+            Assert.True(main.SaveFile());
+
+            Assert.Equal(DR60Configurator.Util.DR60Result.Success, main.Open(cid));
+            Assert.Contains(Parameters.ActiveConfiguration.GetLDevice("TRE").LN, l => l.prefix == "MIN");
+            circuits = new AnalogCircuitsViewModel();
+            circuits.Load();
+            advanced = new AdvancedCircuitsViewModel(circuits.Circuits[0], circuits.AvailableRFLOInstances, circuits.NominalFrequencyValue);
+            Assert.True(advanced.Rows.Single(r => r.Type == DR60Configurator.Util.MeasurementsType.Min).Enabled);
+        }
+
         [Fact]
         public void ReportIsWrittenAsPdfWhereTheUserSavesIt()
         {

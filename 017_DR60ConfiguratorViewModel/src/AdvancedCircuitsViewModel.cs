@@ -282,13 +282,15 @@ namespace DR60Configurator.ViewModel
                         // Only enabled rows that have no matching measure create a new one.
                         if (row.Enabled == true && row.LogicalNode != circuitLn)
                         {
+                            // A statistics measure takes the type that loading gives its node
+                            // (MINMMXU is MMXU), which is the type saving creates its node from.
                             circuit.Measures.Add(new MeasureObject()
                             {
                                 Enabled = true,
                                 Instance = row.Instance,
                                 LnClass = row.LnClass,
                                 Prefix = row.Prefix,
-                                Type = row.Type
+                                Type = Constants.MeasurementsTypeByClass.TryGetValue(row.Prefix + row.LnClass, out MeasurementsType type) ? type : row.Type
                             });
                         }
                     }
