@@ -1,4 +1,3 @@
-// Stands in for the missing DR60Configurator.Util.Constants: paths, tables and names its callers use.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -63,8 +62,7 @@ namespace DR60Configurator.Util
         public static readonly List<string> Users = new List<string>() { "ADM", "CFG", "MON" };
 
         /// <value>Serial speeds</value>
-        public static readonly List<string> SerialSpeed = new List<string>()
-        { "1200", "2400", "4800", "9600", "19200", "38400", "57600", "115200" };
+        public static List<string> SerialSpeed { get { return Components.Base.Util.Constants.SerialSpeed; } }
 
         /// <value>Parity setting to the parity number of the serial link (System.IO.Ports.Parity)</value>
         public static readonly Dictionary<string, int> Parity = new Dictionary<string, int>()

@@ -21,8 +21,7 @@ namespace Drivers
             }
             catch (ReflectionTypeLoadException exception)
             {
-                // The drivers share one assembly with the windows: where the WPF runtime is
-                // missing (tests on Linux) the window types do not load, the drivers still do.
+                // Types that do not load (windows without the WPF runtime) are skipped.
                 types = exception.Types.Where(type => type != null).ToList();
             }
             var driverInfoType = typeof(DriverInfo);

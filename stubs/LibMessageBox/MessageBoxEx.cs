@@ -8,8 +8,7 @@ namespace Utils.LibMessageBox
         None,
         Error,
         Information,
-        Question,
-        Warning
+        Question
     }
 
     public static class MessageBoxExManager
@@ -54,7 +53,6 @@ namespace Utils.LibMessageBox
                 case MessageBoxExIcon.Error: return MessageBoxIcon.Error;
                 case MessageBoxExIcon.Information: return MessageBoxIcon.Information;
                 case MessageBoxExIcon.Question: return MessageBoxIcon.Question;
-                case MessageBoxExIcon.Warning: return MessageBoxIcon.Warning;
                 default: return MessageBoxIcon.None;
             }
         }

@@ -64,9 +64,9 @@ namespace Components.DNP3.Model
         {
             try
             {
-                MapType map = DNP3Config.Map ??= new MapType();
-                UnsolicitedType msg = DNP3Config.UnsolicitedMsg ??= new UnsolicitedType();
-                ClassType[] classes = { msg.Class1 ??= new ClassType(), msg.Class2 ??= new ClassType(), msg.Class3 ??= new ClassType() };
+                MapType map = DNP3Config.Map = DNP3Config.Map ?? new MapType();
+                UnsolicitedType msg = DNP3Config.UnsolicitedMsg = DNP3Config.UnsolicitedMsg ?? new UnsolicitedType();
+                ClassType[] classes = { msg.Class1 = msg.Class1 ?? new ClassType(), msg.Class2 = msg.Class2 ?? new ClassType(), msg.Class3 = msg.Class3 ?? new ClassType() };
                 MaxDelay = classes.Select(c => c.maxDelay).ToArray();
                 MaxEvents = classes.Select(c => c.maxEvents).ToArray();
 

@@ -1,4 +1,3 @@
-// Stands in for the missing XmlSerializer root of the eGE:GooseInputs private section (one default state per GOOSE input).
 using System.Xml.Serialization;
 using IEC61850.SCL;
 

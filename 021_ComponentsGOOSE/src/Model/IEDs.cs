@@ -1,4 +1,3 @@
-// Stands in for the missing XmlSerializer classes of the .extref file (the IEDs whose GOOSE messages are subscribed).
 using System.Xml.Serialization;
 
 namespace IED

@@ -1,4 +1,3 @@
-// Stands in for the missing enums of the SCL element and attribute names that Goose reads with XPath.
 namespace Components.GOOSE.Model
 {
     /// <summary>

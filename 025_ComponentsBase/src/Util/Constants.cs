@@ -14,7 +14,7 @@ namespace Components.Base.Util
         /// </summary>
         public static System.Collections.Generic.List<string> SerialSpeed
         {
-            get { return new System.Collections.Generic.List<string> { "9600", "19200", "38400", "57600", "115200" }; }
+            get { return new System.Collections.Generic.List<string> { "1200", "2400", "4800", "9600", "19200", "38400", "57600", "115200" }; }
         }
 
         /// <summary>

@@ -9,7 +9,6 @@ namespace Components.Base.ViewModel
     public enum ViewModelMessages
     {
         ActiveConfigurationChanged,
-        AdvancedCircuitStateChanged,
         CheckedItem,
         CloseColumnConfiguration,
         CloseSettings,
@@ -17,7 +16,6 @@ namespace Components.Base.ViewModel
         ConfigurationHistory,
         ConnectDisconnect,
         ConnectionChanged,
-        CultureInfoChanged,
         DataChanging,
         DeviceConfigurationSent,
         DeviceHasConnected,
@@ -26,8 +24,6 @@ namespace Components.Base.ViewModel
         Disconnect,
         HideProgressDialog,
         LanguageChanged,
-        PropertyChanged,
-        PropertyChangedToOldState,
         RadiusLoaded,
         RadiusLoadFailed,
         REFRESH_USER,
