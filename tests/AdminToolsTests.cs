@@ -21,7 +21,7 @@ using Texts = DR60Configurator.Util.Properties.Resources;
 namespace Tests
 {
     /// <summary>
-    /// Job 10, admin tools, from the view models of 027 AdminToolsWindow against the stand-in device
+    /// The admin tools (device passwords, RADIUS, firmware update) from the view models of 027 AdminToolsWindow against the stand-in device
     /// </summary>
     [Collection("ui services")]
     public class AdminToolsTests
@@ -63,9 +63,11 @@ namespace Tests
                 Assert.Equal(new object[] { WindowType.Mini_Open_Connection, "CFG" }, Assert.Single(asked));
                 var mon = new SSHNetConnection("127.0.0.1", "mon", "mon-new-pass");
                 Assert.Equal(Result.Success, mon.Connect());
+                string users = string.Empty;
+                Assert.Equal(Result.Success, mon.RunCommand("/bin/cat /etc/lighttpd/lighttpd.user", ref users));
                 mon.Disconnect();
                 string digest = Convert.ToHexString(MD5.HashData(Encoding.ASCII.GetBytes("mon:Password protected area:mon-new-pass"))).ToLower();
-                Assert.Contains("mon:Password protected area:" + digest, File.ReadAllLines("/etc/lighttpd/lighttpd.user"));
+                Assert.Contains("mon:Password protected area:" + digest, users.Split('\n'));
             }
             finally
             {

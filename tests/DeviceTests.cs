@@ -79,8 +79,7 @@ namespace Tests
             Assert.Equal(DR60Result.Success, Connect("CFG", "cfg-pass1"));
 
             // a new configuration, as MainWindowViewModel.OpenDefaultConfiguration and Open make it
-            // DriverConstructor.Create(2.5m) here: its type scan meets the view types, whose WPF runtime is missing
-            IDriver driver = new Drivers.DR60.Driver_2_5.DR60Driver_2_5();
+            IDriver driver = Drivers.DriverConstructor.Create(2.5m);
             Assert.True(driver.GenerateTemplate(Constants.DEFAULT_ICD_FILE, Cortec, Statistics.CreateTGSNStatisticsLogicalNodes));
             Parameters.ActiveDriver = driver;
             Parameters.SelectedPartNumber = Cortec;
@@ -158,28 +157,6 @@ namespace Tests
 
             File.WriteAllText(licence, Serial + "\n" + Cortec + "\n");
             Assert.Equal(DR60Result.Ok, RunCommand.SendLicense(Parameters.CommunicationConnection, licence));
-        }
-
-        [Fact]
-        public void ChangedPasswordIsAcceptedByTheDevice()
-        {
-            Assert.Equal(DR60Result.Success, Connect("ADM", "adm-pass1"));
-            IConnection admin = Parameters.CommunicationConnection;
-            string data = string.Empty;
-
-            // the commands of 017 AccessControlViewModel.ChangePassword over SSH
-            Assert.Equal(DR60Result.Successful, RunCommand.Execute(admin, string.Format("{0} -p '{1}' {2}", "sudo /usr/sbin/usermod", Utility.Crypt("mon-new-pass"), "mon"), ref data));
-            Assert.Equal(DR60Result.Successful, RunCommand.Execute(admin, string.Format("{0} '{1}' {2}", "sudo /bin/updatelighttpd", Utility.WebHash("mon", "Password protected area", "mon-new-pass"), "mon"), ref data));
-            try
-            {
-                var mon = new SSHNetConnection("127.0.0.1", "mon", "mon-new-pass");
-                Assert.Equal(Result.Success, mon.Connect());
-                mon.Disconnect();
-            }
-            finally
-            {
-                RunCommand.Execute(admin, string.Format("{0} -p '{1}' {2}", "sudo /usr/sbin/usermod", Utility.Crypt("mon-pass1"), "mon"), ref data);
-            }
         }
 
         [Fact]

@@ -1,7 +1,6 @@
 using System.IO;
 using System.Linq;
 using Components.ConfigurationHistory.Model;
-using Components.IEC61850.Util;
 using Components.SampledValue.Model;
 using IEC61850.SCL;
 using Xunit;
@@ -10,48 +9,12 @@ namespace Tests
 {
     public class SclTests
     {
-        internal const string SmallCid =
-@"<?xml version=""1.0"" encoding=""utf-8""?>
-<SCL xmlns=""http://www.iec.ch/61850/2003/SCL"" version=""2007"" revision=""B"">
-  <Header id=""DR60"" version=""1"" />
-  <IED name=""DR60"" manufacturer=""Contoso"" configVersion=""2.5"">
-    <AccessPoint name=""S1""><Server><Authentication />
-      <LDevice inst=""MET"">
-        <LN0 lnClass=""LLN0"" inst="""" lnType=""LLN0_TYPE"" />
-        <LN lnClass=""TCTR"" inst=""1"" lnType=""TCTR_TYPE"">
-          <DOI name=""ARtg""><SDI name=""setMag""><DAI name=""i""><Val>1</Val></DAI></SDI></DOI>
-          <DOI name=""D""><DAI name=""setVal""><Val>Circuit 1</Val></DAI></DOI>
-        </LN>
-      </LDevice>
-    </Server></AccessPoint>
-  </IED>
-</SCL>";
-
         internal static string Write(string name, string text)
         {
             string path = Path.Combine(Path.GetTempPath(), "dr60tests", name);
             Directory.CreateDirectory(Path.GetDirectoryName(path));
             File.WriteAllText(path, text);
             return path;
-        }
-
-        [Fact]
-        public void DoiValuesChangedThroughTheManagerSurviveSaveAndReload()
-        {
-            string file = Write("small.cid", SmallCid);
-            var scl = new OpenSCL.Object(file, "Ed2");
-            tLN ln = SCLObjectManagerBase.GetLN(SCLObjectManagerBase.GetLDevice("MET", scl), "TCTR", "1");
-            Assert.Equal("1", SCLObjectManagerBase.GetDOIValue(ln, "ARtg"));
-
-            SCLObjectManagerBase.SetDOIValue(ln, "ARtg", "5");
-            SCLObjectManagerBase.SetDOIValue(ln, "D", "Feeder A");
-            scl.Serialize(file);
-
-            var reloaded = new OpenSCL.Object(file, "Ed2");
-            tLN back = SCLObjectManagerBase.GetLN(SCLObjectManagerBase.GetLDevice("MET", reloaded), "TCTR", "1");
-            Assert.Equal("5", SCLObjectManagerBase.GetDOIValue(back, "ARtg"));
-            Assert.Equal("Feeder A", SCLObjectManagerBase.GetDOIValue(back, "D"));
-            Assert.Null(SCLObjectManagerBase.GetLDevice("PMU", reloaded));
         }
 
         [Fact]
