@@ -24,9 +24,9 @@ namespace Tests
         /// <summary>
         /// A new configuration as the Start window makes it: part number, version, default template
         /// </summary>
-        internal static MainWindowViewModel NewConfiguration(TestMessageBox box)
+        internal static MainWindowViewModel NewConfiguration(TestMessageBox box, CortecViewModel cortec = null)
         {
-            var cortec = new CortecViewModel();
+            cortec = cortec ?? new CortecViewModel();
             Assert.True(cortec.CheckCortecInputs());
             var version = new ConfigVersionViewModel(new Dictionary<decimal, string> { { 2.4m, "2.4" }, { 2.5m, "2.5" } });
             cortec.SetSelectedConfigVersion(version.ConfigVersion.Key);
@@ -245,6 +245,39 @@ namespace Tests
             circuits.Load();
             advanced = new AdvancedCircuitsViewModel(circuits.Circuits[0], circuits.AvailableRFLOInstances, circuits.NominalFrequencyValue);
             Assert.True(advanced.Rows.Single(r => r.Type == DR60Configurator.Util.MeasurementsType.Min).Enabled);
+        }
+
+        [Fact]
+        public void TrendPeriodsAndTransducerScaleAndOffsetComeBackWithinTheTemplatesLimits()
+        {
+            var box = TestMessageBox.Register();
+            // the default part number has the trend recorder; a DC board brings the transducers
+            var main = NewConfiguration(box, new CortecViewModel { SelectedFlexibleInputsOutputs_2 = "DC" });
+            string cid = SaveAs(main, box, "trend.cid");
+
+            var trend = new TrendRecorderViewModel();
+            trend.Load();
+            trend.CalculationPeriod = 15;
+            trend.AggregationPeriod = 12;
+            trend.Save();
+            var transducers = new TransducerChannelsViewModel();
+            transducers.Load();
+            transducers.Rows[0].ScaleFactor.ParameterValue = 2.5m;
+            transducers.Rows[0].Offset.ParameterValue = -0.75m;
+            transducers.OkCommand.Execute(null);
+
+            Assert.Empty(box.Errors);
+            Assert.True(main.SaveFile());
+            Assert.Equal(DR60Configurator.Util.DR60Result.Success, main.Open(cid));
+            trend = new TrendRecorderViewModel();
+            trend.Load();
+            Assert.Equal(new[] { 15, 12 }, new[] { trend.CalculationPeriod, trend.AggregationPeriod });
+            transducers = new TransducerChannelsViewModel();
+            transducers.Load();
+            Assert.Equal(new decimal?[] { 2.5m, -0.75m }, new[] { transducers.Rows[0].ScaleFactor.ParameterValue, transducers.Rows[0].Offset.ParameterValue });
+
+            trend.AggregationPeriod = trend.AggregationPeriodMax + 1;
+            Assert.Throws<System.Exception>(() => trend.Save());
         }
 
         [Fact]
