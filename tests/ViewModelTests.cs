@@ -248,7 +248,7 @@ namespace Tests
         }
 
         [Fact]
-        public void TrendPeriodsAndTransducerScaleAndOffsetComeBackWithinTheTemplatesLimits()
+        public void RecorderPeriodsAndTransducerScaleAndOffsetComeBackWithinTheTemplatesLimits()
         {
             var box = TestMessageBox.Register();
             // the default part number has the trend recorder; a DC board brings the transducers
@@ -265,10 +265,21 @@ namespace Tests
             transducers.Rows[0].ScaleFactor.ParameterValue = 2.5m;
             transducers.Rows[0].Offset.ParameterValue = -0.75m;
             transducers.OkCommand.Execute(null);
+            // the SOE page's model (its view model holds the window): aggregation period in minutes
+            var soe = new Recorder(DR60Configurator.Util.RecorderType.Soe);
+            soe.LoadSOE();
+            soe.AggregationPeriod.ParameterValue = 720;
+            soe.ValidateSOE();
+            soe.SaveSOE();
 
             Assert.Empty(box.Errors);
             Assert.True(main.SaveFile());
             Assert.Equal(DR60Configurator.Util.DR60Result.Success, main.Open(cid));
+            soe = new Recorder(DR60Configurator.Util.RecorderType.Soe);
+            soe.LoadSOE();
+            Assert.Equal(720m, soe.AggregationPeriod.ParameterValue);
+            soe.AggregationPeriod.ParameterValue = soe.AggregationPeriod.ParameterMax + 1;
+            Assert.ThrowsAny<System.Exception>(() => soe.ValidateSOE());
             trend = new TrendRecorderViewModel();
             trend.Load();
             Assert.Equal(new[] { 15, 12 }, new[] { trend.CalculationPeriod, trend.AggregationPeriod });
