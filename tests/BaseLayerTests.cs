@@ -5,6 +5,7 @@ using Xunit;
 
 namespace Tests
 {
+    [Collection("ui services")]
     public class BaseLayerTests
     {
         [Fact]
