@@ -169,6 +169,8 @@ namespace Tests
             File.CreateSymbolicLink("COM1", "/dev/standin-device-serial");
 
             Assert.Equal(DR60Result.LOGIN_INCORRECT, KermitConnections.ConnectSerial("cfg", "wrong-password"));
+            Assert.NotEqual(DR60Result.Success, Connect("CFG", "wrong-password"));
+            Assert.False(Parameters.IsConnected);
             Assert.Equal(DR60Result.Success, Connect("CFG", "cfg-pass1"));
             IConnection kermit = Parameters.CommunicationConnection;
             Assert.IsType<KermitConnection>(kermit);
