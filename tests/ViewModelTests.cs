@@ -216,7 +216,7 @@ namespace Tests
             equations.EditExpressionText("DIG/DIGITALGGIO1.Ind1.stVal");
             equations.EditExpressionText("OR");
             equations.OkCommand.Execute(null);
-            Assert.Equal(new[] { DR60Configurator.Util.Properties.Resources.Unable_to_compile_the_equation_Please_check_the_log }, box.Errors);
+            Assert.Equal(new[] { Resources.Unable_to_compile_the_equation_Please_check_the_log }, box.Errors);
 
             Assert.True(main.SaveFile());
             Assert.Equal(DR60Configurator.Util.DR60Result.Success, main.Open(cid));
@@ -224,6 +224,7 @@ namespace Tests
             Assert.Equal(("EQ0", "DIGIN1 AND DIGIN2"), (equation.Name, equation.ExpressionValue));
         }
 
+        [Fact]
         public void AnEnabledStatisticsRowOfTheAdvancedCircuitsIsSavedAndReopened()
         {
             var box = TestMessageBox.Register();
