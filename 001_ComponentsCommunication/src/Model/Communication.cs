@@ -46,7 +46,7 @@ namespace Components.Communication.Model
                 return rType.Value;
             }
 
-            List<tLN> listLccandiPRP = SCLObjectManagerBase.GetAllLN(device, "LCCH").ToList();
+            List<tLN> listLccandiPRP = SCLObjectManagerBase.GetAllLN(device, "LCCH") ?? new List<tLN>();
             if (listLccandiPRP.Count != 1)
                 return NetworkRedundancyType.None;
 

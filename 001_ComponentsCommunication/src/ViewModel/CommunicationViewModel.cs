@@ -657,7 +657,7 @@ namespace Components.Communication.ViewModel
         /// </summary>
         private bool SerialLnExists(string instance)
         {
-            return LDevice.LN.Any(ln => ln.lnClass == "LSRL"
+            return LDevice != null && LDevice.LN.Any(ln => ln.lnClass == "LSRL"
                                                         && ln.inst == instance);
         }
     }
