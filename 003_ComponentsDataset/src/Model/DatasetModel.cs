@@ -285,9 +285,13 @@ namespace Components.Dataset.Model
 
 					// Only the first subnetwork's first access point is searched; entries under
 					// any other one are left in place.
-					var gseTemp = sclConfiguration.Configuration.Communication.SubNetwork[0].ConnectedAP[0].GSE.ToList();
-					gseTemp.RemoveAll(o => gseControlsToRemove.Any(p => p.name == o.cbName && o.ldInst == device.inst));
-					sclConfiguration.Configuration.Communication.SubNetwork[0].ConnectedAP[0].GSE = gseTemp.ToArray();
+					var gseAP = sclConfiguration.Configuration.Communication?.SubNetwork?.FirstOrDefault()?.ConnectedAP?.FirstOrDefault();
+					if (gseAP?.GSE != null)
+					{
+						var gseTemp = gseAP.GSE.ToList();
+						gseTemp.RemoveAll(o => gseControlsToRemove.Any(p => p.name == o.cbName && o.ldInst == device.inst));
+						gseAP.GSE = gseTemp.ToArray();
+					}
 
 					device.LN0.GSEControl = device.LN0.GSEControl.Except(gseControlsToRemove).ToArray();
 
@@ -303,11 +307,15 @@ namespace Components.Dataset.Model
 				{
 					var svControlToRemove = device.LN0.SampledValueControl.Where(o => datasetsToRemove.Any(p => p.name == o.datSet)).ToArray();
 
-					var smvTemp = sclConfiguration.Configuration.Communication.SubNetwork[0].ConnectedAP[0].SMV.ToList();
-					// Uses the smvLdInst argument rather than device.inst, so a caller passing the
-					// wrong instance leaves orphaned SMV entries behind.
-					smvTemp.RemoveAll(o => svControlToRemove.Any(p => p.name == o.cbName && o.ldInst == smvLdInst));
-					sclConfiguration.Configuration.Communication.SubNetwork[0].ConnectedAP[0].SMV = smvTemp.ToArray();
+					var smvAP = sclConfiguration.Configuration.Communication?.SubNetwork?.FirstOrDefault()?.ConnectedAP?.FirstOrDefault();
+					if (smvAP?.SMV != null)
+					{
+						var smvTemp = smvAP.SMV.ToList();
+						// Uses the smvLdInst argument rather than device.inst, so a caller passing the
+						// wrong instance leaves orphaned SMV entries behind.
+						smvTemp.RemoveAll(o => svControlToRemove.Any(p => p.name == o.cbName && o.ldInst == smvLdInst));
+						smvAP.SMV = smvTemp.ToArray();
+					}
 
 					device.LN0.SampledValueControl = device.LN0.SampledValueControl.Except(svControlToRemove).ToArray();
 
@@ -472,7 +480,7 @@ namespace Components.Dataset.Model
 			{
 				if (device.LN0.GSEControl != null)
 				{
-					goosePublisher = device.LN0.GSEControl.Where(t => t.datSet.ToUpper() == datasetName.ToUpper()).ToList();
+					goosePublisher = device.LN0.GSEControl.Where(t => t.datSet != null && t.datSet.ToUpper() == datasetName.ToUpper()).ToList();
 				}
 			}
 			catch (Exception e)
@@ -494,7 +502,7 @@ namespace Components.Dataset.Model
 			{
 				if (device.LN0.ReportControl != null)
 				{
-					reportControl = device.LN0.ReportControl.Where(t => t.datSet.ToUpper() == datasetName.ToUpper()).ToList();
+					reportControl = device.LN0.ReportControl.Where(t => t.datSet != null && t.datSet.ToUpper() == datasetName.ToUpper()).ToList();
 				}
 			}
 			catch (Exception e)
@@ -514,7 +522,7 @@ namespace Components.Dataset.Model
 			{
 				if (device.LN0.SampledValueControl != null)
 				{
-					svControl = device.LN0.SampledValueControl.Where(t => t.datSet.ToUpper() == datasetName.ToUpper()).ToList();
+					svControl = device.LN0.SampledValueControl.Where(t => t.datSet != null && t.datSet.ToUpper() == datasetName.ToUpper()).ToList();
 				}
 			}
 			catch (Exception e)
