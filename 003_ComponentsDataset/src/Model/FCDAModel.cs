@@ -63,7 +63,7 @@ namespace Components.Dataset.Model
                     {
                         tAnyLN[] nodeList = null;
                         // LN0 goes at index 0, ahead of the LN array, so its entries come first in
-                        // the result. Without LN0 the LN array is used as it stands.
+                        // the result. Without LN0 the LN array is used as it stands, or an empty one if absent.
                         if (loadLN0)
                         {
                             nodeList = new tAnyLN[lDevice.LN != null ? lDevice.LN.Length + 1 : 1];
@@ -72,7 +72,7 @@ namespace Components.Dataset.Model
                                 Array.Copy(lDevice.LN, 0, nodeList, 1, lDevice.LN.Length);
                         }
                         else
-                            nodeList = lDevice.LN;
+                            nodeList = lDevice.LN ?? new tAnyLN[0];
 
                         foreach (tAnyLN lNode in nodeList)
                         {
@@ -99,6 +99,8 @@ namespace Components.Dataset.Model
                                                 datasetBuffer.Add(DOFCDA);
                                                 fcList.Add(daType.fc);
                                             }
+                                            else
+                                                DOFCDA = GetFCDA(datasetBuffer, CreateFCDA(lNode, lDevice.inst, dataObject.name, null, daType.fc));
                                             // DOFCDA is the DO entry whose count this DA adds to.
                                             LoadDaType(ref datasetBuffer, dataObject.name, lDevice, lNode, daType, configuration.Configuration.DataTypeTemplates, DOFCDA);
                                         }
