@@ -796,6 +796,7 @@ namespace Components.DNP3.ViewModel
             private Label objNumber = new Label();
             private Label objDesc = new Label();
             private ComboBox varComboBox = new ComboBox();
+            private int storedVariation;
 
             // --------------------------------------------
             // Methods
@@ -806,6 +807,7 @@ namespace Components.DNP3.ViewModel
                 // Builds one row of the variation table: object number, description, and a combo
                 // box of allowed variations.
                 this.ObjectType = obj.Type;
+                this.storedVariation = obj.Variation;
 
                 this.objNumber.Content = obj.Id.ToString();
                 this.objNumber.HorizontalContentAlignment = System.Windows.HorizontalAlignment.Center;
@@ -850,8 +852,9 @@ namespace Components.DNP3.ViewModel
             {
                 get
                 {
-                    // Reads the live combo box selection, not a stored copy.
-                    return (this.varComboBox.SelectedItem as DNP3ObjectVariation.Info).Id;
+                    // Reads the live combo box selection. With no selection, the variation read from the model is kept.
+                    var info = this.varComboBox.SelectedItem as DNP3ObjectVariation.Info;
+                    return info != null ? info.Id : this.storedVariation;
                 }
             }
         }
