@@ -297,7 +297,7 @@ namespace DR60Configurator.ViewModel
                 string reportPath = (sender as ReportBackgroundWorker).LastOutputFilename;
                 // Explorer is started only when the worker reports success, the file exists and
                 // the current user can read it.
-                if ((bool)e.Result && File.Exists(reportPath) && Components.Base.Util.CurrentUserSecurity.HasFileAccess(reportPath, rights))
+                if (e.Error == null && (bool)e.Result && File.Exists(reportPath) && Components.Base.Util.CurrentUserSecurity.HasFileAccess(reportPath, rights))
                 {
                     this.LastReportOutputFile = new FileInfo(reportPath);
                     Process process = new Process();

@@ -82,8 +82,8 @@ namespace Components.ReportConfig.View
 
     private void OnFinished(object sender, RunWorkerCompletedEventArgs e)
     {
-      // Throws if the worker's run threw, because Result then rethrows the error.
-      bool result = (bool)e.Result;
+      // A run that threw or was cancelled counts as a failure; Result is only read otherwise.
+      bool result = e.Error == null && !e.Cancelled && (bool)e.Result;
 
       image.Source =  result ? successImage : failureImage;
       bar.Foreground = result ? Brushes.Green : Brushes.Red;
