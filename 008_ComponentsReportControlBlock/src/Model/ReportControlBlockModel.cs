@@ -33,7 +33,7 @@ namespace Components.ReportControlBlock.Model
                 }
 
                 // The result is unsigned, so callers should treat zero as "no room left".
-                return confReportControl.max - count;
+                return count >= confReportControl.max ? 0 : confReportControl.max - count;
             }
         }
 
