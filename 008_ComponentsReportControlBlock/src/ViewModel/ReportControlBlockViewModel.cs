@@ -619,10 +619,10 @@ namespace Components.ReportControlBlock.ViewModel
                     Dataset = Dataset,
                     ReportID = ReportId,
                     Bufferd = IsBuffered,
-                    BuferTime = uint.Parse(BufferTime),
-                    NumInstances = uint.Parse(NumInstances),
+                    BuferTime = ParseOrDefault(BufferTime, 0),
+                    NumInstances = ParseOrDefault(NumInstances, (uint)Constants.REPORT_CONTROL_MIN_INSTANCES),
                     Indexed = IsIndexed,
-                    IntegritPeriod = uint.Parse(IntegrityPeriod),
+                    IntegritPeriod = ParseOrDefault(IntegrityPeriod, 0),
                     DChgTrigger = DChgTrigger,
                     QChgTrigger = QChgTrigger,
                     DUpdTrigger = DUpdTrigger,
@@ -733,6 +733,11 @@ namespace Components.ReportControlBlock.ViewModel
             ReportItemSource = objReport.LoadReport();
             RaiseEditEnded();
             RaiseUpdateStatus(string.Empty);
+        }
+
+        private static uint ParseOrDefault(string text, uint fallback)
+        {
+            return uint.TryParse(text, out uint value) ? value : fallback;
         }
 
         #endregion
