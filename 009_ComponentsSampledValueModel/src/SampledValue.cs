@@ -35,9 +35,8 @@ namespace Components.SampledValue.Model
                 {
                     sampleValue.networkInterface = data.NetworkInterface;
                 }
-                // Protocol must be non-null here; a null Protocol throws and sends the whole block
-                // down the empty-block path.
-                if (data.Protocol.Value != null)
+                // Protocol is copied only when present.
+                if (data.Protocol != null && data.Protocol.Value != null)
                 {
                     sampleValue.Protocol = new tProtocol { mustUnderstand = data.Protocol.MustUnderstand, Value = data.Protocol.Value };
                 }
@@ -144,7 +143,7 @@ namespace Components.SampledValue.Model
                 smvO.SmpRate = smvControl.smpRate;
                 smvO.ConfRev = smvControl.confRev;
                 smvO.NumberOfASDU = smvControl.nofASDU;
-                // A block without SmvOpts or Protocol throws and yields an empty record with
+                // A block without SmvOpts throws and yields an empty record with
                 // Enabled false.
                 smvO.DatasetSmvOpts = smvControl.SmvOpts.dataSet;
                 smvO.RefreshTime = smvControl.SmvOpts.refreshTime;
@@ -153,7 +152,7 @@ namespace Components.SampledValue.Model
                 smvO.Security = smvControl.SmvOpts.security;
                 smvO.Enabled = enabled;
                 smvO.NetworkInterface = smvControl.networkInterface;
-                smvO.Protocol = new SampleValueProtocol { MustUnderstand = smvControl.Protocol.mustUnderstand, Value = smvControl.Protocol.Value };
+                smvO.Protocol = smvControl.Protocol != null ? new SampleValueProtocol { MustUnderstand = smvControl.Protocol.mustUnderstand, Value = smvControl.Protocol.Value } : new SampleValueProtocol();
             }
             catch (Exception ex)
             {
