@@ -247,7 +247,7 @@ namespace Connections.Kermit
 
                 // Creates the local target folder when it is missing, so the receive does not fail
                 // because of an absent directory.
-                if (!System.IO.Directory.Exists(System.IO.Path.GetDirectoryName(localFilePath)))
+                if (!string.IsNullOrEmpty(System.IO.Path.GetDirectoryName(localFilePath)) && !System.IO.Directory.Exists(System.IO.Path.GetDirectoryName(localFilePath)))
                     System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(localFilePath));
 
                 FileSize = 0;

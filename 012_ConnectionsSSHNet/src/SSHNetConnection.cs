@@ -341,7 +341,7 @@ namespace Connections.SSHNet
                     // Creates the local directory tree when it is missing, so a download into a
                     // new folder does not fail.
                     var fileDirectory = Path.GetDirectoryName(localFilePath);
-                    if (!Directory.Exists(fileDirectory))
+                    if (!string.IsNullOrEmpty(fileDirectory) && !Directory.Exists(fileDirectory))
                     {
                         Directory.CreateDirectory(fileDirectory);
                     }
@@ -399,7 +399,8 @@ namespace Connections.SSHNet
         {
             string errMsg = $"Error cancelling file transfer via {ProtocolType.SSH.ToString()}";
             Result retVal = Result.Success;
-            lockMutex.WaitOne();
+            // Does not wait for the lock, since a running transfer holds it until it ends.
+            bool ownsLock = lockMutex.WaitOne(0);
             try
             {
                 // Disposing the client ends any transfer it is running, but the disposed client
@@ -438,7 +439,8 @@ namespace Connections.SSHNet
             }
             finally
             {
-                lockMutex.ReleaseMutex();
+                if (ownsLock)
+                    lockMutex.ReleaseMutex();
             }
 
             return retVal;
