@@ -67,7 +67,7 @@ namespace DR60Configurator.Extra
                 else
                 {
                     po.Value = decimal.Parse(node.SDI.ToList().Where(a => a.name == "setMag").ToList()[0].DAI
-                        .ToList().Where(a => a.name == "f").ToList()[0].Val[0].Value);
+                        .ToList().Where(a => a.name == "f").ToList()[0].Val[0].Value, CultureInfo.InvariantCulture);
                     po.Min = driver.GetDecimalParameter(parameterID + node.name, "minVal", "f");
                     po.Max = driver.GetDecimalParameter(parameterID + node.name, "maxVal", "f");
                     po.StepSize = driver.GetDecimalParameter(parameterID + node.name, "stepSize", "f");
@@ -146,7 +146,7 @@ namespace DR60Configurator.Extra
                     {
                         node.SDI.ToList().Where(a => a.name == "setMag").ToList()[0].DAI.ToList()
                                 .Where(a => a.name == "f").ToList()[0].Val[0].Value =
-                            (decimal.Parse(value) / baseValue).ToString();
+                            (decimal.Parse(value) / baseValue).ToString(CultureInfo.InvariantCulture);
                     }
                     else
                     {
