@@ -65,7 +65,8 @@ namespace DR60Configurator.Model
                 {
                     // On serial, the connection object is only created after this login step
                     // succeeds. Otherwise the previous connection object stays in Parameters.
-                    if (KermitConnections.ConnectSerial(user, Parameters.Password) == DR60Result.OK)
+                    connectResult = KermitConnections.ConnectSerial(user, Parameters.Password);
+                    if (connectResult == DR60Result.OK)
                     {
                         // An empty port setting becomes port 0. Speed, data bits and stop bits
                         // must parse as numbers, and parity must be a key in Constants.Parity.
