@@ -68,6 +68,7 @@ namespace DR60Configurator.Model
         /// </summary>
         public static bool SaveDigitalInputsLogic(Dictionary<string, string> digitalInputsLogic)
         {   
+            bool saved = true;
             try
             {
                 RemoveAllRBDR();
@@ -104,7 +105,7 @@ namespace DR60Configurator.Model
                                 // exists, are skipped without consuming an instance number.
                                 if (lnDigitalType != null)
                                 {
-                                    CreateLNRBDR(REC, pair.Value, lnDigitalType, instInd, currentInstRBDR);
+                                    if (!CreateLNRBDR(REC, pair.Value, lnDigitalType, instInd, currentInstRBDR)) { saved = false; continue; }
                                     currentInstRBDR++;
                                     SCLObjectManagerBase.UpdateDataTypeTemplates(Parameters.ActiveConfiguration.SCLObject, Parameters.ActiveDriver.MeasurementDataTypeTemplates, "REC", "RBDR");
                                     Parameters.MustSave = true;
@@ -125,7 +126,7 @@ namespace DR60Configurator.Model
                 return false;
             }
             
-            return true;
+            return saved;
         }
 
         /// <summary>
