@@ -589,6 +589,7 @@ namespace DR60Configurator.Model
 
                         lstValueFields = new List<string>();
                         objPDFFields = new PDFFields();
+                        keyValue = new Dictionary<string, string>();
                     }
                 }
                 else
