@@ -188,7 +188,7 @@ namespace Tests
                 (o => o.Identifier = "", "Identifier"),
                 (o => o.Location = null, "Location"),
                 (o => o.Owner = "", "Owner"),
-                (o => o.Latitude = "-23.5", "Latitude"),
+                (o => o.Latitude = "-90.1", "Latitude"),
                 (o => o.Longitude = "180.1", "Longitude"),
                 (o => o.Altitude = "high", "Altitude"),
                 (o => o.Altitude = "10000.5", "Altitude")

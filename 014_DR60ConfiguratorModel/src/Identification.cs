@@ -308,9 +308,8 @@ namespace DR60Configurator.Model
             // TryParse uses the current culture, so a decimal comma or point is accepted according
             // to the user's settings.
             decimal value;
-            // Only 0 to 90 is accepted, so a negative latitude fails; for example "-23.5" is
-            // rejected and "23.5" passes.
-            if (!decimal.TryParse(Latitude, out value) || value < 0m || value > 90m)
+            // Only -90 to 90 is accepted; for example "-23.5" and "23.5" pass.
+            if (!decimal.TryParse(Latitude, out value) || value < -90m || value > 90m)
             {
                 throw new Exception(Util.Properties.Resources.Invalid_Parameter)
                 {
@@ -322,8 +321,8 @@ namespace DR60Configurator.Model
             }
 
             value = 0;
-            // Only 0 to 180 is accepted, with negative values rejected the same way as latitude.
-            if (!decimal.TryParse(Longitude, out value) || value < 0m || value > 180m)
+            // Only -180 to 180 is accepted, with negative values allowed the same way as latitude.
+            if (!decimal.TryParse(Longitude, out value) || value < -180m || value > 180m)
             {
                 throw new Exception(Util.Properties.Resources.Invalid_Parameter)
                 {

@@ -504,8 +504,8 @@ namespace DR60Configurator.ViewModel
         {
             get
             {
-                // Shows "0.0 - 90.0" with the F1 format.
-                return this.GetTooltip(decimal.Zero, 90m);
+                // Shows "-90.0 - 90.0" with the F1 format.
+                return this.GetTooltip(-90m, 90m);
             }
         }
 
@@ -516,8 +516,8 @@ namespace DR60Configurator.ViewModel
         {
             get
             {
-                // Shows "0.0 - 180.0" with the F1 format.
-                return this.GetTooltip(decimal.Zero, 180m);
+                // Shows "-180.0 - 180.0" with the F1 format.
+                return this.GetTooltip(-180m, 180m);
             }
         }
 

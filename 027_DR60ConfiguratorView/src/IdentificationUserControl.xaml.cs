@@ -89,6 +89,11 @@ namespace DR60Configurator.View
             {                    
                 case "textbox_Latitude":
                 case "textbox_Longitude":
+                    // Like altitude below, but south and west are negative: a leading minus is allowed,
+                    // so "-23.5" and a lone "-" while typing pass.
+                    regex = new Regex("^-?([0-9]+\\.?[0-9]*)?${1}");
+                    isInputInvalid = (string.IsNullOrEmpty(tb.Text) ? false : !regex.IsMatch(tb.Text));
+                    break;
                 case "textbox_Altitude":
                     //Allow all non-negative number
                     regex = new Regex("^([0-9]+\\.?[0-9]*)${1}");
