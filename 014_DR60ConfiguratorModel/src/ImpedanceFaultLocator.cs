@@ -6,6 +6,7 @@ using IEC61850.SCL;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Globalization;
 using DR60Configurator.Objects;
 using NLog;
 using Components.Base;
@@ -137,7 +138,7 @@ namespace DR60Configurator.Model
             return SCLObjectManagerBase.CreateDOI(name, null, new List<tSDI>()
             {
                 SCLObjectManagerBase.CreateSDI("setMag", null, new List<tDAI>(){ 
-                SCLObjectManagerBase.CreateDAI("f", valBaseAddr, null, value.ToString("F2"))
+                SCLObjectManagerBase.CreateDAI("f", valBaseAddr, null, value.ToString("F2", CultureInfo.InvariantCulture))
                 })
             });
         }
@@ -156,11 +157,11 @@ namespace DR60Configurator.Model
                 // and nothing is returned.
                 faultLocatorData = new ImpedanceFaultLocatorObject()
                 {
-                    Length = decimal.Parse(SCLObjectManagerBase.GetDOIValue(node, "LinLenkm")),
-                    R0 = decimal.Parse(SCLObjectManagerBase.GetDOIValue(node, "R0")),
-                    X0 = decimal.Parse(SCLObjectManagerBase.GetDOIValue(node, "X0")),
-                    R1 = decimal.Parse(SCLObjectManagerBase.GetDOIValue(node, "R1")),
-                    X1 = decimal.Parse(SCLObjectManagerBase.GetDOIValue(node, "X1"))
+                    Length = decimal.Parse(SCLObjectManagerBase.GetDOIValue(node, "LinLenkm"), CultureInfo.InvariantCulture),
+                    R0 = decimal.Parse(SCLObjectManagerBase.GetDOIValue(node, "R0"), CultureInfo.InvariantCulture),
+                    X0 = decimal.Parse(SCLObjectManagerBase.GetDOIValue(node, "X0"), CultureInfo.InvariantCulture),
+                    R1 = decimal.Parse(SCLObjectManagerBase.GetDOIValue(node, "R1"), CultureInfo.InvariantCulture),
+                    X1 = decimal.Parse(SCLObjectManagerBase.GetDOIValue(node, "X1"), CultureInfo.InvariantCulture)
                 };
             }
             return faultLocatorData;
