@@ -525,7 +525,7 @@ namespace DR60Configurator.Model
                             string[] descriptions = Parameters.ActiveStructuredTextConfiguration.Comments[variable].Trim().Split(new string[] { " | " }, StringSplitOptions.RemoveEmptyEntries);
                             if (ExistsRow(rows, descriptions, record.Key))
                             {
-                                list.Add(variable);
+                                list.Add(GetMatchedLimitName(rows, descriptions, variable));
                             }
                         }
                         else if (variable.StartsWith("FALL") || variable.StartsWith("RISE"))
@@ -635,6 +635,24 @@ namespace DR60Configurator.Model
                 }
             }
             return false;
+        }
+
+        /// <summary>
+        /// Gets the name of the threshold row matched by a four-part description; values compare
+        /// as numbers, as in ExistsRow
+        /// </summary>
+        private static string GetMatchedLimitName(List<MatrixDataRow> rows, string[] description, string variable)
+        {
+            if (description.Length == 4)
+            {
+                bool isDerivative = description[1] == "DERIVATIVE";
+                MatrixDataRow match = rows.Find(o => o.RowHeader.ItemName.StartsWith("LIMIT") && o.RowHeader.Node == description[3] && !string.IsNullOrEmpty(o.RowHeader.Type) && description[0].StartsWith(o.RowHeader.Type) && decimal.Parse(o.RowHeader.ItemValue) == decimal.Parse(description[2]) && o.RowHeader.IsDerivative == isDerivative);
+                if (match != null)
+                {
+                    return match.RowHeader.ItemName;
+                }
+            }
+            return variable;
         }
 
         /// <summary>
