@@ -46,10 +46,12 @@ namespace DR60Configurator.Model
                 if (logicalNode != null)
                 {
                     decimal hzRtg = Value;
-                    // On a failed parse TryParse sets hzRtg to zero, so an unreadable HzRtg turns
-                    // Value into 0 rather than keeping 60.
-                    decimal.TryParse(Util450.SCLObjectManagerBase.GetDOIValue(logicalNode, "HzRtg"), out hzRtg);
-                    Value = hzRtg;
+                    // On a failed parse TryParse sets hzRtg to zero, so Value is only taken from a
+                    // successful parse and otherwise keeps its current value.
+                    if (decimal.TryParse(Util450.SCLObjectManagerBase.GetDOIValue(logicalNode, "HzRtg"), out hzRtg))
+                    {
+                        Value = hzRtg;
+                    }
                 }
             }
             catch (Exception ex)
