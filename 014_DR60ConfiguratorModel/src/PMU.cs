@@ -710,8 +710,8 @@ namespace DR60Configurator.Model
 
         /// <summary>
         /// Rewrites an existing coefficient DOI in place and expects the same layout
-        /// CreateDOIWithCoefficients wrote. If the new count is larger than the stored one, no
-        /// setMag with that ix exists, so dai is null and the method throws.
+        /// CreateDOIWithCoefficients wrote. If the new count is larger than the stored one, the
+        /// missing setMag entries are added with the same IX layout.
         /// </summary>
         private static void UpdateDOIWithCoefficients(tLN pmuNode, string doName, List<double> values)
         {
@@ -720,14 +720,22 @@ namespace DR60Configurator.Model
                 var numCoefs = (int)values[0];
                 var doi = pmuNode.DOI.FirstOrDefault(o => o.name == doName);
                 var dai = doi.DAI.FirstOrDefault(o => o.name == "numCff");
+                var ixString = dai.sAddr.Substring(0, dai.sAddr.LastIndexOf('|') + 1);
+                var newDais = doi.DAI.ToList();
                 dai.Val[0].Value = numCoefs.ToString();
 
                 foreach (int num in Enumerable.Range(1, numCoefs))
                 {
                     // Finds each setMag by its zero-based ix, so value num goes to ix num-1.
                     dai = doi.DAI.FirstOrDefault(o => o.name == "setMag" && o.ix == num - 1);
+                    if (dai == null)
+                    {
+                        newDais.Add(SCLObjectManagerBase.CreateDAI("setMag", ixString + num, null, values[num].ToString(), (num - 1).ToString()));
+                        continue;
+                    }
                     dai.Val[0].Value = values[num].ToString();
                 }
+                doi.DAI = SCLObjectManagerBase.CreateDOI(doName, null, null, newDais).DAI;
             }
             catch (Exception ex)
             {
