@@ -2,6 +2,7 @@ using DR60Configurator.Util;
 using NLog;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 
 namespace DR60Configurator.Model
@@ -108,12 +109,12 @@ namespace DR60Configurator.Model
 
         /// <summary>
         /// Tokens that do not parse as doubles are skipped silently, so a row may come back shorter
-        /// than its source line; parsing uses the current culture.
+        /// than its source line; parsing uses the invariant culture.
         /// </summary>
         private static List<double> GetValues(string[] values)
         {
             double number = 0.0;
-            return values.Where(value => double.TryParse(value, out number)).Select(value => number).ToList();
+            return values.Where(value => double.TryParse(value, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out number)).Select(value => number).ToList();
         }
 
         private static void ClearValues()
