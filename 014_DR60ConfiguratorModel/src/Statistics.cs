@@ -365,8 +365,8 @@ namespace DR60Configurator.Model
         /// </summary>
         public static void UpdateMeasureReferences(tLDevice trendDevice)
         {
-            // The measure list comes from the static RdreTrend as it was last loaded, and no
-            // reload happens here.
+            // The static RdreTrend is reloaded from the given device before its measure list is read.
+            RdreTrend.Load(trendDevice);
             List<string> measures = RdreTrend.GetMeasuresList();
             List<string> statisticsReferences = new List<string>();
             var statisiticsBaselnList = Statistics.GetStatisticsCircuits().Concat(Statistics.GetStatisticsTransducers()).ToList();
