@@ -449,7 +449,7 @@ namespace DR60Configurator.Model
 
                         foreach (KeyValuePair<string, List<string>> item in Content)
                         {
-                            foreach (string variable in item.Value.Where(o => o.Contains(limit)).ToList())
+                            foreach (string variable in item.Value.Where(o => ContainsName(o, limit)).ToList())
                             {
                                 item.Value.Remove(variable);
                             }
@@ -514,7 +514,7 @@ namespace DR60Configurator.Model
 
                 foreach (KeyValuePair<string, List<string>> item in Content)
                 {
-                    foreach (string variable in item.Value.Where(o => o.Contains(equation.Name)).ToList())
+                    foreach (string variable in item.Value.Where(o => ContainsName(o, equation.Name)).ToList())
                     {
                         item.Value.Remove(variable);
                     }
@@ -875,6 +875,16 @@ namespace DR60Configurator.Model
             }
 
             return variable;
+        }
+
+        /// <summary>
+        /// Checks whether the variable expression references the given name as a whole token.
+        /// </summary>
+        /// <param name="variable">Variable expression.</param>
+        /// <param name="name">Name to search.</param>
+        private static bool ContainsName(string variable, string name)
+        {
+            return variable.Split(new char[] { ' ', '(', ')' }, StringSplitOptions.RemoveEmptyEntries).Contains(name);
         }
         #endregion methods
     }
