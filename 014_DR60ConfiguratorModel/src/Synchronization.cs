@@ -328,6 +328,7 @@ namespace DR60Configurator.Model
                         tDOI tmUse = ltim.DOI.FirstOrDefault(o => o.name == "TmUseDT");
                         if (tmUse != null)
                         {
+                            ManualDst = AutoDst = DisableDst = false;
                             // A true TmUseDT with both change nodes present means manual DST. True
                             // without them means auto DST, and false means disabled. The last two
                             // fill the date fields with defaults.
@@ -457,9 +458,9 @@ namespace DR60Configurator.Model
                 // TransitionTime.Week runs 1 to 5, with 5 meaning the last week, which matches
                 // GetWeeksOfMonth.
                 StartWeek = daylightSaving.DaylightTransitionStart.Week;
-                // DayOfWeek counts Sunday as 0, so the +1 moves it into the 1-based range of the
-                // weekday keys. For example, Sunday becomes 1.
-                StartDayOfWeek = (int) daylightSaving.DaylightTransitionStart.DayOfWeek + 1;
+                // DayOfWeek counts Sunday as 0 and Monday as 1, so Sunday is moved to 7 to match
+                // the 1-based weekday keys. For example, Sunday becomes 7.
+                StartDayOfWeek = ((int) daylightSaving.DaylightTransitionStart.DayOfWeek + 6) % 7 + 1;
                 // An end month earlier than the start month means DST spans the new year, so the
                 // end is taken from next year's rule.
                 if (daylightSaving.DaylightTransitionEnd.Month < daylightSaving.DaylightTransitionStart.Month)
@@ -471,7 +472,7 @@ namespace DR60Configurator.Model
                         EndMinute = 0;
                         EndMonth = daylightSaving.DaylightTransitionEnd.Month;
                         EndWeek = daylightSaving.DaylightTransitionEnd.Week;
-                        EndDayOfWeek = (int)daylightSaving.DaylightTransitionEnd.DayOfWeek + 1;
+                        EndDayOfWeek = ((int)daylightSaving.DaylightTransitionEnd.DayOfWeek + 6) % 7 + 1;
                     }
                     else
                     { 
@@ -489,7 +490,7 @@ namespace DR60Configurator.Model
                 {
                     EndMonth = daylightSaving.DaylightTransitionEnd.Month;
                     EndWeek = daylightSaving.DaylightTransitionEnd.Week;
-                    EndDayOfWeek = (int)daylightSaving.DaylightTransitionEnd.DayOfWeek + 1;
+                    EndDayOfWeek = ((int)daylightSaving.DaylightTransitionEnd.DayOfWeek + 6) % 7 + 1;
                 }
 
             }
