@@ -3,6 +3,7 @@ using IEC61850.SCL;
 using Components.IEC61850.Util;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using NLog;
 
@@ -77,9 +78,9 @@ namespace DR60Configurator.Model
                 tDOType doType = Parameters.ActiveDriver.MeasurementDataTypeTemplates.DOType.FirstOrDefault(o => o.id == "ASG_Rat");
                 if (doType != null)
                 {
-                    // decimal.Parse uses the current culture, so a template written with '.' as
-                    // the separator can fail or misread under a comma-decimal locale.
-                    value = decimal.Parse(doType.DA.FirstOrDefault(o => o.name == "minVal").Val[0].Value);
+                    // The template is written with '.' as the separator, so it is parsed with the
+                    // invariant culture regardless of the current locale.
+                    value = decimal.Parse(doType.DA.FirstOrDefault(o => o.name == "minVal").Val[0].Value, CultureInfo.InvariantCulture);
                 }
             }
             catch (Exception ex)
@@ -103,7 +104,7 @@ namespace DR60Configurator.Model
                 tDOType doType = Parameters.ActiveDriver.MeasurementDataTypeTemplates.DOType.FirstOrDefault(o => o.id == "ASG_Rat");
                 if (doType != null)
                 {
-                    value = decimal.Parse(doType.DA.FirstOrDefault(o => o.name == "maxVal").Val[0].Value);
+                    value = decimal.Parse(doType.DA.FirstOrDefault(o => o.name == "maxVal").Val[0].Value, CultureInfo.InvariantCulture);
                 }
             }
             catch (Exception ex)

@@ -31,7 +31,7 @@ namespace DR60Configurator.Model
                 {
                     result = decimal.Parse((from o in tDOType.DA
                                             where o.name == "minVal"
-                                            select o).FirstOrDefault().Val[0].Value);
+                                            select o).FirstOrDefault().Val[0].Value, CultureInfo.InvariantCulture);
                 }
                 num = result;
             }
@@ -53,7 +53,7 @@ namespace DR60Configurator.Model
                 {
                     result = decimal.Parse((from o in tDOType.DA
                                             where o.name == "maxVal"
-                                            select o).FirstOrDefault().Val[0].Value);
+                                            select o).FirstOrDefault().Val[0].Value, CultureInfo.InvariantCulture);
                 }
                 num = result;
             }
