@@ -405,14 +405,13 @@ namespace DR60Configurator.Model
 					{
 						line_VOLTAGE_FACTOR = decimal.One;
 					}
-					decimal d = decimal.Parse(tDOI.SDI.FirstOrDefault((tSDI p) => p.name == "setMag").DAI.FirstOrDefault((tDAI p) => p.name == "f").Val[0].Value);
+					decimal d = decimal.Parse(tDOI.SDI.FirstOrDefault((tSDI p) => p.name == "setMag").DAI.FirstOrDefault((tDAI p) => p.name == "f").Val[0].Value, CultureInfo.InvariantCulture);
 					// An old nominal of zero throws, and the method returns false, leaving the
 					// value untouched.
 					decimal d2 = d * line_VOLTAGE_FACTOR / oldNominalValue * newNominalValue / line_VOLTAGE_FACTOR;
-					// The value is written with the current culture's "F2", while LoadThresholds
-					// parses with the invariant culture. A comma decimal separator would make a
-					// later load fail.
-					tDOI.SDI.FirstOrDefault((tSDI p) => p.name == "setMag").DAI.FirstOrDefault((tDAI p) => p.name == "f").Val[0].Value = d2.ToString("F2");
+					// The value is written with the invariant culture's "F2", matching how
+					// LoadThresholds parses it.
+					tDOI.SDI.FirstOrDefault((tSDI p) => p.name == "setMag").DAI.FirstOrDefault((tDAI p) => p.name == "f").Val[0].Value = d2.ToString("F2", CultureInfo.InvariantCulture);
 				}
 				return true;
 			}
@@ -690,8 +689,12 @@ namespace DR60Configurator.Model
 						}
 						return false;
 					}).FirstOrDefault((ThresholdObject o) => !completeThresholdList.Exists((ThresholdObject p) => p.Instance == o.Instance));
-					// No matching sibling makes FirstOrDefault return null, and this throws
-					// NullReferenceException.
+					// No matching sibling makes FirstOrDefault return null, and the remaining
+					// phases are not added.
+					if (thresholdObject == null)
+					{
+						continue;
+					}
 					thresholdObject.ValueUI = threshold.ValueUI;
 					thresholdObject.ValueHst = threshold.ValueHst;
 					thresholdObject.HoldTime = threshold.HoldTime;
@@ -714,6 +717,10 @@ namespace DR60Configurator.Model
 						}
 						return false;
 					}).FirstOrDefault((ThresholdObject o) => !completeThresholdList.Exists((ThresholdObject p) => p.Instance == o.Instance));
+					if (thresholdObject == null)
+					{
+						continue;
+					}
 					thresholdObject.ValueUI = threshold.ValueUI;
 					thresholdObject.ValueHst = threshold.ValueHst;
 					thresholdObject.HoldTime = threshold.HoldTime;
