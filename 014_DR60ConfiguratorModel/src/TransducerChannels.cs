@@ -48,6 +48,7 @@ namespace DR60Configurator.Model
         {
             try
             {
+                Channels.Clear();
                 if (Parameters.ActiveConfiguration != null)
                 {
                     var device = Parameters.ActiveConfiguration.GetLDevice("MET");
@@ -86,8 +87,8 @@ namespace DR60Configurator.Model
                             channel.ScaleFactor = new DAIParameter(doiGenSv, Resources.Scale_Factor, "sVC", "scaleFactor");
                             channel.Offset = new DAIParameter(doiGenSv, Resources.Offset, "sVC", "offset");
                         }
-                        // Channels is never cleared here, so calling Load twice appends duplicate
-                        // entries.
+                        // Channels is cleared at the start of Load, so calling Load twice does not
+                        // duplicate entries.
                         Channels.Add(channel);
                     }
                 }
@@ -158,12 +159,16 @@ namespace DR60Configurator.Model
 
                 // Copies TGSN_TYPE templates from the default configuration so newly enabled nodes
                 // have their types defined.
-                SCLObjectManagerBase.UpdateDataTypeTemplates(Parameters.ActiveConfiguration.SCLObject, Parameters.DefaultConfiguration.SCLObject.Configuration.DataTypeTemplates, "MET", "TGSN_TYPE");
+                if (Parameters.DefaultConfiguration != null)
+                {
+                    SCLObjectManagerBase.UpdateDataTypeTemplates(Parameters.ActiveConfiguration.SCLObject, Parameters.DefaultConfiguration.SCLObject.Configuration.DataTypeTemplates, "MET", "TGSN_TYPE");
+                }
                 Parameters.MustSave = true;
             }
             catch (Exception ex)
             {
                 logger.ErrorException("Error saving Transducer Channels.", ex);
+                throw;
             }
         }
 
