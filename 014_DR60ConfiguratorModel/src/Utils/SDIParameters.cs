@@ -45,7 +45,7 @@ namespace DR60Configurator.Model.Utils
                 }
                 else
                 {
-                    parameterObject.Value = decimal.Parse(node.SDI.Where(a => a.name == Model.Constants.SDI_SETMAG).ToList()[0].DAI.Where(a => a.name == Model.Constants.DAI_FLOAT32).ToList()[0].Val[0].Value);
+                    parameterObject.Value = decimal.Parse(node.SDI.Where(a => a.name == Model.Constants.SDI_SETMAG).ToList()[0].DAI.Where(a => a.name == Model.Constants.DAI_FLOAT32).ToList()[0].Val[0].Value, CultureInfo.InvariantCulture);
                     parameterObject.Min = GetDecimalParameter(driver, ldInst + node.name, Model.Constants.DAI_MIN, Model.Constants.DAI_FLOAT32);
                     parameterObject.Max = GetDecimalParameter(driver, ldInst + node.name, Model.Constants.DAI_MAX, Model.Constants.DAI_FLOAT32);
                     parameterObject.StepSize = GetDecimalParameter(driver, ldInst + node.name, Model.Constants.DAI_STEPSIZE, Model.Constants.DAI_FLOAT32);
@@ -128,12 +128,12 @@ namespace DR60Configurator.Model.Utils
                     else if (node.name == Model.Constants.CORRECTION_NAME)
                     {
                         // Divides the shown percentage back to the stored fraction; the input is
-                        // parsed and the result written with the current culture.
-                        node.SDI.Where(a => a.name == Model.Constants.SDI_SETMAG).ToList()[0].DAI.Where(a => a.name == Model.Constants.DAI_FLOAT32).ToList()[0].Val[0].Value = ((decimal.Parse(value)/ baseValue)).ToString();
+                        // parsed with the current culture and the result written with the invariant culture.
+                        node.SDI.Where(a => a.name == Model.Constants.SDI_SETMAG).ToList()[0].DAI.Where(a => a.name == Model.Constants.DAI_FLOAT32).ToList()[0].Val[0].Value = ((decimal.Parse(value)/ baseValue)).ToString(CultureInfo.InvariantCulture);
                     }
                     else
                     {
-                        node.SDI.Where(a => a.name == Model.Constants.SDI_SETMAG).ToList()[0].DAI.Where(a => a.name == Model.Constants.DAI_FLOAT32).ToList()[0].Val[0].Value = value;
+                        node.SDI.Where(a => a.name == Model.Constants.SDI_SETMAG).ToList()[0].DAI.Where(a => a.name == Model.Constants.DAI_FLOAT32).ToList()[0].Val[0].Value = decimal.Parse(value).ToString(CultureInfo.InvariantCulture);
                     }
 
                 }
