@@ -404,8 +404,8 @@ namespace DR60Configurator.ViewModel
             delegate(object s, DoWorkEventArgs args)
             {                
 
-                // Exceptions in the worker are swallowed; the result keeps the last value set and
-                // the completed handler reports it.
+                // Exceptions in the worker are caught and set the result to an error, which the
+                // completed handler reports.
                 try
                 {
                     string data = string.Empty;
@@ -432,7 +432,7 @@ namespace DR60Configurator.ViewModel
                 }
                 catch
                 {
-                    //Nothing
+                    result = DR60Result.Error;
                 }
             });
 
