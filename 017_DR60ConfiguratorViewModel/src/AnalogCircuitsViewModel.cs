@@ -415,10 +415,9 @@ namespace DR60Configurator.ViewModel
             }
 
             // Pending removals from earlier calls are merged, and Distinct avoids doing the same
-            // circuit twice. Because of that merge the loop below also runs again for circuits
-            // removed earlier, which are no longer in Circuits.
+            // circuit twice. The loop below runs only for the circuits removed in this call.
             circuitsToRemove = circuitsToRemove.Concat(circuitsToBeRemoved).ToList().Distinct().ToList();
-            foreach (var item in circuitsToRemove)
+            foreach (var item in circuitsToBeRemoved)
             {
                 // A freed instance goes to the front of the list so the next new or renamed
                 // circuit takes it back first.
@@ -950,7 +949,7 @@ namespace DR60Configurator.ViewModel
                     inputs.Neutral = synthesizedLN;
                 }
 
-                if (hasSynthesized)
+                if (hasSynthesized && synthesizedLN != null)
                 {
                     // All inputs of the group, including the new synthesized node, are stamped
                     // with the same SynId so the device can tell which inputs form the group.
