@@ -837,8 +837,8 @@ namespace DR60Configurator.ViewModel
                     }
                     else
                     {
-                        // The migration takes the old SCL into the new SCL through the driver
-                        // chosen for the new cfgver.
+                        // The driver chosen for the new cfgver migrates the old SCL in place to
+                        // the new version, so the old configuration is the one sent.
                         driverBase.SaveNewConfiguration(oldConfiguration.SCLObject,
                                                        newConfiguration.SCLObject,
                                                        EquipmentInfo.HwRev,
@@ -875,8 +875,8 @@ namespace DR60Configurator.ViewModel
         private DR60Result SendNewDefaultConfiguration()
         {
             var newStFilePath = Utility.GetSTFileName(Constants.DEFAULT_ICD_FILE);
-            var newExtRefFilePath = Utility.GetExtRefFileName(fileName);
-            var newDnp3FilePath = Utilities.GetDNP3FileName(fileName);
+            var newExtRefFilePath = Utility.GetExtRefFileName(Constants.DEFAULT_ICD_FILE);
+            var newDnp3FilePath = Utilities.GetDNP3FileName(Constants.DEFAULT_ICD_FILE);
 
             // The default logic, external reference and DNP3 files are built from default file
             // names, not from the backup.
