@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Windows.Input;
 using IEC61850.SCL;
 using Commands;
@@ -111,6 +112,10 @@ namespace DR60Configurator.ViewModel
         {
             try
             {
+                // Validation runs before anything is removed; if it throws, the catch below shows
+                // the message.
+                digitalChannels.ValidateGooseInputs();
+
                 bool datasetSelected = false;
                 bool subscriptionSelected = false;
                 bool datasetRemoved = false;
@@ -263,11 +268,11 @@ namespace DR60Configurator.ViewModel
                         foreach (var st in Parameters.ActiveStructuredTextConfiguration.Content)
                         {
                             // Remove from ST code
-                            if (st.Value.Exists(o => o.Contains(gooseName)))
+                            if (st.Value.Exists(o => Regex.IsMatch(o, Regex.Escape(gooseName) + @"(?!\d)")))
                             {
-                                // Any structured-text line containing the name is removed, so
-                                // "GOOSE1" also matches lines that mention "GOOSE10" or "GOOSE12".
-                                st.Value.RemoveAll(o => o.Contains(gooseName));
+                                // Any structured-text line containing the name is removed; a name
+                                // followed by another digit, such as "GOOSE10" for "GOOSE1", does not match.
+                                st.Value.RemoveAll(o => Regex.IsMatch(o, Regex.Escape(gooseName) + @"(?!\d)"));
                             }
                         }
                     }
@@ -299,9 +304,6 @@ namespace DR60Configurator.ViewModel
                     device.LN0.DataSet = device.LN0.DataSet.Except(datasetsToRemove).ToArray();
                 }
 
-                // Validation runs after all removals have been made; if it throws, the catch below
-                // shows the message, and the removals already made are not undone.
-                digitalChannels.ValidateGooseInputs();
                 digitalChannels.SaveGooseInputs();
                 RaiseEditEnded();
             }
