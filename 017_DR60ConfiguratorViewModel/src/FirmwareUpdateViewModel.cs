@@ -768,6 +768,10 @@ namespace DR60Configurator.ViewModel
                 var extRefFilePath = string.Format("{0}{1}", Path.Combine(Constants.CID_BACKUP_PATH, "configuration" + backupName), ".extref");
                 var dnp3FilePath = string.Format("{0}{1}", Path.Combine(Constants.CID_BACKUP_PATH, "configuration" + backupName), ".xml");
 
+                oldConfiguration = null;
+                oldLogicConfiguration = null;
+                oldExternalReference = null;
+                oldDNP3Configuration = null;
                 result = ConfigurationTransfer.MakeConfigurationBackup(cidFilePath, stFilePath, extRefFilePath, dnp3FilePath);
 
                 // If exists old cid file, read the configuration to set the attributes

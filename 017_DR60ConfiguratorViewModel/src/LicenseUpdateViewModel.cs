@@ -436,6 +436,8 @@ namespace DR60Configurator.ViewModel
                 string extRefFileName = $"{Path.Combine(Constants.CID_BACKUP_PATH, "configuration" + dateTime)}{".extref"}";
                 string dnp3FileName = $"{Path.Combine(Constants.CID_BACKUP_PATH, "configuration" + dateTime)}{".xml"}";
 
+                oldConfiguration = null;
+                oldLogicConfiguration = null;
                 result = ConfigurationTransfer.MakeConfigurationBackup(cidBackupFile, stFileName, extRefFileName, dnp3FileName);
                 if (result == DR60Result.Ok)
                 {
@@ -485,8 +487,8 @@ namespace DR60Configurator.ViewModel
                 if (oldConfiguration != null && newConfiguration != null)
                 {
                     string newLogicFileName = Utility.GetSTFileName(Constants.DEFAULT_ICD_FILE);
-                    string newExtRefFileName = Utility.GetExtRefFileName(fileName);
-                    string newDNP3FileName = Components.DNP3.Util.Utilities.GetDNP3FileName(fileName);
+                    string newExtRefFileName = Utility.GetExtRefFileName(Constants.DEFAULT_ICD_FILE);
+                    string newDNP3FileName = Components.DNP3.Util.Utilities.GetDNP3FileName(Constants.DEFAULT_ICD_FILE);
                     StructuredTextConfiguration newLogicConfiguration = new StructuredTextConfiguration(newLogicFileName);
                     Components.GOOSE.Model.ExternalReference newExtRef = new Components.GOOSE.Model.ExternalReference(newExtRefFileName);
 
