@@ -831,7 +831,7 @@ namespace DR60Configurator.ViewModel
                                 // Recursive reconnect to the previous address with restoredConfig
                                 // set, so the Success branch skips CheckConfigurationSent and
                                 // cannot recurse again; ConfigurationFailed or DeviceNotReady on
-                                // that retry still reconnects again.
+                                // that retry does not reconnect again.
                                 this.Connect(reconecting: true, restoredConfig: true, reloadInterface: reloadInterface);
                             }
                         }
@@ -839,12 +839,15 @@ namespace DR60Configurator.ViewModel
                         break;
                     case DR60Result.ConfigurationFailed:
                     case DR60Result.DeviceNotReady:
-                        this.ShowMessageMatchConfigNOK(true);
+                        this.ShowMessageMatchConfigNOK(!restoredConfig);
                         this.SetPreviousIpAddress();
                         // Same restore path as above: the device did not load the new
                         // configuration, so the address is rolled back and the tool reconnects to
-                        // it.
-                        this.Connect(reconecting: true, restoredConfig: true, reloadInterface: reloadInterface);
+                        // it once.
+                        if (!restoredConfig)
+                        {
+                            this.Connect(reconecting: true, restoredConfig: true, reloadInterface: reloadInterface);
+                        }
                         break;
                     case DR60Result.AuthenticationFail:
                         this.Mediator.NotifyColleagues(ViewModelMessages.DeviceHasDisconnected, this);
@@ -947,8 +950,8 @@ namespace DR60Configurator.ViewModel
         /// <returns>true or false, depending on answer of the user</returns>
         public bool? MustSave()
         {
-            // Returns null when the user cancels, true when saved, and false when no save was
-            // needed, the user chose No, or the save failed.
+            // Returns null when the user cancels or the save fails, true when saved, and false
+            // when no save was needed or the user chose No.
             bool? result = null;
             if (Parameters.MustSave)
             {
@@ -961,7 +964,7 @@ namespace DR60Configurator.ViewModel
                 if (dialogResult == System.Windows.MessageBoxResult.Yes)
                 {
                     bool saved = this.SaveFile();
-                    result = saved;
+                    result = saved ? true : (bool?)null;
                 }
                 else if (dialogResult == System.Windows.MessageBoxResult.No)
                 {
@@ -1075,8 +1078,8 @@ namespace DR60Configurator.ViewModel
         {
             bool? result = this.MustSave();
 
-            // Cancel in the save prompt keeps the window open; any other answer closes it and
-            // drops the loaded configurations.
+            // Cancel in the save prompt or a failed save keeps the window open; any other answer
+            // closes it and drops the loaded configurations.
             if (!result.HasValue)
             {
                 result = null;
