@@ -157,9 +157,8 @@ namespace DR60Configurator.ViewModel
             set
             {
                 Value.IsConfigureTimerVisible = value;
-                // The setter writes to the model but raises CanConfigureTimer, not
-                // IsConfigureTimerVisible.
-                RaisePropertyChanged("CanConfigureTimer");
+                // The setter writes to the model and raises IsConfigureTimerVisible.
+                RaisePropertyChanged("IsConfigureTimerVisible");
             }
         }
         public bool IsColumnVisible
