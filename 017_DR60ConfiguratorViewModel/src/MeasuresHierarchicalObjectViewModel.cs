@@ -69,7 +69,7 @@ namespace DR60Configurator.ViewModel
             {
                 if (value != Data.Enabled)
                 {
-                    Data.Enabled = value;
+                    SetIsChecked(value, true, true);
                     RaisePropertyChanged("IsEnabled");
                 }
 
