@@ -573,7 +573,7 @@ namespace DR60Configurator.ViewModel
             // level of the click: the recursive calls for children pass showMessage false. The
             // measureIsExceeded flag keeps the error from being shown again until CheckedItem
             // clears it.
-            if (enabled && (counterMeasures + data.NumberOfMeasures) > 128 && showMessage && !measureIsExceeded)
+            if (enabled && (counterMeasures + GetMeasuresToAdd(data)) > 128 && showMessage && !measureIsExceeded)
             {
                 measureIsExceeded = true;
 
@@ -613,6 +613,16 @@ namespace DR60Configurator.ViewModel
 
 
             RaisePropertyChanged(nameof(AvailableMeasures));
+        }
+
+        private int GetMeasuresToAdd(MeasuresHierarchicalObject data)
+        {
+            if (data.Children.Count > 0)
+            {
+                return data.Children.Sum(c => GetMeasuresToAdd(c));
+            }
+
+            return data.Enabled != null && !data.Enabled.Value ? data.NumberOfMeasures : 0;
         }
 
         // When counter measures is exceeded in UpdateCounterMeasures
