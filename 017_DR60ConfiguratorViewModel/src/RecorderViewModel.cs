@@ -283,9 +283,9 @@ namespace DR60Configurator.ViewModel
                         return;
                     }
                     
-                    // Continuous waveform has no output row, so it skips the output row handling
-                    // below.
-                    if (rvm.Type != RecorderType.ContinuousWaveform)
+                    // Only the waveform and disturbance recorders have their own output row, so
+                    // the others skip the output row handling below.
+                    if (rvm.Type == RecorderType.Waveform || rvm.Type == RecorderType.Disturbance)
                     {
                         if (rvm.Type == RecorderType.Waveform && rvm.SampleRateChanged)
                         {
