@@ -79,7 +79,7 @@ namespace DR60Configurator.ViewModel
             thresholdList = new List<ThresholdObject>(Thresholds.LoadThresholds());
             backupList = new List<ThresholdObject>(thresholdList);
             // The logic is backed up here so CancelClick can undo logic edits made while the
-            // dialog is open, such as those from RemoveAllThresholds.
+            // dialog is open. RemoveAllThresholds applies at once and takes the backups again.
             Parameters.ActiveStructuredTextConfiguration.Backup();
             AllThresholdObject.Add(MeasuresType.FundamentalMeasures, new List<ThresholdObject>());
             AllThresholdObject.Add(MeasuresType.BasicMeasures, new List<ThresholdObject>());
@@ -133,6 +133,10 @@ namespace DR60Configurator.ViewModel
                     {
                         thresholdList = new List<ThresholdObject>();
                         Thresholds.RemoveAllThresholds();
+                        // The view ends the edit here, so a later Cancel must not restore the
+                        // removed thresholds' logic.
+                        backupList = new List<ThresholdObject>();
+                        Parameters.ActiveStructuredTextConfiguration.Backup();
                         return true;
                     }
                 }
