@@ -258,7 +258,7 @@ namespace DR60Configurator.ViewModel
                         // either of those throws, the removals have already been applied.
                         Thresholds.RemoveThresholds(listRADR);
 
-                        string signalAssociated = $"{item.Name}{item.Input}{item.Inst}.GenSv.instMag.f";
+                        string signalAssociated = $"{item.Prefix}{item.Input}{item.Inst}.GenSv.instMag.f";
 
                         // Links are removed from both the fault and the continuous recorder.
                         Recorder.RemoveLinkedMeasure(signalAssociated, RecorderType.Fault);
