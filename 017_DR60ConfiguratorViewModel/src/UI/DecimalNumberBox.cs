@@ -56,6 +56,7 @@ namespace DR60Configurator.ViewModel.UI
 		private Brush defaultBorderBrush;
 
 		private string previousText = string.Empty;
+		private bool propertyChangeEventsAttached = true;
 
 		public event EventHandler<ValueChangedArgs> ValueChanged = delegate { };
 
@@ -76,6 +77,7 @@ namespace DR60Configurator.ViewModel.UI
 			GotKeyboardFocus += OnEditStart;
 			LostKeyboardFocus += OnEditEnd;
 			Loaded += OnLoaded;
+			Unloaded += OnUnloaded;
 			TextChanged += OnTextChanged;
 			KeyDown += KeyPress;
 			LostFocus += OnLostFocus;
@@ -154,7 +156,8 @@ namespace DR60Configurator.ViewModel.UI
 
 			set
 			{
-				Text = value.HasValue ? value.ToString() : string.Empty;
+				SetValue(ValueProperty, value);
+				Text = value.HasValue ? value.Value.ToString(CultureInfo.InvariantCulture) : string.Empty;
 			}
 		}
 
@@ -241,7 +244,30 @@ namespace DR60Configurator.ViewModel.UI
 
 		private void OnLoaded(object sender, RoutedEventArgs e)
 		{
+			if (!propertyChangeEventsAttached)
+			{
+				propertyChangeEventsAttached = true;
+				AddPropertyChangeEvent(MaxProperty, OnMaxChanged);
+				AddPropertyChangeEvent(MinProperty, OnMinChanged);
+				AddPropertyChangeEvent(ValueProperty, OnValueChanged);
+				AddPropertyChangeEvent(PrecisionProperty, OnPrecisionChanged);
+				AddPropertyChangeEvent(NameProperty, OnNameValueChanged);
+				AddPropertyChangeEvent(CanEmptyProperty, OnCanEmptyChanged);
+				OnValueChanged(this, EventArgs.Empty);
+			}
+
 			UpdateToolTip();
+		}
+
+		private void OnUnloaded(object sender, RoutedEventArgs e)
+		{
+			propertyChangeEventsAttached = false;
+			RemovePropertyChangeEvent(MaxProperty, OnMaxChanged);
+			RemovePropertyChangeEvent(MinProperty, OnMinChanged);
+			RemovePropertyChangeEvent(ValueProperty, OnValueChanged);
+			RemovePropertyChangeEvent(PrecisionProperty, OnPrecisionChanged);
+			RemovePropertyChangeEvent(NameProperty, OnNameValueChanged);
+			RemovePropertyChangeEvent(CanEmptyProperty, OnCanEmptyChanged);
 		}
 
 		private void OnMaxChanged(object sender, EventArgs e)
@@ -356,7 +382,8 @@ namespace DR60Configurator.ViewModel.UI
 
 		private void OnValueChanged(object sender, EventArgs e)
 		{
-			Value = Value;
+			// Only Text: a SetValue here (also run by the constructor) would shadow the cell's binding.
+			Text = Value.HasValue ? Value.Value.ToString(CultureInfo.InvariantCulture) : string.Empty;
 		}
 
 		/// <summary>
@@ -391,7 +418,6 @@ namespace DR60Configurator.ViewModel.UI
 				return Error.InvalidText;
 			}
 
-			previousText = Text;
 			try
 			{
 				newValue = decimal.Parse(Text, CultureInfo.InvariantCulture);
@@ -400,6 +426,8 @@ namespace DR60Configurator.ViewModel.UI
 			{
 				return Error.InvalidText;
 			}
+
+			previousText = Text;
 
 			// Range bounds are inclusive, so a value equal to Min or Max is valid.
 			if (newValue < Min || newValue > Max)
