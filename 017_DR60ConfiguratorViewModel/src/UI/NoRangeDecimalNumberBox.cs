@@ -70,6 +70,8 @@ namespace DR60Configurator.ViewModel.UI
 			TextChanged += OnTextChanged;
 			KeyDown += KeyPress;
 			LostFocus += OnLostFocus;
+			Loaded += OnLoaded;
+			Unloaded += OnUnloaded;
 
 			AddPropertyChangeEvent(ValueProperty, OnValueChanged);
 			AddPropertyChangeEvent(TransformPositiveToNegativeProperty, OnTransformPositiveToNegativeChanged);
@@ -107,7 +109,7 @@ namespace DR60Configurator.ViewModel.UI
 			{
 				// Value is never written here. It only sets Text, and ValueProperty itself changes
 				// only in OnLostFocus through SetValue.
-				Text = value.HasValue ? value.ToString() : string.Empty;
+				Text = value.HasValue ? value.Value.ToString(CultureInfo.InvariantCulture) : string.Empty;
 			}
 		}
 
@@ -270,6 +272,21 @@ namespace DR60Configurator.ViewModel.UI
 			// With a dot already present, AbntC2 is swallowed so a second separator cannot be
 			// typed.
 			e.Handled = e.Key == Key.AbntC2 && text.Contains(".");
+		}
+
+		private void OnLoaded(object sender, RoutedEventArgs e)
+		{
+			RemovePropertyChangeEvent(ValueProperty, OnValueChanged);
+			RemovePropertyChangeEvent(TransformPositiveToNegativeProperty, OnTransformPositiveToNegativeChanged);
+			AddPropertyChangeEvent(ValueProperty, OnValueChanged);
+			AddPropertyChangeEvent(TransformPositiveToNegativeProperty, OnTransformPositiveToNegativeChanged);
+			OnValueChanged(this, EventArgs.Empty);
+		}
+
+		private void OnUnloaded(object sender, RoutedEventArgs e)
+		{
+			RemovePropertyChangeEvent(ValueProperty, OnValueChanged);
+			RemovePropertyChangeEvent(TransformPositiveToNegativeProperty, OnTransformPositiveToNegativeChanged);
 		}
 
 		private void RemovePropertyChangeEvent(DependencyProperty property, EventHandler handler)

@@ -64,6 +64,8 @@ namespace DR60Configurator.ViewModel.UI
 			LostKeyboardFocus += OnEditEnd;
 			TextChanged += OnTextChanged;
 			LostFocus += OnLostFocus;
+			Loaded += OnLoaded;
+			Unloaded += OnUnloaded;
 
 			AddPropertyChangeEvent(ValueProperty, OnValueChanged);
 			AddPropertyChangeEvent(TransformPositiveToNegativeProperty, OnTransformPositiveToNegativeChanged);
@@ -234,6 +236,21 @@ namespace DR60Configurator.ViewModel.UI
 
 			SetValue(ValueProperty, newValue);
 			ValueChanged(this, new ValueChangedArgs(oldValue, Value));
+		}
+
+		private void OnLoaded(object sender, RoutedEventArgs e)
+		{
+			RemovePropertyChangeEvent(ValueProperty, OnValueChanged);
+			RemovePropertyChangeEvent(TransformPositiveToNegativeProperty, OnTransformPositiveToNegativeChanged);
+			AddPropertyChangeEvent(ValueProperty, OnValueChanged);
+			AddPropertyChangeEvent(TransformPositiveToNegativeProperty, OnTransformPositiveToNegativeChanged);
+			OnValueChanged(this, EventArgs.Empty);
+		}
+
+		private void OnUnloaded(object sender, RoutedEventArgs e)
+		{
+			RemovePropertyChangeEvent(ValueProperty, OnValueChanged);
+			RemovePropertyChangeEvent(TransformPositiveToNegativeProperty, OnTransformPositiveToNegativeChanged);
 		}
 
 		private void RemovePropertyChangeEvent(DependencyProperty property, EventHandler handler)
