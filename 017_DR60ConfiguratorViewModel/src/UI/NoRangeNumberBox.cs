@@ -159,9 +159,9 @@ namespace DR60Configurator.ViewModel.UI
 
 		private void AddPropertyChangeEvent(DependencyProperty property, EventHandler handler)
 		{
-			// The descriptor is looked up against NumberBox rather than this type. Add and remove
+			// The descriptor is looked up against this type. Add and remove
 			// must use the same type so the handlers pair up.
-			DependencyPropertyDescriptor desc = DependencyPropertyDescriptor.FromProperty(property, typeof(NumberBox));
+			DependencyPropertyDescriptor desc = DependencyPropertyDescriptor.FromProperty(property, typeof(NoRangeNumberBox));
 			desc.AddValueChanged(this, handler);
 			handler(this, new EventArgs());
 		}
@@ -255,7 +255,7 @@ namespace DR60Configurator.ViewModel.UI
 
 		private void RemovePropertyChangeEvent(DependencyProperty property, EventHandler handler)
 		{
-			DependencyPropertyDescriptor desc = DependencyPropertyDescriptor.FromProperty(property, typeof(NumberBox));
+			DependencyPropertyDescriptor desc = DependencyPropertyDescriptor.FromProperty(property, typeof(NoRangeNumberBox));
 			desc.RemoveValueChanged(this, handler);
 		}
 
