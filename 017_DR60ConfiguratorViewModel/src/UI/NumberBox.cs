@@ -44,6 +44,7 @@ namespace DR60Configurator.ViewModel.UI
 
         private Brush defaultForeground;
         private Brush defaultBorderBrush;
+        private bool propertyEventsAttached = true;
 
         public bool IsInputValid
         {
@@ -121,6 +122,7 @@ namespace DR60Configurator.ViewModel.UI
             GotKeyboardFocus += OnEditStart;
             LostKeyboardFocus += OnEditEnd;
             Loaded += OnLoaded;
+            Unloaded += OnUnloaded;
             TextChanged += OnTextChanged;
             LostFocus += OnLostFocus;
 
@@ -142,7 +144,7 @@ namespace DR60Configurator.ViewModel.UI
 
         ~NumberBox()
         {
-            // The handlers are removed in the finalizer. The descriptor keeps a reference to this
+            // The handlers are removed on Unloaded. The descriptor keeps a reference to this
             // instance, so while they stay attached the finalizer may never run.
             RemovePropertyChangeEvent(MaxProperty, OnMaxChanged);
             RemovePropertyChangeEvent(MinProperty, OnMinChanged);
@@ -182,7 +184,30 @@ namespace DR60Configurator.ViewModel.UI
 
         private void OnLoaded(object sender, RoutedEventArgs e)
         {
+            if (!propertyEventsAttached)
+            {
+                propertyEventsAttached = true;
+                AddPropertyChangeEvent(MaxProperty, OnMaxChanged);
+                AddPropertyChangeEvent(MinProperty, OnMinChanged);
+                AddPropertyChangeEvent(ValueProperty, OnValueChanged);
+                AddPropertyChangeEvent(NameValueProperty, OnNameValueChanged);
+                AddPropertyChangeEvent(CanEmptyProperty, OnCanEmptyChanged);
+                OnValueChanged(this, EventArgs.Empty);
+            }
             UpdateToolTip();
+        }
+
+        private void OnUnloaded(object sender, RoutedEventArgs e)
+        {
+            if (propertyEventsAttached)
+            {
+                propertyEventsAttached = false;
+                RemovePropertyChangeEvent(MaxProperty, OnMaxChanged);
+                RemovePropertyChangeEvent(MinProperty, OnMinChanged);
+                RemovePropertyChangeEvent(ValueProperty, OnValueChanged);
+                RemovePropertyChangeEvent(NameValueProperty, OnNameValueChanged);
+                RemovePropertyChangeEvent(CanEmptyProperty, OnCanEmptyChanged);
+            }
         }
 
         private void OnMaxChanged(object sender, EventArgs e)
@@ -208,7 +233,8 @@ namespace DR60Configurator.ViewModel.UI
         private void OnTextChanged(object sender, TextChangedEventArgs e)
         {
             // Typing re-runs validation on every change, and IsTextValid also refreshes
-            // previousText, so only text that passes the regex becomes the rollback point.
+            // previousText, so only text that passes the regex and parses as an int becomes the
+            // rollback point.
             error = IsTextValid(Text);
             if (error == Error.InvalidText)
             {
@@ -305,8 +331,6 @@ namespace DR60Configurator.ViewModel.UI
                     return Error.InvalidText;
                 }
 
-                previousText = Text;
-
                 try
                 {
                     // Digit strings too long for an int, such as "99999999999", make Parse throw
@@ -317,6 +341,8 @@ namespace DR60Configurator.ViewModel.UI
                 {
                     return Error.InvalidText;
                 }
+
+                previousText = Text;
 
                 // The int is widened to decimal, so the bounds are inclusive. With Min 1 and Max
                 // 10, "0" and "11" are out of range and "10" is accepted.
