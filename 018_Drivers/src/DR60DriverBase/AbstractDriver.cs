@@ -16,6 +16,7 @@ using System.Linq;
 using System.Reflection;
 using System.Xml.Linq;
 using System.Xml.Schema;
+using System.Xml.Serialization;
 using Object = OpenSCL.Object;
 
 namespace DR60DriverBase
@@ -253,7 +254,7 @@ namespace DR60DriverBase
                         // from instance 1 and from the LCCH_TYPE type, since no redundant channel
                         // exists.
                         var newLNs = configLDevice.LN.ToList().Where(o => o.lnClass != "LCCH").ToList();
-                        newLNs.AddRange(defaultConfigLDevice.LN.Where(o => o.lnClass == "LCCH"));
+                        newLNs.AddRange(defaultConfigLDevice.LN.Where(o => o.lnClass == "LCCH").Select(o => DeepCopy(o)));
                         configLDevice.LN = newLNs.ToArray();
 
                         tLN LCCH1 = configLDevice.LN.FirstOrDefault(o => o.lnClass == "LCCH" && o.inst == "1");
@@ -294,6 +295,17 @@ namespace DR60DriverBase
         #endregion
 
         #region Private methods
+
+        private static T DeepCopy<T>(T source)
+        {
+            XmlSerializer serializer = new XmlSerializer(typeof(T));
+            using (MemoryStream stream = new MemoryStream())
+            {
+                serializer.Serialize(stream, source);
+                stream.Position = 0;
+                return (T)serializer.Deserialize(stream);
+            }
+        }
 
         private DriverInfo GetDriverInfo()
         {
