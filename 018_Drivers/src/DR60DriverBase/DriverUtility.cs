@@ -32,16 +32,16 @@ namespace DR60DriverBase
             if (Directory.Exists(path))
             {
                 var driverPaths = Directory.GetFiles(path, "*.dll", SearchOption.TopDirectoryOnly);
-                Type implementationsType = null;
+                List<Type> implementationsTypes = null;
                 Assembly assembly = null;
                 foreach (var driverPath in driverPaths)
                 {
                     try
                     {
                         assembly = Assembly.LoadFrom(driverPath);
-                        // Only the first exported type implementing IDriver is taken per assembly;
+                        // Every exported concrete class implementing IDriver is taken per assembly;
                         // the match is by interface name, not by type identity.
-                        implementationsType = assembly.GetExportedTypes().FirstOrDefault(x => x.GetInterface(typeof(IDriver).Name) != null);
+                        implementationsTypes = assembly.GetExportedTypes().Where(x => x.IsClass && !x.IsAbstract && x.GetInterface(typeof(IDriver).Name) != null).ToList();
                     }
                     catch (Exception exception)
                     {
@@ -49,18 +49,21 @@ namespace DR60DriverBase
                         continue;
                     }
 
-                    if (assembly != null && implementationsType != null)
+                    if (assembly != null && implementationsTypes != null)
                     {
-                        try
+                        foreach (Type implementationsType in implementationsTypes)
                         {
-                            // Needs a public parameterless constructor; a throw there, including
-                            // from template loading, skips only that driver.
-                            IDriver driver = (IDriver)assembly.CreateInstance(implementationsType.FullName);
-                            driversList.Add(driver);
-                        }
-                        catch (Exception exception)
-                        {
-                            logger.ErrorException("Error loading driver " + implementationsType.FullName, exception);
+                            try
+                            {
+                                // Needs a public parameterless constructor; a throw there, including
+                                // from template loading, skips only that driver.
+                                IDriver driver = (IDriver)assembly.CreateInstance(implementationsType.FullName);
+                                driversList.Add(driver);
+                            }
+                            catch (Exception exception)
+                            {
+                                logger.ErrorException("Error loading driver " + implementationsType.FullName, exception);
+                            }
                         }
                     }
                 }

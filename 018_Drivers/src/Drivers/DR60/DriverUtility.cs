@@ -31,7 +31,7 @@ namespace Drivers.DR60
             {
                 string[] files = Directory.GetFiles(path, "*.dll", SearchOption.TopDirectoryOnly);
 
-                Type instaceType = null;
+                List<Type> instaceTypes = null;
                 Assembly assembly = null;
                 foreach (string file in files)
                 {
@@ -39,9 +39,9 @@ namespace Drivers.DR60
                     {
                         assembly = Assembly.LoadFrom(file);
 
-                        // Takes only the first exported type implementing IDriver, matched by
-                        // interface name, so one driver per file is loaded.
-                        instaceType = assembly.GetExportedTypes().FirstOrDefault(x => x.GetInterface(typeof(IDriver).Name) != null);
+                        // Takes every exported concrete class implementing IDriver, matched by
+                        // interface name, so all drivers in a file are loaded.
+                        instaceTypes = assembly.GetExportedTypes().Where(x => x.IsClass && !x.IsAbstract && x.GetInterface(typeof(IDriver).Name) != null).ToList();
                     }
                     catch (Exception ex)
                     {
@@ -53,16 +53,19 @@ namespace Drivers.DR60
 
                     // The assembly and type variables carry over between iterations, so both are
                     // reassigned before this check on every successful load.
-                    if (assembly != null && instaceType != null)
+                    if (assembly != null && instaceTypes != null)
                     {
-                        try
+                        foreach (Type instaceType in instaceTypes)
                         {
-                            IDriver driver = (IDriver)assembly.CreateInstance(instaceType.FullName);
-                            drivers.Add(driver);
-                        }
-                        catch (Exception ex)
-                        {
-                            logger.ErrorException("Error loading driver " + instaceType.FullName, ex);
+                            try
+                            {
+                                IDriver driver = (IDriver)assembly.CreateInstance(instaceType.FullName);
+                                drivers.Add(driver);
+                            }
+                            catch (Exception ex)
+                            {
+                                logger.ErrorException("Error loading driver " + instaceType.FullName, ex);
+                            }
                         }
                     }
                 }
