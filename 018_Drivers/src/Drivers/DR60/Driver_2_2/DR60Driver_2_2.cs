@@ -25,7 +25,8 @@ namespace Drivers.DR60.Driver_2_2
 		{
 			// The base save runs first, so its changes are already applied when the private data
 			// is written.
-			base.SaveBinaryInputs(configuration, binaryInputs);
+			if (!base.SaveBinaryInputs(configuration, binaryInputs))
+				return false;
 			SaveBinaryInputsPrivateData(configuration, binaryInputs[0].Level);
 			return true;
 		}
