@@ -18,12 +18,13 @@ namespace Drivers.DR60.Driver_2_2
         public override bool SupportSubNetworkName => true;
 
         /// <summary>
-        /// Runs the base save first, then also stores the level as private data. Always returns
-        /// true, whatever the base call returned.
+        /// Runs the base save first, then also stores the level as private data. Returns
+        /// false if the base call failed, otherwise true.
         /// </summary>
         public override bool SaveBinaryInputs(OpenSCL.Object configuration, List<BinaryInputObject> binaryInputs)
         {
-            base.SaveBinaryInputs(configuration, binaryInputs);
+            if (!base.SaveBinaryInputs(configuration, binaryInputs))
+                return false;
             // Only the first input's level is saved, so the list must hold at least one element or
             // indexing throws.
             SaveBinaryInputsPrivateData(configuration, binaryInputs[0].Level);
