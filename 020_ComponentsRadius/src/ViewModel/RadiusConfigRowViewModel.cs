@@ -125,9 +125,9 @@ namespace Components.Radius.ViewModel
 
 			Int32 timeout = Int32.Parse(entries[2]);
 
-			// Fields are written directly, so no change notifications are raised and
-			// TimeoutMinimum is not recalculated for the new address.
-			this.server = entries[0];
+			// The address goes through Server so TimeoutMinimum is recalculated; secret and
+			// timeout fields are written directly, so no change notifications are raised for them.
+			Server = entries[0];
 			this.secret = entries[1];
 			this.timeout = timeout;
 
