@@ -241,7 +241,7 @@ namespace Components.Radius.ViewModel
 		{
 			try
 			{
-				String[] servers = Regex.Matches(commandResult, @"[a-zA-Z\d.]+\s[a-zA-Z\d.]+\s[a-zA-Z\d.]+").Cast<Match>().Select(m => m.Value).ToArray();
+				String[] servers = Regex.Matches(commandResult, @"[a-zA-Z\d.]+\s\S+\s[a-zA-Z\d.]+").Cast<Match>().Select(m => m.Value).ToArray();
                 for (Int32 i = 0; i < servers.Length; i++)
                 {
                     // Allows indexes 0 to MaxRows, but Add refuses a sixth row, so a sixth match
