@@ -136,14 +136,17 @@ namespace Components.DNP3.Model
             try
             {
                 DNP3Config.hash = hash;
-                using (StreamWriter writer = new StreamWriter(fileName))
+                MemoryStream buffer = new MemoryStream();
+                using (StreamWriter writer = new StreamWriter(buffer))
                 {
                     serializer.Serialize(writer, DNP3Config);
                 }
+                File.WriteAllBytes(fileName, buffer.ToArray());
             }
             catch (Exception ex)
             {
                 logger.ErrorException("Error saving the DNP3 configuration file.", ex);
+                return;
             }
 
             if (activeConfig)

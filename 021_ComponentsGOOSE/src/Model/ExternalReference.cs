@@ -133,29 +133,30 @@ namespace Components.GOOSE.Model
         /// <param name="activeConfig">To indicate if the saved file will be the active one</param>
         public void Save(string fileName, string hash, bool activeConfig = true)
         {
-            // The target is opened, and so truncated, before serializing, so an error leaves an
-            // empty or partial file on disk and is only logged.
-            using (StreamWriter sw = new StreamWriter(fileName))
+            // The data is serialized before the target is opened, so a serialization error leaves
+            // the file untouched; the error is logged and FileName is kept.
+            try
             {
-                try
+                if (References == null)
                 {
-                    if (References == null)
-                    {
-                        References = new IEDs_t();
-                    }
+                    References = new IEDs_t();
+                }
 
-                    // The hash is written into the references object itself, so it also stays in
-                    // memory after saving.
-                    References.hash = hash;
-                    XmlSerializer serializer = new XmlSerializer(typeof(IEDs_t));
-                    StringWriter stream = new StringWriter();
-                    serializer.Serialize(stream, References);
+                // The hash is written into the references object itself, so it also stays in
+                // memory after saving.
+                References.hash = hash;
+                XmlSerializer serializer = new XmlSerializer(typeof(IEDs_t));
+                StringWriter stream = new StringWriter();
+                serializer.Serialize(stream, References);
+                using (StreamWriter sw = new StreamWriter(fileName))
+                {
                     sw.Write(stream.GetStringBuilder().ToString());
                 }
-                catch (Exception exception)
-                {
-                    logger.ErrorException("Error saving IED references. ", exception);
-                }
+            }
+            catch (Exception exception)
+            {
+                logger.ErrorException("Error saving IED references. ", exception);
+                return;
             }
 
             // Passing false writes a copy without moving this object to the new path.
@@ -238,14 +239,13 @@ namespace Components.GOOSE.Model
 
                 foreach (XmlNode node in currentNodeList)
                 {
-                    // Names are upper-cased on both sides for the file check, but the reference
-                    // check compares stored names with the upper-cased name as they are, so only
-                    // stored upper-case names match.
+                    // Names are upper-cased on both sides for both the file check and the
+                    // reference check.
                     string currentIedName = node.Attributes["name"].Value.ToUpper();
                     var lIedNodes = nodesIEDs.Where(t => t.Attributes["name"].Value.ToUpper() == currentIedName).ToList();
                     // Any single clash rejects the whole document, and an empty currentNodeList
                     // gives true.
-                    if (lIedNodes.Count > 0 || externalReference.References.IED.ToList().Exists(o => o.name == currentIedName))
+                    if (lIedNodes.Count > 0 || externalReference.References.IED.ToList().Exists(o => (o.name ?? string.Empty).ToUpper() == currentIedName))
                     {
                         return false;
                     }
