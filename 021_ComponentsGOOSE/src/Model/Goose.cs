@@ -200,9 +200,8 @@ namespace Components.GOOSE.Model
                 if (inputs == null)
                 {
                     // Inputs is created before the count check so it exists for the assignment
-                    // below. An empty list then clears it again and removes Inputs from LN0.
+                    // below. It is attached to LN0 only once its ExtRef list is built.
                     inputs = new tInputs();
-                    ((tAnyLN)bseDevice.LN0).Inputs = inputs;
                 }
                 if (list.Count == 0)
                 {
@@ -248,6 +247,7 @@ namespace Components.GOOSE.Model
                         }
                     }
                     inputs.ExtRef = extRef;
+                    ((tAnyLN)bseDevice.LN0).Inputs = inputs;
                 }
                 return true;
             }
