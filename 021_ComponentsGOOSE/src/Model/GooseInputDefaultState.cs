@@ -115,9 +115,18 @@ namespace Components.GOOSE.Model
                         // is the root taken.
                         if (nodes.Count == 2 && nodes[1].Name == gooseRootElement)
                         {
-                            // Replaces the first entry of Any, so the GOOSE section is expected to
-                            // sit in that slot.
-                            this.data.Any[0] = nodes[1];
+                            // Replaces the existing GOOSE section in Any, or appends it when absent.
+                            int index = Array.FindIndex(this.data.Any, o => o != null && o.Name == gooseRootElement);
+                            if (index >= 0)
+                            {
+                                this.data.Any[index] = nodes[1];
+                            }
+                            else
+                            {
+                                var any = this.data.Any.ToList();
+                                any.Add(nodes[1]);
+                                this.data.Any = any.ToArray();
+                            }
                         }
                     }
                 }
