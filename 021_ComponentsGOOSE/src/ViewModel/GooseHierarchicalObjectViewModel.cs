@@ -413,8 +413,11 @@ namespace Components.GOOSE.ViewModel
             if (!supportSubNetworkName)
                 intAdrrExp = Utility.RemoveSubNetworkNameFromIntAddr(intAdrrExp, extRefSubNetworkName);
 
-            // Both addresses must contain a '-'; Remove throws on the -1 from LastIndexOf
-            // otherwise.
+            // Both addresses must contain a '-'; a stored address without one never matches, and
+            // Remove throws on the -1 from LastIndexOf otherwise.
+            if (string.IsNullOrEmpty(extRefIntAddr) || extRefIntAddr.LastIndexOf('-') < 0)
+                return false;
+
             intAdrrExp = intAdrrExp.Remove(intAdrrExp.LastIndexOf('-'));
 
             return extRefIntAddr.Remove(extRefIntAddr.LastIndexOf("-")) == intAdrrExp;
