@@ -582,12 +582,12 @@ namespace Components.GOOSE.ViewModel
         /// </summary>
         private void UpdateIed(IED.IED currentIed, IED.IED newIed)
         {
-            var newDatasetList = newIed.dataSetRef.Where(o => currentIed.dataSetRef.All(p => p.name != o.name && p.deviceRef != o.deviceRef)).ToList();
-            var oldDatasetList = currentIed.dataSetRef.Where(o => newIed.dataSetRef.All(p => p.name != o.name && p.deviceRef != o.deviceRef)).ToList();
+            var newDatasetList = newIed.dataSetRef.Where(o => currentIed.dataSetRef.All(p => p.name != o.name || p.deviceRef != o.deviceRef)).ToList();
+            var oldDatasetList = currentIed.dataSetRef.Where(o => newIed.dataSetRef.All(p => p.name != o.name || p.deviceRef != o.deviceRef)).ToList();
             var changedDatasetList = currentIed.dataSetRef.Where(o => newIed.dataSetRef.Any(p => p.name == o.name && p.deviceRef == o.deviceRef && p.lnNodeRef == o.lnNodeRef)).ToList();
 
-            var newGSEList = newIed.gseControl.Where(o => currentIed.gseControl.All(p => p.srcCBName != o.srcCBName && p.srcLDInst != o.srcLDInst)).ToList();
-            var oldGSEList = currentIed.gseControl.Where(o => newIed.gseControl.All(p => p.srcCBName != o.srcCBName && p.srcLDInst != o.srcLDInst)).ToList();
+            var newGSEList = newIed.gseControl.Where(o => currentIed.gseControl.All(p => p.srcCBName != o.srcCBName || p.srcLDInst != o.srcLDInst)).ToList();
+            var oldGSEList = currentIed.gseControl.Where(o => newIed.gseControl.All(p => p.srcCBName != o.srcCBName || p.srcLDInst != o.srcLDInst)).ToList();
             var changedGSEList = currentIed.gseControl.Where(o => newIed.gseControl.Any(p => p.srcCBName == o.srcCBName && p.srcLDInst == o.srcLDInst && p.srcLNClass == o.srcLNClass && p.srcLNInst == o.srcLNInst)).ToList();
 
             // Added or removed datasets or control blocks count as a change outright. Otherwise
@@ -618,6 +618,13 @@ namespace Components.GOOSE.ViewModel
                     var newGse = newIed.gseControl.FirstOrDefault(o => o.srcCBName == currentGse.srcCBName && o.srcLDInst == currentGse.srcLDInst);
                     if (newGse != null)
                     {
+                        if (currentGse.subNetwork == null || newGse.subNetwork == null)
+                        {
+                            changedGSE = (currentGse.subNetwork == null) != (newGse.subNetwork == null);
+                            if (changedGSE)
+                                break;
+                            continue;
+                        }
                         var changedSubNetwork = currentGse.subNetwork.Where(o => newGse.subNetwork.All(p => ExternalReference.GetSubNetworkData(p) != ExternalReference.GetSubNetworkData(o))).ToList();
                         changedGSE = currentGse.subNetwork.Count() != newGse.subNetwork.Count() || changedSubNetwork.Count > 0;
                         if (changedGSE)
