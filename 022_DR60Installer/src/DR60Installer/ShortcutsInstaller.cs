@@ -24,6 +24,15 @@ namespace DR60Installer
             }
         }
  
+        private string CommonStartMenuFolder
+        {
+            get
+            {
+                return System.Environment.GetFolderPath(Environment.SpecialFolder.CommonStartMenu)
+                    + "\\" + ShortcutName;
+            }
+        }
+ 
         private string ShortcutTarget
         {
             get
@@ -103,11 +112,12 @@ namespace DR60Installer
             {
                 // The folder under Start Menu is created first, because saving a shortcut into a
                 // missing folder fails.
-                if (!Directory.Exists(StartMenuFolder))
+                string menuFolder = allUsers ? CommonStartMenuFolder : StartMenuFolder;
+                if (!Directory.Exists(menuFolder))
                 {
-                    Directory.CreateDirectory(StartMenuFolder);
+                    Directory.CreateDirectory(menuFolder);
                 }
-                CreateShortcut(StartMenuFolder, ShortcutName, ShortcutTarget, ShortcutDescription);
+                CreateShortcut(menuFolder, ShortcutName, ShortcutTarget, ShortcutDescription);
             }
         }
  
@@ -173,6 +183,13 @@ namespace DR60Installer
             if (Directory.Exists(StartMenuFolder) && Directory.GetFiles(StartMenuFolder).Length == 0)
             {
                 Directory.Delete(StartMenuFolder, true);
+            }
+ 
+            // Delete all-users start menu shortcut and folder.
+            DeleteShortcut(CommonStartMenuFolder, ShortcutName);
+            if (Directory.Exists(CommonStartMenuFolder) && Directory.GetFiles(CommonStartMenuFolder).Length == 0)
+            {
+                Directory.Delete(CommonStartMenuFolder, true);
             }
         }
  
