@@ -19,14 +19,22 @@ namespace IWshRuntimeLibrary
         [DispId(0)]
         string FullName { [MethodImpl(MethodImplOptions.InternalCall), DispId(0)] [return: MarshalAs(UnmanagedType.BStr)] get; }
 
+        void _VtblGap1_2();
+
         [DispId(1001)]
         string Description { [MethodImpl(MethodImplOptions.InternalCall), DispId(1001)] [return: MarshalAs(UnmanagedType.BStr)] get; [MethodImpl(MethodImplOptions.InternalCall), DispId(1001)] [param: In, MarshalAs(UnmanagedType.BStr)] set; }
+
+        void _VtblGap2_5();
 
         [DispId(1005)]
         string TargetPath { [MethodImpl(MethodImplOptions.InternalCall), DispId(1005)] [return: MarshalAs(UnmanagedType.BStr)] get; [MethodImpl(MethodImplOptions.InternalCall), DispId(1005)] [param: In, MarshalAs(UnmanagedType.BStr)] set; }
 
+        void _VtblGap3_2();
+
         [DispId(1007)]
         string WorkingDirectory { [MethodImpl(MethodImplOptions.InternalCall), DispId(1007)] [return: MarshalAs(UnmanagedType.BStr)] get; [MethodImpl(MethodImplOptions.InternalCall), DispId(1007)] [param: In, MarshalAs(UnmanagedType.BStr)] set; }
+
+        void _VtblGap4_1();
 
         /// <summary>
         /// Nothing is written to disk until Save is called; setting properties alone creates no
