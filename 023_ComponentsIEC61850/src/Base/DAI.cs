@@ -2,6 +2,7 @@ using IEC61850.SCL;
 using Components.IEC61850.Util;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace Components.IEC61850.Base
 {
@@ -22,13 +23,15 @@ namespace Components.IEC61850.Base
             // instead of throwing.
             if (typeof(T).BaseType == typeof(Enum))
             {
-                convertType = Value => Enum.IsDefined(typeof(T), Value)
+                convertType = Value => Value != null && Enum.IsDefined(typeof(T), Value)
                     ? (T)Enum.Parse(typeof(T), Value)
                     : defaultVal;
             }
             else
             {
-                convertType = Value => (T)Convert.ChangeType(Value, typeof(T));
+                convertType = Value => Value == null
+                    ? defaultVal
+                    : (T)Convert.ChangeType(Value, typeof(T), CultureInfo.InvariantCulture);
             }
         }
 
@@ -52,7 +55,7 @@ namespace Components.IEC61850.Base
 
         public override void Save(tDOI Doi)
         {
-            SCLObjectManagerBase.SetDataAttributeValue(Doi, name, Convert.ToString(val));
+            SCLObjectManagerBase.SetDataAttributeValue(Doi, name, Convert.ToString(val, CultureInfo.InvariantCulture));
         }
 
         public override tDAI CreateSCLObject(string parentsAddr, string parentsAddrKey, Dictionary<string, int> sAddrDictionary)
@@ -65,7 +68,7 @@ namespace Components.IEC61850.Base
             if (sAddrDictionary.ContainsKey(sAddrKey))
                 sAddr = string.Format("{0}|{1}", parentsAddr, sAddrDictionary[sAddrKey]);
 
-            return SCLObjectManagerBase.CreateDAI(name, sAddr, null, val == null ? null : val.ToString(), null);
+            return SCLObjectManagerBase.CreateDAI(name, sAddr, null, val == null ? null : Convert.ToString(val, CultureInfo.InvariantCulture), null);
         }
 
         public DAI(string name) : base(name) { }
