@@ -83,7 +83,12 @@ namespace Components.IEC61850.Base
             }
 
             tLN lNode = SCLObjectManagerBase.GetLN(lDevice, lnClass, lnPrefix, lnInst);
-            // No null check on the LN, unlike the device-only overload; a missing LN throws.
+            // Unlike the device-only overload, a missing LN is reported as a failure.
+            if (lNode == null)
+            {
+                logger.Warn(string.Format("Error loading the LN {0}.", name));
+                return false;
+            }
             description = lNode.desc;
 
             publicDoiList.ForEach(doi => doi.Load(lNode));
