@@ -369,14 +369,14 @@ namespace Components.IEC61850.Util
         }
 
         /// <summary>
-        /// The stored id is upper-cased before comparison, so the lookup matches only when lnType
-        /// is given in upper case.
+        /// Both the stored id and lnType are upper-cased before comparison, so the lookup ignores
+        /// case.
         /// </summary>
         public static tLNodeType GetLNodeType(tDataTypeTemplates templates, string lnType)
         {
             try
             {
-                return templates.LNodeType.FirstOrDefault(p => p.id.ToUpper() == lnType);
+                return templates.LNodeType.FirstOrDefault(p => p.id.ToUpper() == lnType.ToUpper());
             }
             catch (Exception e)
             {
