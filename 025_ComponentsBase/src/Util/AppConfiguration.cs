@@ -18,8 +18,14 @@ namespace Components.Base.Util
 
             ~ConfHandler()
             {
-                Configuration.Save(ConfigurationSaveMode.Modified);
-                ConfigurationManager.RefreshSection("appSettings");
+                try
+                {
+                    Configuration.Save(ConfigurationSaveMode.Modified);
+                    ConfigurationManager.RefreshSection("appSettings");
+                }
+                catch (Exception)
+                {
+                }
             }
         }
 
@@ -65,6 +71,8 @@ namespace Components.Base.Util
                 return;
             }
             Configuration.AppSettings.Settings[key].Value = value;
+            Configuration.Save(ConfigurationSaveMode.Modified);
+            ConfigurationManager.RefreshSection("appSettings");
         }
     }
 }
