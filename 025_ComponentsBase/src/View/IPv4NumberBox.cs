@@ -55,7 +55,7 @@ namespace Components.Base.View
                     // lone "*". The range is checked separately, so "999" matches here but fails
                     // IsNumberValid.
                     numberRegex = AcceptMask ? new Regex(@"^([0-9]{1,3}|\*)$") : new Regex(@"^[0-9]{1,3}$");
-                    Text = Text; // cause revalidation
+                    IsInputValid = IsTextValid(Text) && ((AcceptMask && Text == "*") || IsNumberValid(Text)); // cause revalidation
                 }
             }
             public string RegexPattern
@@ -213,7 +213,7 @@ namespace Components.Base.View
         private void OnCellValueChanged(object sender, EventArgs e)
         {
             UpdateBorder();
-            SetValue(AddressProperty, GetAddress());
+            SetCurrentValue(AddressProperty, GetAddress());
             this.IsInputValidChanged(this, EventArgs.Empty);
         }
         /// <summary>
@@ -332,6 +332,22 @@ namespace Components.Base.View
             // setters.
             AddPropertyChangeEvent(AddressProperty, OnAddressChanged);
             AddPropertyChangeEvent(AcceptMaskProperty, OnAcceptMaskChanged);
+            Loaded += OnLoaded;
+            Unloaded += OnUnloaded;
+        }
+        private void OnLoaded(object sender, RoutedEventArgs e)
+        {
+            RemovePropertyChangeEvent(AddressProperty, OnAddressChanged);
+            RemovePropertyChangeEvent(AcceptMaskProperty, OnAcceptMaskChanged);
+            AddPropertyChangeEvent(AddressProperty, OnAddressChanged);
+            AddPropertyChangeEvent(AcceptMaskProperty, OnAcceptMaskChanged);
+            if (cells.Any(cell => cell.AcceptMask != AcceptMask)) AcceptMask = AcceptMask;
+            if (GetAddress() != Address) Address = Address;
+        }
+        private void OnUnloaded(object sender, RoutedEventArgs e)
+        {
+            RemovePropertyChangeEvent(AddressProperty, OnAddressChanged);
+            RemovePropertyChangeEvent(AcceptMaskProperty, OnAcceptMaskChanged);
         }
         ~IPv4NumberBox()
         {
