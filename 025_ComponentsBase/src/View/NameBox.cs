@@ -126,6 +126,7 @@ namespace Components.Base.View
         #region Events
         public event EventHandler<ValueChangedArgs> ValueChanged = (e, __) => { };
         public event EventHandler<EventArgs> IsInputValidChanged = (e, __) => { };
+        private bool valueChangeHooked = true;
         #endregion
 
         public NameBox()
@@ -149,6 +150,7 @@ namespace Components.Base.View
             GotKeyboardFocus += OnEditStart;
             LostKeyboardFocus += OnEditEnd;
             this.Loaded += OnLoaded;
+            this.Unloaded += OnUnloaded;
             TextChanged += OnTextChanged;
             IsEnabledChanged += OnIsEnabledChanged;
             AddPropertyChangeEvent(ValueProperty, OnValueChanged);
@@ -194,7 +196,19 @@ namespace Components.Base.View
 
         private void OnLoaded(object sender, RoutedEventArgs e)
         {
+            if (!valueChangeHooked)
+            {
+                AddPropertyChangeEvent(ValueProperty, OnValueChanged);
+                valueChangeHooked = true;
+                UpdateErrorStatus(this, EventArgs.Empty);
+            }
             UpdateToolTip();
+        }
+
+        private void OnUnloaded(object sender, RoutedEventArgs e)
+        {
+            RemovePropertyChangeEvent(ValueProperty, OnValueChanged);
+            valueChangeHooked = false;
         }
 
         protected override void OnLostFocus(RoutedEventArgs e)
@@ -259,8 +273,8 @@ namespace Components.Base.View
         #region UI Event Handling
         private void SetTextProperty(string value)
         {
-            // value must not be null, or ToString throws.
-            string text = value.ToString();
+            // A null value is shown as empty text.
+            string text = value ?? string.Empty;
             // TextChanged is unhooked so this write does not push Text back into Value and raise
             // ValueChanged again. Validation then runs by hand with an empty updater.
             TextChanged -= OnTextChanged;
@@ -283,7 +297,10 @@ namespace Components.Base.View
             // Value setter.
             RemovePropertyChangeEvent(ValueProperty, OnValueChanged);
             SetValue(ValueProperty, value);
-            AddPropertyChangeEvent(ValueProperty, OnValueChanged);
+            if (valueChangeHooked)
+            {
+                AddPropertyChangeEvent(ValueProperty, OnValueChanged);
+            }
             ValueChanged(this, args);
         }
         protected void UpdateErrorStatus(object sender, EventArgs e)
