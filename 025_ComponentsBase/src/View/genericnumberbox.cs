@@ -64,6 +64,7 @@ namespace Components.Base.View
         private Brush disabledColor;
         private Brush disabledErrorColor;
         private string lastValidInput = "0";
+        private bool propertyEventsAttached = true;
 
         /// <summary>
         /// IsInputValidChanged is raised only when validity flips. A move between two error kinds,
@@ -214,6 +215,7 @@ namespace Components.Base.View
             GotKeyboardFocus += OnEditStart;
             LostKeyboardFocus += OnEditEnd;
             Loaded += OnLoaded;
+            Unloaded += OnUnloaded;
             TextChanged += OnTextChanged;
             IsEnabledChanged += OnIsEnabledChanged;
 
@@ -266,7 +268,26 @@ namespace Components.Base.View
 
         private void OnLoaded(object sender, RoutedEventArgs e)
         {
+            if (!propertyEventsAttached)
+            {
+                AddPropertyChangeEvent(MaxProperty, UpdateErrorStatus);
+                AddPropertyChangeEvent(MinProperty, UpdateErrorStatus);
+                AddPropertyChangeEvent(ValueProperty, OnValueChanged);
+                propertyEventsAttached = true;
+                UpdateErrorStatus(this, EventArgs.Empty);
+            }
             UpdateToolTip();
+        }
+
+        private void OnUnloaded(object sender, RoutedEventArgs e)
+        {
+            if (propertyEventsAttached)
+            {
+                RemovePropertyChangeEvent(MaxProperty, UpdateErrorStatus);
+                RemovePropertyChangeEvent(MinProperty, UpdateErrorStatus);
+                RemovePropertyChangeEvent(ValueProperty, OnValueChanged);
+                propertyEventsAttached = false;
+            }
         }
 
         protected override void OnLostFocus(RoutedEventArgs e)
@@ -384,7 +405,10 @@ namespace Components.Base.View
 
             RemovePropertyChangeEvent(ValueProperty, OnValueChanged);
             SetValue(ValueProperty, value);
-            AddPropertyChangeEvent(ValueProperty, OnValueChanged);
+            if (propertyEventsAttached)
+            {
+                AddPropertyChangeEvent(ValueProperty, OnValueChanged);
+            }
 
             ValueChanged(this, args);
         }
