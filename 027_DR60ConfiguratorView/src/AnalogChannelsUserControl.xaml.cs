@@ -30,10 +30,16 @@ namespace DR60Configurator.View
         private AnalogChannelsViewModel analogChannelsViewModel = new AnalogChannelsViewModel();
 
         /// <summary>
-        /// Last accepted text for each text box, keyed by the box's Name, so boxes that share a
-        /// name share one entry.
+        /// Text keyed by a box's Name, so boxes that share a name share one entry. The input
+        /// check uses previousTextByBox instead.
         /// </summary>
         private Dictionary<string, string> previousText = new Dictionary<string, string>();
+
+        /// <summary>
+        /// Last accepted text for each text box instance, so rows with same-named boxes keep
+        /// separate entries.
+        /// </summary>
+        private Dictionary<TextBox, string> previousTextByBox = new Dictionary<TextBox, string>();
 
         public AnalogChannelsUserControl()
         {
@@ -80,7 +86,7 @@ namespace DR60Configurator.View
                 // With no earlier text the box is cleared. Typing "12a" after "12" gives back
                 // "12".
                 textBox.Text =
-                    previousText.ContainsKey(textBox.Name) ? previousText[textBox.Name] : string.Empty;
+                    previousTextByBox.ContainsKey(textBox) ? previousTextByBox[textBox] : string.Empty;
 
                 // Replacing Text moves the caret, so it is put back at the end to let typing
                 // continue.
@@ -89,7 +95,7 @@ namespace DR60Configurator.View
             }
             else
             {
-                previousText[textBox.Name] = textBox.Text;
+                previousTextByBox[textBox] = textBox.Text;
             }
 
         }
@@ -122,6 +128,7 @@ namespace DR60Configurator.View
         {
             // Earlier text must not be restored into the boxes of newly loaded circuits.
             this.previousText.Clear();
+            this.previousTextByBox.Clear();
             analogChannelsViewModel.Load(Circuits: circuits,showAlert: showAlert);
             // With the alert shown, OK and Cancel are usable before any edit starts.
             if (showAlert)
