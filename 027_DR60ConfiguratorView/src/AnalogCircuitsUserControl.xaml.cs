@@ -28,6 +28,7 @@ namespace DR60Configurator.View
         {
             this.owner = owner;
             InitializeComponent();
+            CommandManager.AddPreviewExecutedHandler(datagrid_Circuits, datagrid_Circuits_PreviewExecuted);
 
             analogCircuitsViewModel.EditStarted += RaiseEditStarted;
             analogCircuitsViewModel.EditEnded += RaiseEditEnded;
@@ -60,7 +61,16 @@ namespace DR60Configurator.View
 
             if (e.Command == DataGrid.DeleteCommand)
             {
-                analogCircuitsViewModel.RemoveCircuits(dataGrid.SelectedItems);
+                e.CanExecute = dataGrid.SelectedItems.Count > 0;
+                e.Handled = true;
+            }
+        }
+
+        private void datagrid_Circuits_PreviewExecuted(object sender, ExecutedRoutedEventArgs e)
+        {
+            if (e.Command == DataGrid.DeleteCommand)
+            {
+                analogCircuitsViewModel.RemoveCircuits(datagrid_Circuits.SelectedItems);
                 e.Handled = true; //This prevents the item from being removed by the DataGrid
                 datagrid_Circuits.Items.Refresh();
             }
