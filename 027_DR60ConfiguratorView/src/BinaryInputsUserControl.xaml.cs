@@ -21,6 +21,11 @@ namespace DR60Configurator.View
         /// rows share one entry.
         /// </summary>
         private readonly Dictionary<string, string> previousText = new Dictionary<string, string>();
+
+        /// <summary>
+        /// Last accepted text per TextBox instance, so each row's box keeps its own value.
+        /// </summary>
+        private readonly Dictionary<TextBox, string> previousTextByBox = new Dictionary<TextBox, string>();
         #endregion
 
 		#region Constructor
@@ -84,7 +89,7 @@ namespace DR60Configurator.View
             {
                 // Restores the last accepted text for this box, or clears it if none was accepted
                 // yet. Assigning Text re-raises TextChanged, which then stores the restored value.
-                textBox.Text = this.previousText.ContainsKey(textBox.Name) ? this.previousText[textBox.Name] : string.Empty;
+                textBox.Text = this.previousTextByBox.ContainsKey(textBox) ? this.previousTextByBox[textBox] : string.Empty;
                 // Puts the caret at the end after the text is replaced.
                 textBox.SelectionStart = textBox.Text.Length;
                 e.Handled = true;
@@ -92,7 +97,7 @@ namespace DR60Configurator.View
             else
             {
                 // Accepted text becomes the value to fall back to on the next rejected edit.
-                this.previousText[textBox.Name] = textBox.Text;
+                this.previousTextByBox[textBox] = textBox.Text;
             }
         }
 
@@ -113,6 +118,7 @@ namespace DR60Configurator.View
             // Forgets stored fallbacks so values from an earlier load can't come back on the next
             // rejected edit.
             this.previousText.Clear();
+            this.previousTextByBox.Clear();
             this.binaryInputsViewModel.Load();
         }
 

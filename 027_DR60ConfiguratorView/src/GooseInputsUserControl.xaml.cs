@@ -22,7 +22,7 @@ namespace DR60Configurator.View
         /// One view model for the life of the control; Load only refreshes its data.
         /// </summary>
         private GooseInputsViewModel gooseInputsViewModel = new GooseInputsViewModel();
-        private Dictionary<string, string> previousText = new Dictionary<string, string>();
+        private Dictionary<TextBox, string> previousText = new Dictionary<TextBox, string>();
 
         public GooseInputsUserControl()
         {
@@ -67,13 +67,13 @@ namespace DR60Configurator.View
             // text is accepted.
             if (!string.IsNullOrEmpty(textbox.Text) && regex.IsMatch(textbox.Text))
             {
-                textbox.Text = previousText.ContainsKey(textbox.Name) ? previousText[textbox.Name] : string.Empty; ;
+                textbox.Text = previousText.ContainsKey(textbox) ? previousText[textbox] : string.Empty; ;
                 textbox.SelectionStart = textbox.Text.Length;
                 e.Handled = true;
             }
             else
             {
-                previousText[textbox.Name] = textbox.Text;
+                previousText[textbox] = textbox.Text;
             }
         }
 
