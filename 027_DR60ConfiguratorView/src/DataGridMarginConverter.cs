@@ -15,6 +15,8 @@ namespace DR60Configurator.View
         /// </summary>
         public object Convert(object[] values, Type targetType, object parameter, CultureInfo culture)
         {            
+            if (Array.IndexOf(values, DependencyProperty.UnsetValue) >= 0)
+                return DependencyProperty.UnsetValue;
             var functions = (System.Collections.ObjectModel.ReadOnlyObservableCollection<object>)values[1];
             var level = Utility.GetLevel<DR60Configurator.ViewModel.MatrixDataRowViewModel>(functions, 1);
             var maxLevel = System.Convert.ToInt32(values[2]);
