@@ -75,9 +75,9 @@ namespace DR60Configurator.View
                     // Hex fields must start with "0x"; the regex also lets x appear anywhere, so
                     // "0x1A" passes.
                     regex = new Regex("^[xa-fA-F0-9]+$");
-                    // Text not starting with "0x" reverts first, so typing into an empty box
-                    // reverts until the prefix is typed.
-                    if (textbox.Text.ToLower().IndexOf("0x") != 0)
+                    // Non-empty text that neither starts with "0x" nor is a start of "0x"
+                    // reverts first.
+                    if (textbox.Text.Length > 0 && !"0x".StartsWith(textbox.Text.ToLower(), StringComparison.Ordinal) && textbox.Text.ToLower().IndexOf("0x") != 0)
                     {
                         textbox.Text = previousText.ContainsKey(textbox.Name) ? previousText[textbox.Name] : string.Empty; ;
                         textbox.SelectionStart = textbox.Text.Length;
