@@ -61,7 +61,7 @@ namespace DR60Configurator.View
 
         private void OnTabTypeChanged(object sender, EventArgs e)
         {
-            this.TabType = this.TabType;
+            this.TabType = (InnerTabType.Val)this.GetValue(InnerTabItem.TabTypeProperty);
         }
     }
 }
