@@ -53,14 +53,15 @@ namespace DR60Configurator.View
             TextBox tb = sender as TextBox;
             Regex regex;
 
-            // The ID box must start with "0x". Any text that does not start with it is replaced by
-            // the last accepted value, or emptied, before the hex check runs.
+            // The ID box must start with "0x". Any text that does not start with it, other than an
+            // empty box or a lone "0" while the prefix is typed, is replaced by the last accepted
+            // value, or emptied, before the hex check runs.
             if (tb.Name == nameof(this.textbox_ID))
             {
                 // Matches a trailing run of characters other than x or hex digits. Because of the
                 // $ anchor, only the end of the text is checked.
                 regex = new Regex("[^xa-fA-F0-9]+$");
-                if (tb.Text.ToLower().IndexOf("0x") != 0)
+                if (tb.Text.ToLower().IndexOf("0x") != 0 && tb.Text.Length > 0 && tb.Text != "0")
                 {
                     tb.Text = previousText.ContainsKey(tb.Name) ? previousText[tb.Name] : string.Empty;
                     // Moves the caret to the end after the text is restored, so typing continues
