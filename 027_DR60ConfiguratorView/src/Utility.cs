@@ -137,6 +137,8 @@ namespace DR60Configurator.View
                 if (child == null)
                 {
                     child = GetVisualChild<T>(visual); //Recursively drill down the tree
+                    if (child != null)
+                        break;
                 }
                 else
                 {
