@@ -72,7 +72,7 @@ namespace DALLEVIK.i61850
         {
             get
             {
-                return ValueType.ToString();
+                return Value_getType(_Node->getValue()).ToString();
             }
         }
         public virtual int ValueSize
