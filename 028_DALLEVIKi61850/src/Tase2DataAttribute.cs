@@ -175,8 +175,8 @@ namespace DALLEVIK.i61850
 						return null;
 					}
 					
-					// This uses offset 0x98, while the other value accessors use 0x78.
-					dallevik.BitString *p = Module1.cxw((dallevik.Value*)((nint)this.m_pNode + 0x98));
+					// This uses offset 0x78, like the other value accessors.
+					dallevik.BitString *p = Module1.cxw((dallevik.Value*)((nint)this.m_pNode + 0x78));
 					if(p == null)
                     {
 						return null;
@@ -193,7 +193,7 @@ namespace DALLEVIK.i61850
 					// on the field access.
 					if (this.IsValueBitString)
 					{
-						Module1.cxv((dallevik.Value*)((nint)this.m_pNode + 0x98), value.m_bitString, this.AutoWrite);
+						Module1.cxv((dallevik.Value*)((nint)this.m_pNode + 0x78), value.m_bitString, this.AutoWrite);
 					}
 				}
 			}
