@@ -41,7 +41,7 @@ namespace DALLEVIK.i61850
     {
 
         /// <summary>
-        /// The raw time is an int. Writes pass false, so they never trigger the automatic write.
+        /// The raw time is an int. Writes pass AutoWrite, like the other attribute setters.
         /// </summary>
         public virtual int TimeValue
         {
@@ -56,7 +56,7 @@ namespace DALLEVIK.i61850
             {
                 unsafe
                 {
-                    Module1.chl((dallevik.Tase2TimeStamp*)m_pNode, value, false);
+                    Module1.chl((dallevik.Tase2TimeStamp*)m_pNode, value, AutoWrite);
                 }
             }
         }
@@ -77,7 +77,7 @@ namespace DALLEVIK.i61850
             }
             set
             {
-                // Goes through TimeValue, so the same native setter and false flag apply.
+                // Goes through TimeValue, so the same native setter and AutoWrite flag apply.
                 TimeValue = value.DateTimeAsLongUTCTime();
             }
         }
