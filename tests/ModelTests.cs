@@ -335,6 +335,11 @@ namespace Tests
             logic.Restore();
             Assert.False(logic.HasDifference());
             Assert.False(logic.Content.ContainsKey("DIGOUT3"));
+
+            // removing EQ1 keeps the links of an equation whose name contains it
+            logic.Content["DIGOUT3"] = new List<string> { "EQ10", "EQ1" };
+            Assert.True(logic.RemoveEquation(new EquationObject { Name = "EQ1", Description = string.Empty }));
+            Assert.Equal(new[] { "EQ10" }, logic.Content["DIGOUT3"]);
         }
 
         [Fact]

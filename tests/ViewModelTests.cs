@@ -7,6 +7,7 @@ using DR60Configurator.Model;
 using DR60Configurator.Objects;
 using DR60Configurator.Util.Properties;
 using DR60Configurator.ViewModel;
+using IEC61850.SCL;
 using PdfSharpCore.Pdf;
 using PdfSharpCore.Pdf.IO;
 using Xunit;
@@ -260,7 +261,14 @@ namespace Tests
             trend.Load();
             trend.CalculationPeriod = 15;
             trend.AggregationPeriod = 12;
+            tLN statistic = Parameters.ActiveConfiguration.GetLDevice("TRE").LN.First(l => l.lnType == "TGSN_STATISTICS_TYPE");
+            string measure = $"@TRE/{statistic.prefix}{statistic.lnClass}{statistic.inst}.GenMv.mag.f";
+            trend.MeasuresList.Add(measure);
             trend.Save();
+            // the circuits page saved afterwards keeps the trend's measures
+            var circuits = new AnalogCircuitsViewModel();
+            circuits.Load();
+            circuits.OkCommand.Execute(null);
             var transducers = new TransducerChannelsViewModel();
             transducers.Load();
             transducers.Rows[0].ScaleFactor.ParameterValue = 2.5m;
@@ -284,6 +292,7 @@ namespace Tests
             trend = new TrendRecorderViewModel();
             trend.Load();
             Assert.Equal(new[] { 15, 12 }, new[] { trend.CalculationPeriod, trend.AggregationPeriod });
+            Assert.Contains(measure, trend.MeasuresList);
             transducers = new TransducerChannelsViewModel();
             transducers.Load();
             Assert.Equal(new decimal?[] { 2.5m, -0.75m }, new[] { transducers.Rows[0].ScaleFactor.ParameterValue, transducers.Rows[0].Offset.ParameterValue });
