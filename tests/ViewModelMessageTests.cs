@@ -3,6 +3,7 @@ using System.Globalization;
 using System.Linq;
 using System.Threading;
 using DR60Configurator.Model;
+using DR60Configurator.Objects;
 using DR60Configurator.ViewModel;
 using Xunit;
 
@@ -70,6 +71,16 @@ namespace Tests
 
             advanced.Rows[0].Enabled = !advanced.Rows[0].Enabled;
             Assert.Contains("EnabledPMUsNumber", changed);
+
+            // a circuit removed earlier is not freed again when another one is removed, so the
+            // next new circuits do not share an instance
+            circuits.NewCircuitCommand.Execute(null);
+            circuits.RemoveCircuits(new List<AnalogCircuitObject> { circuits.Circuits[0] });
+            circuits.NewCircuitCommand.Execute(null);
+            circuits.RemoveCircuits(new List<AnalogCircuitObject> { circuits.Circuits[0] });
+            circuits.NewCircuitCommand.Execute(null);
+            circuits.NewCircuitCommand.Execute(null);
+            Assert.Equal(3, circuits.Circuits.Select(o => o.LnClass + o.Instance).Distinct().Count());
         }
     }
 }
