@@ -294,6 +294,15 @@ namespace Tests
             matrix = LogicMatrix.Load();
             Assert.Equal(MatrixStatus.ON, row(matrix, "LIMIT0").Row[column(matrix, "DIGOUT2")]);
             Assert.Equal(3, matrix.Rows.Sum(o => o.Row.Count(cell => cell == MatrixStatus.ON)));
+
+            // "Remove all" ends the thresholds edit: a later Cancel keeps thresholds and logic removed
+            var box = TestMessageBox.Register();
+            var thresholdsView = new DR60Configurator.ViewModel.ThresholdsViewModel();
+            Assert.True(thresholdsView.RemoveAllThresholds());
+            thresholdsView.CancelCommand.Execute(null);
+            Assert.Empty(Thresholds.LoadThresholds());
+            Assert.DoesNotContain(Parameters.ActiveStructuredTextConfiguration.Comments.Keys, o => o.StartsWith("LIMIT"));
+            Assert.Empty(box.Errors);
         }
 
         private const string Logic =
