@@ -99,6 +99,7 @@ namespace Tests
         private class RecordingRadiusService : IRadiusConnectionService
         {
             public string Command;
+            public string Info = "10.0.0.5 abc 5\n127.0.0.1 secret 1\n";
             public void SetProcessRunning(bool running) { }
             public string GetConnectionUser() { return "adm"; }
             public string GetConnectionPassword() { return "pwd"; }
@@ -110,7 +111,7 @@ namespace Tests
             public RadiusResult RunCommand(string command, ref string stdout)
             {
                 if (command.Contains("getRadiusInfo"))
-                    stdout = "10.0.0.5 abc 5\n127.0.0.1 secret 1\n";
+                    stdout = Info;
                 else
                     Command = command;
                 return RadiusResult.RESULT_OK;
@@ -154,6 +155,12 @@ namespace Tests
             model.Add(new RadiusConfigRowViewModel("10.0.0.7", "abc", 60));
             model.Add(new RadiusConfigRowViewModel("10.0.0.8", "abc", 60));
             Assert.False(model.IsValid());
+
+            // a secret the device stores with a quote is read back on its own row
+            service.Info = "10.0.0.5 it's 5\n127.0.0.1 secret 1\n";
+            model.Reload();
+            WaitUntilEnabled(model);
+            Assert.Equal(new[] { "10.0.0.5 it's 5", "127.0.0.1 secret 1" }, model.Rows.Select(r => r.ToString()));
         }
     }
 }
