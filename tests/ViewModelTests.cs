@@ -293,6 +293,10 @@ namespace Tests
             trend.Load();
             Assert.Equal(new[] { 15, 12 }, new[] { trend.CalculationPeriod, trend.AggregationPeriod });
             Assert.Contains(measure, trend.MeasuresList);
+            // an empty <Val/> on a number loads as 0 instead of stopping the load
+            var trendNode = Parameters.ActiveConfiguration.GetLDevice("TRE").LN.First(l => l.prefix == "TREND");
+            trendNode.DOI.First(d => d.name == "MaxTmms").DAI.First(a => a.name == "stepSize").Val[0].Value = null;
+            new TrendRecorderViewModel().Load();
             transducers = new TransducerChannelsViewModel();
             transducers.Load();
             Assert.Equal(new decimal?[] { 2.5m, -0.75m }, new[] { transducers.Rows[0].ScaleFactor.ParameterValue, transducers.Rows[0].Offset.ParameterValue });
