@@ -25,6 +25,7 @@ namespace Tests
           <DataSet name=""DS_Report""><FCDA ldInst=""LD0"" lnClass=""GGIO"" lnInst=""1"" doName=""Ind1"" daName=""stVal"" fc=""ST"" /></DataSet>
           <DataSet name=""DS_Goose""><FCDA ldInst=""LD0"" lnClass=""GGIO"" lnInst=""1"" doName=""Ind1"" daName=""q"" fc=""ST"" /></DataSet>
           <ReportControl name=""RCB1"" datSet=""DS_Report"" indexed=""false"" />
+          <GSEControl name=""GC0"" appID=""G0"" />
           <GSEControl name=""GC1"" datSet=""DS_Goose"" appID=""G1"" />
         </LN0>
         <LN lnClass=""GGIO"" inst=""1"" lnType=""GGIO_TYPE"" />
@@ -108,6 +109,13 @@ namespace Tests
 
             vm.NewReportCommand.Execute(null);
             Assert.Equal(ReportResources.Max_number_of_allowed_report_control_block_has_been_exceeded, messages.Errors.Last());
+
+            // an unbuffered block keeps its place when its unused buffer time is left empty
+            vm.SelectedReport = vm.ReportItemSource.First(r => r.MessageName == "RCB1");
+            vm.EditReportCommand.Execute(null);
+            vm.BufferTime = "";
+            vm.OkCommand.Execute(null);
+            Assert.Equal(new[] { "RCB1", "RCB2" }, device.LN0.ReportControl.Select(r => r.name).OrderBy(n => n));
         }
     }
 }

@@ -237,6 +237,21 @@ namespace Tests
             Assert.Equal(("ChC1", 2000m, 1m, 0.5m), (ia.Name, ia.NominalValue.ParameterValue.Value, ia.SecondaryValue.ParameterValue.Value, ia.Compensation.ParameterValue.Value));
             Assert.Equal(2000m, new SDIParameter(ia.LogicalNode, "", "Rat").ParameterValue);
             Assert.Equal(5m, channels.Channels[1].SecondaryValue.ParameterValue);
+
+            // under a comma-decimal culture the correction is still stored and read with a decimal point
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            try
+            {
+                CultureInfo.CurrentCulture = new CultureInfo("pt-BR");
+                new SDIParameter(ia.LogicalNode, "", "Cor") { ParameterValue = 2m }.Save();
+                decimal read = new SDIParameter(ia.LogicalNode, "", "Cor").ParameterValue.Value;
+                CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+                Assert.Equal((2m, 2m), (read, new SDIParameter(ia.LogicalNode, "", "Cor").ParameterValue.Value));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Fact]
