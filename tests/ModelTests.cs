@@ -310,6 +310,14 @@ namespace Tests
             Assert.Equal(MatrixStatus.ON, row(matrix, "LIMIT0").Row[column(matrix, "DIGOUT2")]);
             Assert.Equal(3, matrix.Rows.Sum(o => o.Row.Count(cell => cell == MatrixStatus.ON)));
 
+            // a link stored under an old threshold name lands on the row its description matches
+            StructuredTextConfiguration logic = Parameters.ActiveStructuredTextConfiguration;
+            logic.Content["DIGOUT2"] = logic.Content["DIGOUT2"].Select(o => o == "LIMIT0" ? "LIMIT7" : o).ToList();
+            logic.Comments["LIMIT7"] = logic.Comments["LIMIT0"];
+            Assert.Equal(MatrixStatus.ON, row(LogicMatrix.Load(), "LIMIT0").Row[column(matrix, "DIGOUT2")]);
+            logic.Content["DIGOUT2"] = logic.Content["DIGOUT2"].Select(o => o == "LIMIT7" ? "LIMIT0" : o).ToList();
+            logic.Comments.Remove("LIMIT7");
+
             // "Remove all" ends the thresholds edit: a later Cancel keeps thresholds and logic removed
             var box = TestMessageBox.Register();
             var thresholdsView = new DR60Configurator.ViewModel.ThresholdsViewModel();
