@@ -12,7 +12,7 @@ namespace Tests
     public class CommunicationTests
     {
         /// <summary>
-        /// The Physical tab as TabCommunicationUserControl joins it: 001's view model with the LCCH lists
+        /// The Physical tab as TabCommunicationUserControl joins it: Components.Communication's view model with the LCCH lists
         /// </summary>
         private static CommunicationViewModel PhysicalTab(TabCommunicationViewModel tab)
         {

@@ -37,7 +37,7 @@ namespace DR60Configurator.View
             this.Loader = ()=> { };
             // The dictionary must be loaded before the style lookup, because FindResource throws
             // when no "TabMenuItem" key can be found.
-            this.Resources.Source = new Uri("/025_ComponentsBase/src/View/ViewResources.xaml", UriKind.Relative);
+            this.Resources.Source = new Uri("/Components/Base/View/ViewResources.xaml", UriKind.Relative);
             this.Style = this.FindResource("TabMenuItem") as Style;
 
             this.AddPropertyChangeEvent(InnerTabItem.TabTypeProperty, this.OnTabTypeChanged);

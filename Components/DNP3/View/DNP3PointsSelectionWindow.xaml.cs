@@ -48,7 +48,7 @@ namespace Components.DNP3.View
 			// assigned above.
 			dnp3PointsSelectionViewModel.AreInputsValid = () => dataGrid_Selected.AreInputsValid();
 			scrollViewer_Selected.Content = dataGrid_Selected;
-			var dictionary = new ResourceDictionary { Source = new Uri(@"pack://application:,,,/025_ComponentsBase/src/View/ViewResources.xaml") };
+			var dictionary = new ResourceDictionary { Source = new Uri(@"pack://application:,,,/Components/Base/View/ViewResources.xaml") };
 			dataGrid_Selected.Style = (Style)dictionary["DataGridStyle"];
 			
 			dataGrid_Selected.SelectionChanged += dataGrid_Selected_SelectionChanged;
