@@ -42,7 +42,7 @@ namespace LibKermit
 
     /// <summary>
     /// Opens the port by its name, COM&lt;port&gt; (on Linux a path in the working directory: a link to the
-    /// device's line), and works on the login made on the line (024 ConnectSerial), or logs in first when
+    /// device's line), and works on the login made on the line (KermitConnections.ConnectSerial), or logs in first when
     /// given an account; the login lasts until "exit" on the line. The line settings are ignored. The
     /// device's serial shell runs a device command (a line that starts with an absolute path, sent there
     /// without sudo) with root rights; the stand-in device runs it through the account's sudo. A lost or

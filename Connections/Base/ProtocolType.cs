@@ -11,7 +11,7 @@ namespace Connections.Base
         SSH,
         SSHNet,
         Telnet,
-        // the serial Kermit shell (011)
+        // the serial Kermit shell (Connections.Kermit)
         CLI
     }
 }
