@@ -21,7 +21,7 @@ using Texts = DR60Configurator.Util.Properties.Resources;
 namespace Tests
 {
     /// <summary>
-    /// The admin tools (device passwords, RADIUS, firmware update) from the view models of 027 AdminToolsWindow against the stand-in device
+    /// The admin tools (device passwords, RADIUS, firmware update) from the view models of AdminToolsWindow against the stand-in device
     /// </summary>
     [Collection("ui services")]
     public class AdminToolsTests
@@ -101,7 +101,7 @@ namespace Tests
         {
             var box = TestMessageBox.Register();
             var asked = new List<object[]>();
-            // as 027 AdminToolsWindow and 020 RadiusConfigUserControl make it
+            // as AdminToolsWindow and RadiusConfigUserControl make it
             var radius = new RadiusConfigViewModel(new RadiusConnectionService());
             LogIn(radius, "ADM", "adm-pass1", asked);
             int loaded = 0;

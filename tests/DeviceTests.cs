@@ -143,7 +143,7 @@ namespace Tests
             Assert.Equal(DR60Result.Success, Connect("ADM", "adm-pass1"));
             string licence = SclTests.Write("license.dat", Serial + "\n" + Cortec.Substring(0, 23) + "0B\n");
 
-            // the checks of 017 LicenseUpdateViewModel.ValidateLicense, then its send
+            // the checks of LicenseUpdateViewModel.ValidateLicense, then its send
             Assert.Equal(DR60Result.Ok, LicenseManagement.LoadInfo(licence));
             Assert.Equal(EquipmentInfo.Serial, LicenseManagement.Serial);
             string backup = Path.Combine(Path.GetTempPath(), "dr60tests", "backup");
