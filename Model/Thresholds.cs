@@ -22,90 +22,90 @@ namespace DR60Configurator.Model
         /// </summary>
         public static decimal HysteresisMinimumValue()
         {
-            decimal num;
+            decimal minimum;
             try
             {
                 decimal result = default(decimal);
-                tDOType tDOType = Parameters.ActiveDriver.MeasurementDataTypeTemplates.DOType.FirstOrDefault((tDOType o) => o.id == "ASG_HstLev");
-                if (tDOType != null)
+                tDOType doType = Parameters.ActiveDriver.MeasurementDataTypeTemplates.DOType.FirstOrDefault((tDOType o) => o.id == "ASG_HstLev");
+                if (doType != null)
                 {
-                    result = decimal.Parse((from o in tDOType.DA
+                    result = decimal.Parse((from o in doType.DA
                                             where o.name == "minVal"
                                             select o).FirstOrDefault().Val[0].Value, CultureInfo.InvariantCulture);
                 }
-                num = result;
+                minimum = result;
             }
             catch
             {
-                num = default(decimal);
+                minimum = default(decimal);
             }
-            return num;
+            return minimum;
         }
 
         public static decimal HysteresisMaximumValue()
         {
-            decimal num;
+            decimal maximum;
             try
             {
                 decimal result = default(decimal);
-                tDOType tDOType = Parameters.ActiveDriver.MeasurementDataTypeTemplates.DOType.FirstOrDefault((tDOType o) => o.id == "ASG_HstLev");
-                if (tDOType != null)
+                tDOType doType = Parameters.ActiveDriver.MeasurementDataTypeTemplates.DOType.FirstOrDefault((tDOType o) => o.id == "ASG_HstLev");
+                if (doType != null)
                 {
-                    result = decimal.Parse((from o in tDOType.DA
+                    result = decimal.Parse((from o in doType.DA
                                             where o.name == "maxVal"
                                             select o).FirstOrDefault().Val[0].Value, CultureInfo.InvariantCulture);
                 }
-                num = result;
+                maximum = result;
             }
             catch
             {
-                num = default(decimal);
+                maximum = default(decimal);
             }
-            return num;
+            return maximum;
         }
 
         public static int HoldTimeMinimumValue()
         {
-            int num;
+            int minimum;
             try
             {
                 int result = 0;
-                tDOType tDOType = Parameters.ActiveDriver.MeasurementDataTypeTemplates.DOType.FirstOrDefault((tDOType o) => o.id == "ING_DebTmms");
-                if (tDOType != null)
+                tDOType doType = Parameters.ActiveDriver.MeasurementDataTypeTemplates.DOType.FirstOrDefault((tDOType o) => o.id == "ING_DebTmms");
+                if (doType != null)
                 {
-                    result = int.Parse((from o in tDOType.DA
+                    result = int.Parse((from o in doType.DA
                                         where o.name == "minVal"
                                         select o).FirstOrDefault().Val[0].Value);
                 }
-                num = result;
+                minimum = result;
             }
             catch
             {
-                num = 0;
+                minimum = 0;
             }
-            return num;
+            return minimum;
         }
 
         public static int HoldTimeMaximumValue()
         {
-            int num;
+            int maximum;
             try
             {
                 int result = 0;
-                tDOType tDOType = Parameters.ActiveDriver.MeasurementDataTypeTemplates.DOType.FirstOrDefault((tDOType o) => o.id == "ING_DebTmms");
-                if (tDOType != null)
+                tDOType doType = Parameters.ActiveDriver.MeasurementDataTypeTemplates.DOType.FirstOrDefault((tDOType o) => o.id == "ING_DebTmms");
+                if (doType != null)
                 {
-                    result = int.Parse((from o in tDOType.DA
+                    result = int.Parse((from o in doType.DA
                                         where o.name == "maxVal"
                                         select o).FirstOrDefault().Val[0].Value);
                 }
-                num = result;
+                maximum = result;
             }
             catch
             {
-                num = 0;
+                maximum = 0;
             }
-            return num;
+            return maximum;
         }
 
         public static int DfilMinimumValue()
@@ -124,7 +124,7 @@ namespace DR60Configurator.Model
         /// </summary>
         public static int DFilDefaultValue(string name, bool isDerivative)
         {
-            int num;
+            int defaultValue;
             try
             {
                 int result = 1;
@@ -132,23 +132,23 @@ namespace DR60Configurator.Model
                 {
                     result = ((name == "Hz.mag.f") ? 200 : 40);
                 }
-                num = result;
+                defaultValue = result;
             }
             catch
             {
-                num = 1;
+                defaultValue = 1;
             }
-            return num;
+            return defaultValue;
         }
 
 		public static List<tLN> GetRADRListAssociated(string lnClass, string instance)
 		{
 			List<tLN> result = new List<tLN>();
 			tLDevice lDevice = Parameters.ActiveConfiguration.GetLDevice("MET");
-			List<tLN> list = (from p in Parameters.ActiveConfiguration.GetLDevice("REC").LN
+			List<tLN> radrNodes = (from p in Parameters.ActiveConfiguration.GetLDevice("REC").LN
                               where p.lnType == "RADR_HI_TYPE" || p.lnType == "RADR_LO_TYPE"
                               select p).ToList<tLN>();
-			foreach (tLN item in list)
+			foreach (tLN item in radrNodes)
 			{
 				string value = item.DOI.FirstOrDefault((tDOI p) => p.name == "SrcRef").DAI.FirstOrDefault((tDAI p) => p.name == "setSrcRef").Val[0].Value;
 				tLN lnAssociated = Components.IEC61850.Util.SCLObjectManagerBase.GetLnAssociated(lDevice, value);
@@ -182,52 +182,52 @@ namespace DR60Configurator.Model
 
 		public List<CircuitThresholdObject> GetCircuits(string inst, bool isSinglePhase)
 		{
-			List<CircuitThresholdObject> list = new List<CircuitThresholdObject>();
+			List<CircuitThresholdObject> circuits = new List<CircuitThresholdObject>();
 			try
 			{
-				tLDevice tLDevice = Parameters.ActiveConfiguration.GetLDevice(inst);
+				tLDevice device = Parameters.ActiveConfiguration.GetLDevice(inst);
 				if (!isSinglePhase)
 				{
-					List<tLN> list2 = tLDevice.LN.Where((tLN o) => o.lnClass == "MMXU").ToList();
-					if (list2 != null)
+					List<tLN> mmxuNodes = device.LN.Where((tLN o) => o.lnClass == "MMXU").ToList();
+					if (mmxuNodes != null)
 					{
-						foreach (tLN item in list2)
+						foreach (tLN mmxuNode in mmxuNodes)
 						{
-							list.Add(GetSourceObject(tLDevice, item));
+							circuits.Add(GetSourceObject(device, mmxuNode));
 						}
-						List<tLN> list3 = tLDevice.LN.Where((tLN o) => o.lnClass == "MHAI").ToList();
-						if (list3 != null)
+						List<tLN> mhaiNodes = device.LN.Where((tLN o) => o.lnClass == "MHAI").ToList();
+						if (mhaiNodes != null)
 						{
-							foreach (tLN item2 in list3)
+							foreach (tLN mhaiNode in mhaiNodes)
 							{
-								list = UpdateCircuitMeasures(list, tLDevice, item2);
+								circuits = UpdateCircuitMeasures(circuits, device, mhaiNode);
 							}
 						}
-						List<tLN> list4 = tLDevice.LN.Where((tLN o) => o.lnClass == "MSQI").ToList();
-						if (list4 != null)
+						List<tLN> msqiNodes = device.LN.Where((tLN o) => o.lnClass == "MSQI").ToList();
+						if (msqiNodes != null)
 						{
-							foreach (tLN item3 in list4)
+							foreach (tLN msqiNode in msqiNodes)
 							{
-								list = UpdateCircuitMeasures(list, tLDevice, item3);
+								circuits = UpdateCircuitMeasures(circuits, device, msqiNode);
 							}
 						}
 					}
 				}
 				else
 				{
-					List<tLN> list5 = tLDevice.LN.Where((tLN o) => o.lnClass == "MMXN").ToList();
-					if (list5 != null)
+					List<tLN> mmxnNodes = device.LN.Where((tLN o) => o.lnClass == "MMXN").ToList();
+					if (mmxnNodes != null)
 					{
-						foreach (tLN item4 in list5)
+						foreach (tLN mmxnNode in mmxnNodes)
 						{
-							list.Add(GetSourceObject(tLDevice, item4));
+							circuits.Add(GetSourceObject(device, mmxnNode));
 						}
-						List<tLN> list6 = tLDevice.LN.Where((tLN o) => o.lnClass == "MHAN").ToList();
-						if (list6 != null)
+						List<tLN> mhanNodes = device.LN.Where((tLN o) => o.lnClass == "MHAN").ToList();
+						if (mhanNodes != null)
 						{
-							foreach (tLN item5 in list6)
+							foreach (tLN mhanNode in mhanNodes)
 							{
-								list = UpdateCircuitMeasures(list, tLDevice, item5);
+								circuits = UpdateCircuitMeasures(circuits, device, mhanNode);
 							}
 						}
 					}
@@ -236,9 +236,9 @@ namespace DR60Configurator.Model
 			catch (Exception exception)
 			{
 				logger.ErrorException("Error loading sources.", exception);
-				list = new List<CircuitThresholdObject>();
+				circuits = new List<CircuitThresholdObject>();
 			}
-			return list;
+			return circuits;
 		}
 
 		public List<CircuitThresholdObject> GetTransducerChannels(string inst)
@@ -246,13 +246,13 @@ namespace DR60Configurator.Model
 			List<CircuitThresholdObject> list = new List<CircuitThresholdObject>();
 			try
 			{
-				tLDevice tLDevice = Parameters.ActiveConfiguration.GetLDevice(inst);
-				List<tLN> list2 = tLDevice.LN.Where((tLN o) => o.lnClass == "TGSN").ToList();
-				if (list2 != null)
+				tLDevice device = Parameters.ActiveConfiguration.GetLDevice(inst);
+				List<tLN> tgsnNodes = device.LN.Where((tLN o) => o.lnClass == "TGSN").ToList();
+				if (tgsnNodes != null)
 				{
-					foreach (tLN item in list2)
+					foreach (tLN item in tgsnNodes)
 					{
-						list.Add(GetSourceObject(tLDevice, item));
+						list.Add(GetSourceObject(device, item));
 					}
 				}
 			}
@@ -273,30 +273,30 @@ namespace DR60Configurator.Model
 		public static void UpdateThresholds(ObservableCollection<AnalogCircuitObject> circuits, ObservableCollection<AnalogCircuitObject> oldCircuits)
 		{
 			tLDevice lDevice = Parameters.ActiveConfiguration.GetLDevice("MET");
-			List<tLN> list = (from p in Parameters.ActiveConfiguration.GetLDevice("REC").LN
+			List<tLN> radrNodes = (from p in Parameters.ActiveConfiguration.GetLDevice("REC").LN
                               where p.lnType == "RADR_HI_TYPE" || p.lnType == "RADR_LO_TYPE"
                               select p).ToList<tLN>();
-			List<tLN> list2 = new List<tLN>();
-			foreach (tLN item in list)
+			List<tLN> nodesToRemove = new List<tLN>();
+			foreach (tLN item in radrNodes)
 			{
 				string value = item.DOI.FirstOrDefault((tDOI p) => p.name == "SrcRef").DAI.FirstOrDefault((tDAI p) => p.name == "setSrcRef").Val[0].Value;
 				string measurement = Components.IEC61850.Util.SCLObjectManagerBase.GetMeasurement(value);
 				tLN lnAssociated = Components.IEC61850.Util.SCLObjectManagerBase.GetLnAssociated(lDevice, value);
 				if (lnAssociated != null)
 				{
-					AnalogCircuitObject analogCircuitObject = circuits.FirstOrDefault((AnalogCircuitObject p) => p.LnClass == lnAssociated.lnClass && p.Instance.ToString() == lnAssociated.inst);
+					AnalogCircuitObject circuit = circuits.FirstOrDefault((AnalogCircuitObject p) => p.LnClass == lnAssociated.lnClass && p.Instance.ToString() == lnAssociated.inst);
 					// A node whose associated LN is not among the current circuits is neither
 					// updated nor removed.
-					if (analogCircuitObject != null)
+					if (circuit != null)
 					{
-						if (GetMeasures(analogCircuitObject).Contains(measurement))
+						if (GetMeasures(circuit).Contains(measurement))
 						{
 							if (Components.IEC61850.Util.Constants.MeasurementsInPU.Contains(measurement) && value.Contains(".mag"))
 							{
 								// The old circuit is matched by class and instance. If it is
 								// missing, GetVoltageInput receives null and throws.
-								decimal oldNominalValue = Components.IEC61850.Util.SCLObjectManagerBase.GetNominalValue(GetVoltageInput(oldCircuits.FirstOrDefault((AnalogCircuitObject p) => p.LnClass == analogCircuitObject.LnClass && p.Instance == analogCircuitObject.Instance)));
-								decimal newNominalValue = Components.IEC61850.Util.SCLObjectManagerBase.GetNominalValue(GetVoltageInput(analogCircuitObject));
+								decimal oldNominalValue = Components.IEC61850.Util.SCLObjectManagerBase.GetNominalValue(GetVoltageInput(oldCircuits.FirstOrDefault((AnalogCircuitObject p) => p.LnClass == circuit.LnClass && p.Instance == circuit.Instance)));
+								decimal newNominalValue = Components.IEC61850.Util.SCLObjectManagerBase.GetNominalValue(GetVoltageInput(circuit));
 								UpdateTriggerValue(item, measurement, "HiTrgLev", oldNominalValue, newNominalValue);
 								UpdateTriggerValue(item, measurement, "LoTrgLev", oldNominalValue, newNominalValue);
 							}
@@ -304,37 +304,37 @@ namespace DR60Configurator.Model
 						}
 						else
 						{
-							list2.Add(item);
+							nodesToRemove.Add(item);
 						}
 					}
 				}
 				else
 				{
-					list2.Add(item);
+					nodesToRemove.Add(item);
 				}
 			}
 			// Removal happens after the loop, so the list being iterated is not changed during
 			// iteration.
-			RemoveThresholds(list2);
+			RemoveThresholds(nodesToRemove);
 		}
 
 		public static void UpdateTransducerThresholds()
 		{
 			tLDevice lDevice = Parameters.ActiveConfiguration.GetLDevice("MET");
-			List<tLN> list = (from p in Parameters.ActiveConfiguration.GetLDevice("REC").LN
+			List<tLN> radrNodes = (from p in Parameters.ActiveConfiguration.GetLDevice("REC").LN
                               where p.lnType == "RADR_HI_TYPE" || p.lnType == "RADR_LO_TYPE"
                               select p).ToList<tLN>();
-			foreach (tLN item in list)
+			foreach (tLN item in radrNodes)
 			{
-				tDOI tDOI = item.DOI.FirstOrDefault((tDOI p) => p.name == "SrcRef");
-				string value = tDOI.DAI.FirstOrDefault((tDAI p) => p.name == "setSrcRef").Val[0].Value;
+				tDOI srcRefDoi = item.DOI.FirstOrDefault((tDOI p) => p.name == "SrcRef");
+				string value = srcRefDoi.DAI.FirstOrDefault((tDAI p) => p.name == "setSrcRef").Val[0].Value;
 				tLN lnAssociated = Components.IEC61850.Util.SCLObjectManagerBase.GetLnAssociated(lDevice, value);
 				if (lnAssociated != null && lnAssociated.lnClass == "TGSN")
 				{
 					// Transducer sources are always repointed to the GenSv.instMag.f attribute of
 					// their channel.
 					value = $"@{lDevice.inst}/{lnAssociated.prefix}{lnAssociated.lnClass}{lnAssociated.inst}{".GenSv.instMag.f"}";
-					tDOI.DAI.FirstOrDefault((tDAI p) => p.name == "setSrcRef").Val[0].Value = value;
+					srcRefDoi.DAI.FirstOrDefault((tDAI p) => p.name == "setSrcRef").Val[0].Value = value;
 				}
 			}
 		}
@@ -346,10 +346,10 @@ namespace DR60Configurator.Model
 		public static void UpdateThresholds(List<TXTRInputObject> inputs)
 		{
 			tLDevice lDevice = Parameters.ActiveConfiguration.GetLDevice("MET");
-			List<tLN> list = (from p in Parameters.ActiveConfiguration.GetLDevice("REC").LN
+			List<tLN> radrNodes = (from p in Parameters.ActiveConfiguration.GetLDevice("REC").LN
                               where p.lnType == "RADR_HI_TYPE" || p.lnType == "RADR_LO_TYPE"
                               select p).ToList<tLN>();
-			foreach (tLN item in list)
+			foreach (tLN item in radrNodes)
 			{
 				string value = item.DOI.FirstOrDefault((tDOI p) => p.name == "SrcRef").DAI.FirstOrDefault((tDAI p) => p.name == "setSrcRef").Val[0].Value;
 				string measurement = Components.IEC61850.Util.SCLObjectManagerBase.GetMeasurement(value);
@@ -362,24 +362,24 @@ namespace DR60Configurator.Model
 				{
 					continue;
 				}
-				tLN tLN = null;
-				TXTRInputObject tXTRInputObject = null;
-				List<tDOI> list2 = lnAssociated.DOI.Where((tDOI p) => p.name.StartsWith("InRef")).ToList();
-				foreach (tDOI item2 in list2)
+				tLN tvtrNode = null;
+				TXTRInputObject tvtrInput = null;
+				List<tDOI> inRefDois = lnAssociated.DOI.Where((tDOI p) => p.name.StartsWith("InRef")).ToList();
+				foreach (tDOI inRefDoi in inRefDois)
 				{
-					string setSrcRef = item2.DAI.FirstOrDefault((tDAI p) => p.name == "setSrcRef").Val[0].Value;
+					string setSrcRef = inRefDoi.DAI.FirstOrDefault((tDAI p) => p.name == "setSrcRef").Val[0].Value;
 					// Only the first InRef that points at a TVTR found in the inputs is used.
 					if (setSrcRef.Contains("TVTR") && inputs.Any((TXTRInputObject p) => setSrcRef.Contains(p.LnClass + p.Instance)))
 					{
-						tLN = Components.IEC61850.Util.SCLObjectManagerBase.GetLnAssociated(lDevice, setSrcRef);
-						tXTRInputObject = inputs.FirstOrDefault((TXTRInputObject p) => p.LnClass + p.Instance == tLN.lnClass + tLN.inst);
+						tvtrNode = Components.IEC61850.Util.SCLObjectManagerBase.GetLnAssociated(lDevice, setSrcRef);
+						tvtrInput = inputs.FirstOrDefault((TXTRInputObject p) => p.LnClass + p.Instance == tvtrNode.lnClass + tvtrNode.inst);
 						break;
 					}
 				}
-				if(tLN != null && tXTRInputObject != null)
+				if(tvtrNode != null && tvtrInput != null)
                 {
-					decimal nominalValue = tXTRInputObject.NominalValue;
-					decimal newNominalValue = Components.IEC61850.Util.SCLObjectManagerBase.GetNominalValue(tLN);
+					decimal nominalValue = tvtrInput.NominalValue;
+					decimal newNominalValue = Components.IEC61850.Util.SCLObjectManagerBase.GetNominalValue(tvtrNode);
 					UpdateTriggerValue(item, measurement, "HiTrgLev", nominalValue, newNominalValue);
 					UpdateTriggerValue(item, measurement, "LoTrgLev", nominalValue, newNominalValue);
 				}
@@ -397,21 +397,21 @@ namespace DR60Configurator.Model
 		{
 			try
 			{
-				tDOI tDOI = radrNode.DOI.FirstOrDefault((tDOI p) => p.name == doName);
-				if (tDOI != null)
+				tDOI levelDoi = radrNode.DOI.FirstOrDefault((tDOI p) => p.name == doName);
+				if (levelDoi != null)
 				{
-					decimal line_VOLTAGE_FACTOR = DR60Configurator.Util.Constants.LINE_VOLTAGE_FACTOR;
+					decimal lineFactor = DR60Configurator.Util.Constants.LINE_VOLTAGE_FACTOR;
 					if (measurement == "PPV")
 					{
-						line_VOLTAGE_FACTOR = decimal.One;
+						lineFactor = decimal.One;
 					}
-					decimal d = decimal.Parse(tDOI.SDI.FirstOrDefault((tSDI p) => p.name == "setMag").DAI.FirstOrDefault((tDAI p) => p.name == "f").Val[0].Value, CultureInfo.InvariantCulture);
+					decimal storedLevel = decimal.Parse(levelDoi.SDI.FirstOrDefault((tSDI p) => p.name == "setMag").DAI.FirstOrDefault((tDAI p) => p.name == "f").Val[0].Value, CultureInfo.InvariantCulture);
 					// An old nominal of zero throws, and the method returns false, leaving the
 					// value untouched.
-					decimal d2 = d * line_VOLTAGE_FACTOR / oldNominalValue * newNominalValue / line_VOLTAGE_FACTOR;
+					decimal rescaledLevel = storedLevel * lineFactor / oldNominalValue * newNominalValue / lineFactor;
 					// The value is written with the invariant culture's "F2", matching how
 					// LoadThresholds parses it.
-					tDOI.SDI.FirstOrDefault((tSDI p) => p.name == "setMag").DAI.FirstOrDefault((tDAI p) => p.name == "f").Val[0].Value = d2.ToString("F2", CultureInfo.InvariantCulture);
+					levelDoi.SDI.FirstOrDefault((tSDI p) => p.name == "setMag").DAI.FirstOrDefault((tDAI p) => p.name == "f").Val[0].Value = rescaledLevel.ToString("F2", CultureInfo.InvariantCulture);
 				}
 				return true;
 			}
@@ -425,33 +425,33 @@ namespace DR60Configurator.Model
 		{
 			try
 			{
-				tDOI tDOI = radrNode.DOI.FirstOrDefault((tDOI p) => p.name == "SrcRef");
-				if (tDOI != null)
+				tDOI srcRefDoi = radrNode.DOI.FirstOrDefault((tDOI p) => p.name == "SrcRef");
+				if (srcRefDoi != null)
 				{
-					string text = tDOI.DAI.FirstOrDefault((tDAI a) => a.name == "setSrcRef").Val[0].Value;
-					string[] array = text.Split('/');
+					string srcRef = srcRefDoi.DAI.FirstOrDefault((tDAI a) => a.name == "setSrcRef").Val[0].Value;
+					string[] addressParts = srcRef.Split('/');
 					// A reference without exactly one '/' is written back unchanged but still
 					// re-synced below.
-					if (array.Length == 2)
+					if (addressParts.Length == 2)
 					{
-						string[] array2 = array[1].Split('.');
-						string text2 = logicalNode.lnClass;
-						if (array2[0].Contains("MSQI"))
+						string[] pathParts = addressParts[1].Split('.');
+						string nodeClass = logicalNode.lnClass;
+						if (pathParts[0].Contains("MSQI"))
 						{
-							text2 = "MSQI";
+							nodeClass = "MSQI";
 						}
-						else if (array2[0].Contains("MHAI"))
+						else if (pathParts[0].Contains("MHAI"))
 						{
-							text2 = "MHAI";
+							nodeClass = "MHAI";
 						}
-						else if (array2[0].Contains("MHAN"))
+						else if (pathParts[0].Contains("MHAN"))
 						{
-							text2 = "MHAN";
+							nodeClass = "MHAN";
 						}
-						List<string> list = array2.ToList().GetRange(1, array2.Length - 1).ToList();
-						text = $"{array[0]}/{logicalNode.prefix}{text2}{logicalNode.inst}.{string.Join(".", list)}";
+						List<string> attributePath = pathParts.ToList().GetRange(1, pathParts.Length - 1).ToList();
+						srcRef = $"{addressParts[0]}/{logicalNode.prefix}{nodeClass}{logicalNode.inst}.{string.Join(".", attributePath)}";
 					}
-					tDOI.DAI.FirstOrDefault((tDAI a) => a.name == "setSrcRef").Val[0].Value = text;
+					srcRefDoi.DAI.FirstOrDefault((tDAI a) => a.name == "setSrcRef").Val[0].Value = srcRef;
 					// Keeps the structured-text copy consistent with the edited SCL node.
 					Parameters.ActiveStructuredTextConfiguration.UpdateSourceRef(radrNode);
 				}
@@ -475,20 +475,20 @@ namespace DR60Configurator.Model
 				return;
 			}
 			tLDevice lDevice = Parameters.ActiveConfiguration.GetLDevice("REC");
-			List<tLN> list = (from p in lDevice.LN
+			List<tLN> deviceNodes = (from p in lDevice.LN
                               where true
                               select p).ToList<tLN>();
-			List<ThresholdObject> list2 = new List<ThresholdObject>();
+			List<ThresholdObject> removedThresholds = new List<ThresholdObject>();
 			foreach (tLN node in nodes)
 			{
-				list.RemoveAll((tLN p) => p.lnClass == "RADR" && p.inst == node.inst);
-				list2.Add(new ThresholdObject
+				deviceNodes.RemoveAll((tLN p) => p.lnClass == "RADR" && p.inst == node.inst);
+				removedThresholds.Add(new ThresholdObject
 				{
 					Instance = int.Parse(node.inst)
 				});
 			}
-			lDevice.LN = list.ToArray();
-			Parameters.ActiveStructuredTextConfiguration.RemoveThresholds(list2);
+			lDevice.LN = deviceNodes.ToArray();
+			Parameters.ActiveStructuredTextConfiguration.RemoveThresholds(removedThresholds);
 			SCLObjectManagerBase.UpdateDataTypeTemplates(Parameters.ActiveConfiguration.SCLObject, Parameters.ActiveDriver.MeasurementDataTypeTemplates, "REC", "RADR_HI_TYPE");
 			SCLObjectManagerBase.UpdateDataTypeTemplates(Parameters.ActiveConfiguration.SCLObject, Parameters.ActiveDriver.MeasurementDataTypeTemplates, "REC", "RADR_LO_TYPE");
 		}
@@ -503,19 +503,19 @@ namespace DR60Configurator.Model
 			tLDevice lDevice = Parameters.ActiveConfiguration.GetLDevice("REC");
 			try
 			{
-				List<tLN> list2 = lDevice.LN.Where((tLN o) => o.lnClass == "RADR").ToList();
-				if (list2 != null)
+				List<tLN> radrNodes = lDevice.LN.Where((tLN o) => o.lnClass == "RADR").ToList();
+				if (radrNodes != null)
 				{
-					foreach (tLN item in list2)
+					foreach (tLN item in radrNodes)
 					{
 						ThresholdObject thresholdObject = new ThresholdObject();
 						thresholdObject.Instance = int.Parse(item.inst);
 						string levModeValue = item.DOI.FirstOrDefault((tDOI o) => o.name == "LevMod").DAI.FirstOrDefault((tDAI o) => o.name == "setVal").Val[0].Value;
-						string value = item.DOI.FirstOrDefault((tDOI o) => o.name == "SrcRef").DAI.FirstOrDefault((tDAI o) => o.name == "setSrcRef").Val[0].Value;
-						thresholdObject.SrcRefValue = value;
-						thresholdObject.Name = value.Substring(value.IndexOf('.') + 1);
-						thresholdObject.DeviceAssociated = Components.IEC61850.Util.SCLObjectManagerBase.GetDeviceAssociated(Parameters.ActiveConfiguration.SCLObject, value);
-						thresholdObject.LnAssociated = Components.IEC61850.Util.SCLObjectManagerBase.GetLnAssociated(thresholdObject.DeviceAssociated, value);
+						string srcRefValue = item.DOI.FirstOrDefault((tDOI o) => o.name == "SrcRef").DAI.FirstOrDefault((tDAI o) => o.name == "setSrcRef").Val[0].Value;
+						thresholdObject.SrcRefValue = srcRefValue;
+						thresholdObject.Name = srcRefValue.Substring(srcRefValue.IndexOf('.') + 1);
+						thresholdObject.DeviceAssociated = Components.IEC61850.Util.SCLObjectManagerBase.GetDeviceAssociated(Parameters.ActiveConfiguration.SCLObject, srcRefValue);
+						thresholdObject.LnAssociated = Components.IEC61850.Util.SCLObjectManagerBase.GetLnAssociated(thresholdObject.DeviceAssociated, srcRefValue);
 						// With any other level mode, ValueCfg stays null and the .Value read below
 						// throws, which empties the result.
 						if (levModeValue == DR60Configurator.Util.Constants.LevMod[1])
@@ -539,13 +539,13 @@ namespace DR60Configurator.Model
 							thresholdObject.LevMod = 2;
 						}
 						thresholdObject.ValueUI = GetValueUI(thresholdObject.Name, GetNominalValue(thresholdObject.LnAssociated), thresholdObject.ValueCfg.Value);
-						string value2 = item.DOI.FirstOrDefault((tDOI o) => o.name == "DebTmms").DAI.FirstOrDefault((tDAI o) => o.name == "setVal").Val[0].Value;
-						thresholdObject.HoldTime = Convert.ToInt32(value2);
-						string value3 = item.DOI.FirstOrDefault((tDOI o) => o.name == "D").DAI.FirstOrDefault((tDAI o) => o.name == "setVal").Val[0].Value;
+						string debTmmsValue = item.DOI.FirstOrDefault((tDOI o) => o.name == "DebTmms").DAI.FirstOrDefault((tDAI o) => o.name == "setVal").Val[0].Value;
+						thresholdObject.HoldTime = Convert.ToInt32(debTmmsValue);
+						string derivativeValue = item.DOI.FirstOrDefault((tDOI o) => o.name == "D").DAI.FirstOrDefault((tDAI o) => o.name == "setVal").Val[0].Value;
 						// ToLower lets bool.Parse accept stored values written in any letter case.
-						thresholdObject.IsDerivative = bool.Parse(value3.ToLower());
-						string value4 = item.DOI.FirstOrDefault((tDOI o) => o.name == "DFil").DAI.FirstOrDefault((tDAI o) => o.name == "setVal").Val[0].Value;
-						thresholdObject.Dfil = Convert.ToInt32(value4);
+						thresholdObject.IsDerivative = bool.Parse(derivativeValue.ToLower());
+						string dfilValue = item.DOI.FirstOrDefault((tDOI o) => o.name == "DFil").DAI.FirstOrDefault((tDAI o) => o.name == "setVal").Val[0].Value;
+						thresholdObject.Dfil = Convert.ToInt32(dfilValue);
 						list.Add(thresholdObject);
 					}
 				}
@@ -568,16 +568,16 @@ namespace DR60Configurator.Model
 			{
 				if (RemoveAllThresholds())
 				{
-					int num = 0;
+					int nextFreeIndex = 0;
 					// Instance > 0 means the threshold already owns a node number and keeps it.
 					// Instance 0 marks a new entry that receives free numbers from the pool below.
-					List<ThresholdObject> list = thresholds.FindAll((ThresholdObject o) => o.Instance > 0);
-					List<ThresholdObject> collection = thresholds.FindAll((ThresholdObject o) => o.Instance == 0);
+					List<ThresholdObject> keptThresholds = thresholds.FindAll((ThresholdObject o) => o.Instance > 0);
+					List<ThresholdObject> newThresholds = thresholds.FindAll((ThresholdObject o) => o.Instance == 0);
 					// The pool excludes only kept instances, so the numbers handed out never clash
 					// with them.
-					List<int> availableRADRInstances = GetAvailableRADRInstances(list);
+					List<int> availableRADRInstances = GetAvailableRADRInstances(keptThresholds);
 					{
-						foreach (ThresholdObject item in list)
+						foreach (ThresholdObject item in keptThresholds)
 						{
 							// Entries without a UI value are dropped, because every node was just
 							// removed.
@@ -587,27 +587,27 @@ namespace DR60Configurator.Model
 								CreateLNRADR(item.LevMod, GetSetSrcRef(item), item.Name, item.ValueCfg, item.Instance, item.ValueHst, item.HoldTime, item.Dfil, item.IsDerivative);
 							}
 						}
-						foreach (ThresholdObject item2 in collection)
+						foreach (ThresholdObject newThreshold in newThresholds)
 						{
-							if (item2.ValueUI.HasValue)
+							if (newThreshold.ValueUI.HasValue)
 							{
-								item2.ValueCfg = GetValueCfg(item2.Name, GetNominalValue(item2.LnAssociated), item2.ValueUI.Value);
-								CreateLNRADR(item2.LevMod, GetSetSrcRef(item2), item2.Name, item2.ValueCfg, availableRADRInstances[num], item2.ValueHst, item2.HoldTime, item2.Dfil, item2.IsDerivative);
-								item2.Instance = availableRADRInstances[num];
-								num++;
+								newThreshold.ValueCfg = GetValueCfg(newThreshold.Name, GetNominalValue(newThreshold.LnAssociated), newThreshold.ValueUI.Value);
+								CreateLNRADR(newThreshold.LevMod, GetSetSrcRef(newThreshold), newThreshold.Name, newThreshold.ValueCfg, availableRADRInstances[nextFreeIndex], newThreshold.ValueHst, newThreshold.HoldTime, newThreshold.Dfil, newThreshold.IsDerivative);
+								newThreshold.Instance = availableRADRInstances[nextFreeIndex];
+								nextFreeIndex++;
 								// A phase-A entry expands into three nodes, for A, B and C. Each
 								// one consumes the next free instance, so a group uses three
 								// numbers. The item's Name is left as the phsC variant afterwards.
-								if (item2.Name.Contains("phsA."))
+								if (newThreshold.Name.Contains("phsA."))
 								{
-									string name4 = item2.Name.Replace("phsA", "phsB");
-									item2.Name = name4;
-									CreateLNRADR(item2.LevMod, GetSetSrcRef(item2), item2.Name, item2.ValueCfg, availableRADRInstances[num], item2.ValueHst, item2.HoldTime, item2.Dfil, item2.IsDerivative);
-									num++;
-									name4 = item2.Name.Replace("phsB", "phsC");
-									item2.Name = name4;
-									CreateLNRADR(item2.LevMod, GetSetSrcRef(item2), item2.Name, item2.ValueCfg, availableRADRInstances[num], item2.ValueHst, item2.HoldTime, item2.Dfil, item2.IsDerivative);
-									num++;
+									string siblingName = newThreshold.Name.Replace("phsA", "phsB");
+									newThreshold.Name = siblingName;
+									CreateLNRADR(newThreshold.LevMod, GetSetSrcRef(newThreshold), newThreshold.Name, newThreshold.ValueCfg, availableRADRInstances[nextFreeIndex], newThreshold.ValueHst, newThreshold.HoldTime, newThreshold.Dfil, newThreshold.IsDerivative);
+									nextFreeIndex++;
+									siblingName = newThreshold.Name.Replace("phsB", "phsC");
+									newThreshold.Name = siblingName;
+									CreateLNRADR(newThreshold.LevMod, GetSetSrcRef(newThreshold), newThreshold.Name, newThreshold.ValueCfg, availableRADRInstances[nextFreeIndex], newThreshold.ValueHst, newThreshold.HoldTime, newThreshold.Dfil, newThreshold.IsDerivative);
+									nextFreeIndex++;
 								}
 							}
 						}
@@ -635,17 +635,17 @@ namespace DR60Configurator.Model
 			tLDevice lDevice = Parameters.ActiveConfiguration.GetLDevice("REC");
 			try
 			{
-				List<tLN> list = (from p in lDevice.LN
+				List<tLN> deviceNodes = (from p in lDevice.LN
                                   where true
                                   select p).ToList<tLN>();
 				foreach (ThresholdObject threshold in thresholds)
 				{
-					tLN item = list.Find((tLN o) => o.lnClass == "RADR" && o.inst == threshold.Instance.ToString());
+					tLN item = deviceNodes.Find((tLN o) => o.lnClass == "RADR" && o.inst == threshold.Instance.ToString());
 					// An instance with no node gives Find null, and Remove(null) simply removes
 					// nothing.
-					list.Remove(item);
+					deviceNodes.Remove(item);
 				}
-				lDevice.LN = list.ToArray();
+				lDevice.LN = deviceNodes.ToArray();
 				SCLObjectManagerBase.UpdateDataTypeTemplates(Parameters.ActiveConfiguration.SCLObject, Parameters.ActiveDriver.MeasurementDataTypeTemplates, "REC", "RADR_HI_TYPE");
 				SCLObjectManagerBase.UpdateDataTypeTemplates(Parameters.ActiveConfiguration.SCLObject, Parameters.ActiveDriver.MeasurementDataTypeTemplates, "REC", "RADR_LO_TYPE");
 				Parameters.MustSave = true;
@@ -676,13 +676,13 @@ namespace DR60Configurator.Model
 				if (threshold.Name.Contains("phsA."))
 				{
 					string name = threshold.SrcRefValue.Replace("phsA", "phsB");
-					ThresholdObject thresholdObject = thresholdsAssociated.FindAll(delegate (ThresholdObject o)
+					ThresholdObject sibling = thresholdsAssociated.FindAll(delegate (ThresholdObject o)
 					{
 						if (o.SrcRefValue == name && o.IsDerivative == threshold.IsDerivative)
 						{
 							decimal? valueCfg = o.ValueCfg;
-							decimal? valueCfg2 = threshold.ValueCfg;
-							if (valueCfg.GetValueOrDefault() == valueCfg2.GetValueOrDefault() && valueCfg.HasValue == valueCfg2.HasValue)
+							decimal? thresholdValueCfg = threshold.ValueCfg;
+							if (valueCfg.GetValueOrDefault() == thresholdValueCfg.GetValueOrDefault() && valueCfg.HasValue == thresholdValueCfg.HasValue)
 							{
 								return o.LevMod == threshold.LevMod;
 							}
@@ -691,42 +691,42 @@ namespace DR60Configurator.Model
 					}).FirstOrDefault((ThresholdObject o) => !completeThresholdList.Exists((ThresholdObject p) => p.Instance == o.Instance));
 					// No matching sibling makes FirstOrDefault return null, and the remaining
 					// phases are not added.
-					if (thresholdObject == null)
+					if (sibling == null)
 					{
 						continue;
 					}
-					thresholdObject.ValueUI = threshold.ValueUI;
-					thresholdObject.ValueHst = threshold.ValueHst;
-					thresholdObject.HoldTime = threshold.HoldTime;
-					thresholdObject.IsDerivative = threshold.IsDerivative;
-					thresholdObject.Dfil = threshold.Dfil;
-					completeThresholdList.Add(thresholdObject);
+					sibling.ValueUI = threshold.ValueUI;
+					sibling.ValueHst = threshold.ValueHst;
+					sibling.HoldTime = threshold.HoldTime;
+					sibling.IsDerivative = threshold.IsDerivative;
+					sibling.Dfil = threshold.Dfil;
+					completeThresholdList.Add(sibling);
 					// The phase-C name is derived from the phase-B sibling that was found, not
 					// from the phase-A source.
-					name = thresholdObject.SrcRefValue.Replace("phsB", "phsC");
-					thresholdObject = thresholdsAssociated.FindAll(delegate (ThresholdObject o)
+					name = sibling.SrcRefValue.Replace("phsB", "phsC");
+					sibling = thresholdsAssociated.FindAll(delegate (ThresholdObject o)
 					{
 						if (o.SrcRefValue == name && o.IsDerivative == threshold.IsDerivative)
 						{
 							decimal? valueCfg = o.ValueCfg;
-							decimal? valueCfg2 = threshold.ValueCfg;
-							if (valueCfg.GetValueOrDefault() == valueCfg2.GetValueOrDefault() && valueCfg.HasValue == valueCfg2.HasValue)
+							decimal? thresholdValueCfg = threshold.ValueCfg;
+							if (valueCfg.GetValueOrDefault() == thresholdValueCfg.GetValueOrDefault() && valueCfg.HasValue == thresholdValueCfg.HasValue)
 							{
 								return o.LevMod == threshold.LevMod;
 							}
 						}
 						return false;
 					}).FirstOrDefault((ThresholdObject o) => !completeThresholdList.Exists((ThresholdObject p) => p.Instance == o.Instance));
-					if (thresholdObject == null)
+					if (sibling == null)
 					{
 						continue;
 					}
-					thresholdObject.ValueUI = threshold.ValueUI;
-					thresholdObject.ValueHst = threshold.ValueHst;
-					thresholdObject.HoldTime = threshold.HoldTime;
-					thresholdObject.IsDerivative = threshold.IsDerivative;
-					thresholdObject.Dfil = threshold.Dfil;
-					completeThresholdList.Add(thresholdObject);
+					sibling.ValueUI = threshold.ValueUI;
+					sibling.ValueHst = threshold.ValueHst;
+					sibling.HoldTime = threshold.HoldTime;
+					sibling.IsDerivative = threshold.IsDerivative;
+					sibling.Dfil = threshold.Dfil;
+					completeThresholdList.Add(sibling);
 				}
 			}
 			completeThresholdList.AddRange(groups);
@@ -740,50 +740,50 @@ namespace DR60Configurator.Model
 		public static string GetCaptionRADR(ThresholdObject threshold, List<ThresholdObject> completeList)
 		{
 			List<ThresholdObject> thresholdInUse = new List<ThresholdObject>();
-			string item = string.Format("{0} {1}", "RADR", threshold.Instance);
+			string caption = string.Format("{0} {1}", "RADR", threshold.Instance);
 			string setSrcRef = threshold.SrcRefValue;
 			if (setSrcRef.Contains("phsA."))
 			{
 				setSrcRef = setSrcRef.Replace("phsA", "phsB");
-				ThresholdObject thresholdObject = completeList.Find(delegate (ThresholdObject o)
+				ThresholdObject phaseBThreshold = completeList.Find(delegate (ThresholdObject o)
 				{
 					if (o.SrcRefValue == setSrcRef)
 					{
 						decimal? valueUI = o.ValueUI;
-						decimal? valueUI2 = threshold.ValueUI;
-						if (valueUI.GetValueOrDefault() == valueUI2.GetValueOrDefault() && valueUI.HasValue == valueUI2.HasValue && o.IsDerivative == threshold.IsDerivative && o.LevMod == threshold.LevMod)
+						decimal? thresholdValueUI = threshold.ValueUI;
+						if (valueUI.GetValueOrDefault() == thresholdValueUI.GetValueOrDefault() && valueUI.HasValue == thresholdValueUI.HasValue && o.IsDerivative == threshold.IsDerivative && o.LevMod == threshold.LevMod)
 						{
 							return !thresholdInUse.Exists((ThresholdObject p) => p.Instance == o.Instance);
 						}
 					}
 					return false;
 				});
-				if (thresholdObject != null && !thresholdInUse.Contains(thresholdObject))
+				if (phaseBThreshold != null && !thresholdInUse.Contains(phaseBThreshold))
 				{
-					thresholdInUse.Add(thresholdObject);
-					item += $", {thresholdObject.Instance}";
+					thresholdInUse.Add(phaseBThreshold);
+					caption += $", {phaseBThreshold.Instance}";
 				}
 				setSrcRef = setSrcRef.Replace("phsB", "phsC");
-				ThresholdObject thresholdObject2 = completeList.Find(delegate (ThresholdObject o)
+				ThresholdObject phaseCThreshold = completeList.Find(delegate (ThresholdObject o)
 				{
 					if (o.SrcRefValue == setSrcRef)
 					{
 						decimal? valueUI = o.ValueUI;
-						decimal? valueUI2 = threshold.ValueUI;
-						if (valueUI.GetValueOrDefault() == valueUI2.GetValueOrDefault() && valueUI.HasValue == valueUI2.HasValue && o.IsDerivative == threshold.IsDerivative && o.LevMod == threshold.LevMod)
+						decimal? thresholdValueUI = threshold.ValueUI;
+						if (valueUI.GetValueOrDefault() == thresholdValueUI.GetValueOrDefault() && valueUI.HasValue == thresholdValueUI.HasValue && o.IsDerivative == threshold.IsDerivative && o.LevMod == threshold.LevMod)
 						{
 							return !thresholdInUse.Exists((ThresholdObject p) => p.Instance == o.Instance);
 						}
 					}
 					return false;
 				});
-				if (thresholdObject2 != null && !thresholdInUse.Contains(thresholdObject2))
+				if (phaseCThreshold != null && !thresholdInUse.Contains(phaseCThreshold))
 				{
-					thresholdInUse.Add(thresholdObject2);
-					item += $", {thresholdObject2.Instance}";
+					thresholdInUse.Add(phaseCThreshold);
+					caption += $", {phaseCThreshold.Instance}";
 				}
 			}
-			return item;
+			return caption;
 		}
 
 		public List<int> GetAvailableRADRInstances(List<ThresholdObject> thresholds)
@@ -801,8 +801,8 @@ namespace DR60Configurator.Model
 		public string GetSetSrcRef(ThresholdObject threshold)
 		{
 			string lnClassByName = GetLnClassByName(threshold.Name, threshold.LnAssociated.lnClass);
-			string value = $"{threshold.LnAssociated.prefix}{lnClassByName}{threshold.LnAssociated.inst}";
-			return string.Format("@{0}/{1}.{2}", threshold.DeviceAssociated.inst, value, threshold.Name);
+			string lnName = $"{threshold.LnAssociated.prefix}{lnClassByName}{threshold.LnAssociated.inst}";
+			return string.Format("@{0}/{1}.{2}", threshold.DeviceAssociated.inst, lnName, threshold.Name);
 		}
 
 		private static List<string> GetMeasures(AnalogCircuitObject circuit)
@@ -877,32 +877,32 @@ namespace DR60Configurator.Model
 			tLDevice lDevice = Parameters.ActiveConfiguration.GetLDevice("REC");
 			try
 			{
-				List<tDOI> list = new List<tDOI>();
-				list.Add(CreateDOIChTrg(inst));
-				list.Add(CreateDOILevMod(LevMod, inst));
+				List<tDOI> dois = new List<tDOI>();
+				dois.Add(CreateDOIChTrg(inst));
+				dois.Add(CreateDOILevMod(LevMod, inst));
 				string lnType = string.Empty;
 				switch (LevMod)
 				{
 				case 1:
 					// value.Value throws when no configured value is given for modes 1 and 2.
-					list.Add(CreateDOIHiTrgLev(value.Value, inst));
-					list.Add(CreateDOIHiHstLev(valueHst, inst));
+					dois.Add(CreateDOIHiTrgLev(value.Value, inst));
+					dois.Add(CreateDOIHiHstLev(valueHst, inst));
 					lnType = "RADR_HI_TYPE";
 					break;
 				case 2:
-					list.Add(CreateDOILoTrgLev(value.Value, inst));
-					list.Add(CreateDOILoHstLev(valueHst, inst));
+					dois.Add(CreateDOILoTrgLev(value.Value, inst));
+					dois.Add(CreateDOILoHstLev(valueHst, inst));
 					lnType = "RADR_LO_TYPE";
 					break;
 				}
-				list.Add(CreateDOIDebTmms(holdTime, inst));
-				list.Add(CreateDOID(isDerivative, inst));
-				list.Add(CreateDOIDFil(dfil, inst, Name, isDerivative));
-				list.Add(CreateDOISRCREF(setSrcRef, inst));
-				tLN item = SCLObjectManagerBase.CreateLogicalNode(lnType, "RADR", string.Empty, inst, list);
-				List<tLN> list2 = lDevice.LN.ToList();
-				list2.Add(item);
-				lDevice.LN = list2.ToArray();
+				dois.Add(CreateDOIDebTmms(holdTime, inst));
+				dois.Add(CreateDOID(isDerivative, inst));
+				dois.Add(CreateDOIDFil(dfil, inst, Name, isDerivative));
+				dois.Add(CreateDOISRCREF(setSrcRef, inst));
+				tLN radrNode = SCLObjectManagerBase.CreateLogicalNode(lnType, "RADR", string.Empty, inst, dois);
+				List<tLN> deviceNodes = lDevice.LN.ToList();
+				deviceNodes.Add(radrNode);
+				lDevice.LN = deviceNodes.ToArray();
 			}
 			catch (Exception exception)
 			{
@@ -975,11 +975,11 @@ namespace DR60Configurator.Model
 
 		private tDOI CreateDOIwithSDIList(string radrAddr, string doname, decimal value, string format, int inst)
 		{
-			List<tDAI> list = new List<tDAI>();
-			list.Add(SCLObjectManagerBase.CreateDAI("f", GetShortAddrValue(inst, radrAddr, "0"), null, value.ToString(format, CultureInfo.InvariantCulture)));
-			List<tSDI> list2 = new List<tSDI>();
-			list2.Add(SCLObjectManagerBase.CreateSDI("setMag", null, list));
-			return SCLObjectManagerBase.CreateDOI(doname, null, list2);
+			List<tDAI> dais = new List<tDAI>();
+			dais.Add(SCLObjectManagerBase.CreateDAI("f", GetShortAddrValue(inst, radrAddr, "0"), null, value.ToString(format, CultureInfo.InvariantCulture)));
+			List<tSDI> sdis = new List<tSDI>();
+			sdis.Add(SCLObjectManagerBase.CreateSDI("setMag", null, dais));
+			return SCLObjectManagerBase.CreateDOI(doname, null, sdis);
 		}
 
 		private tDOI CreateDOIwithDAIList(string radrAddr, string doname, object value, int inst, string daname = "setVal")
@@ -1052,21 +1052,21 @@ namespace DR60Configurator.Model
 			circuitThresholdObject.LNAssociated = ln;
 			circuitThresholdObject.DeviceAssociated = device;
 			circuitThresholdObject.TypeCircuit = GetCircuitTypeFromLN(ln.lnType);
-			List<tDOI> list = ln.DOI.ToList();
-			if (list != null)
+			List<tDOI> dois = ln.DOI.ToList();
+			if (dois != null)
 			{
 				circuitThresholdObject.MeasuresCircuit = new List<string>();
-				foreach (tDOI item in list)
+				foreach (tDOI item in dois)
 				{
 					circuitThresholdObject.MeasuresCircuit = circuitThresholdObject.MeasuresCircuit.Concat(new IEC61850Util(item).paths).ToList();
 				}
-				List<tDOI> list2 = list.Where((tDOI o) => o.name.Contains("InRef")).ToList();
-				if (list2 != null)
+				List<tDOI> inRefDois = dois.Where((tDOI o) => o.name.Contains("InRef")).ToList();
+				if (inRefDois != null)
 				{
 					circuitThresholdObject.InRef = new List<string>();
-					foreach (tDOI item2 in list2)
+					foreach (tDOI inRefDoi in inRefDois)
 					{
-						circuitThresholdObject.InRef.Add(item2.DAI.FirstOrDefault((tDAI o) => o.name == "setSrcRef").Val[0].Value);
+						circuitThresholdObject.InRef.Add(inRefDoi.DAI.FirstOrDefault((tDAI o) => o.name == "setSrcRef").Val[0].Value);
 					}
 					// Sequence and harmonic nodes are attributed to the measuring node their first
 					// InRef points to, so UpdateCircuitMeasures can merge them by reference
@@ -1091,24 +1091,24 @@ namespace DR60Configurator.Model
 
 		private decimal GetValueCfg(string name, decimal nominalValue, decimal valueUI)
 		{
-			string[] array = name.Split('.');
+			string[] nameParts = name.Split('.');
 			decimal result = valueUI;
 			// Names with fewer than three dot segments pass through unchanged. A name with exactly
-			// three segments whose prefix is PPV, PhV or SeqV throws here, because array[3] does
+			// three segments whose prefix is PPV, PhV or SeqV throws here, because nameParts[3] does
 			// not exist.
-			if (array.Length >= 3)
+			if (nameParts.Length >= 3)
 			{
-				switch (array[0])
+				switch (nameParts[0])
 				{
 				case "PPV":
-					if (array[3] == "mag")
+					if (nameParts[3] == "mag")
 					{
 						result = valueUI * nominalValue;
 					}
 					break;
 				case "PhV":
 				case "SeqV":
-					if (array[3] == "mag")
+					if (nameParts[3] == "mag")
 					{
 						// Phase and sequence voltage magnitudes are entered per unit of phase
 						// voltage. Example: 1.1 pu on a nominal of 110 gives 1.1 * 110 /
@@ -1143,14 +1143,14 @@ namespace DR60Configurator.Model
         /// </summary>
         private static decimal GetValueUI(string name, decimal nominalValue, decimal valueCFG)
         {
-            string[] array = name.Split('.');
+            string[] nameParts = name.Split('.');
             decimal result = decimal.One;
-            if (array.Length >= 3)
+            if (nameParts.Length >= 3)
             {
-                switch (array[0])
+                switch (nameParts[0])
                 {
                     case "PPV":
-                        if (array[3] == "mag")
+                        if (nameParts[3] == "mag")
                         {
                             // A nominal value of zero throws DivideByZeroException.
                             // GetNominalValue falls back to 1 only when no TVTR reference is
@@ -1160,7 +1160,7 @@ namespace DR60Configurator.Model
                         break;
                     case "PhV":
                     case "SeqV":
-                        if (array[3] == "mag")
+                        if (nameParts[3] == "mag")
                         {
                             result = (valueCFG * DR60Configurator.Util.Constants.LINE_VOLTAGE_FACTOR / nominalValue);
                         }
@@ -1194,10 +1194,10 @@ namespace DR60Configurator.Model
 			CircuitThresholdObject sourceObject = GetSourceObject(device, ln);
 			// Comparison is by reference, so a match requires that GetLnAssociated returns the
 			// same tLN instance held in the list.
-			CircuitThresholdObject circuitThresholdObject = circuits.Find((CircuitThresholdObject o) => o.LNAssociated == sourceObject.LNAssociated);
-			if (circuitThresholdObject != null)
+			CircuitThresholdObject circuit = circuits.Find((CircuitThresholdObject o) => o.LNAssociated == sourceObject.LNAssociated);
+			if (circuit != null)
 			{
-				circuitThresholdObject.MeasuresCircuit = circuitThresholdObject.MeasuresCircuit.Concat(sourceObject.MeasuresCircuit).ToList();
+				circuit.MeasuresCircuit = circuit.MeasuresCircuit.Concat(sourceObject.MeasuresCircuit).ToList();
 			}
 			return circuits;
 		}
@@ -1208,16 +1208,16 @@ namespace DR60Configurator.Model
 		/// </summary>
 		private string GetLnClassByName(string name, string lnClass)
 		{
-			string text = name.Split('.')[0];
-			if (text == "SeqA" || text == "SeqV")
+			string doName = name.Split('.')[0];
+			if (doName == "SeqA" || doName == "SeqV")
 			{
 				return "MSQI";
 			}
-			if (text == "ThdA" || text == "ThdPhV")
+			if (doName == "ThdA" || doName == "ThdPhV")
 			{
 				return "MHAI";
 			}
-			if (text == "ThdAmp" || text == "ThdVol")
+			if (doName == "ThdAmp" || doName == "ThdVol")
 			{
 				return "MHAN";
 			}
@@ -1226,16 +1226,16 @@ namespace DR60Configurator.Model
 
 		public PDFSection LoadPDFSection()
 		{
-			PDFSection pDFSection = new PDFSection();
-			PDFFields pDFFields = new PDFFields();
+			PDFSection section = new PDFSection();
+			PDFFields fields = new PDFFields();
 			try
 			{
-				pDFSection.Fields = new List<PDFFields>();
-				pDFSection.Subtitle = DR60Configurator.Util.Properties.Resources.Thresholds;
-				List<ThresholdObject> list = LoadThresholds();
-				if (list.Count > 0)
+				section.Fields = new List<PDFFields>();
+				section.Subtitle = DR60Configurator.Util.Properties.Resources.Thresholds;
+				List<ThresholdObject> thresholds = LoadThresholds();
+				if (thresholds.Count > 0)
 				{
-					pDFFields.HeaderFields = new List<string>
+					fields.HeaderFields = new List<string>
 					{
 						DR60Configurator.Util.Properties.Resources.Source,
 						DR60Configurator.Util.Properties.Resources.Threshold,
@@ -1244,8 +1244,8 @@ namespace DR60Configurator.Model
 						DR60Configurator.Util.Properties.Resources.Hold_Time,
 						DR60Configurator.Util.Properties.Resources.Dfil
 					};
-					pDFFields.Rows = new List<List<string>>();
-					pDFFields.SizeColumn = new List<int>
+					fields.Rows = new List<List<string>>();
+					fields.SizeColumn = new List<int>
 					{
 						3,
 						5,
@@ -1254,44 +1254,44 @@ namespace DR60Configurator.Model
 						3,
 						4
 					};
-					pDFFields.LeftIndentTable = "1.5cm";
-					foreach (ThresholdObject item in list)
+					fields.LeftIndentTable = "1.5cm";
+					foreach (ThresholdObject item in thresholds)
 					{
-						string text = item.LnAssociated.prefix + item.LnAssociated.lnClass + item.LnAssociated.inst;
-						string text2 = item.Instance == 0 ? string.Format("{0} ---", (object)"RADR") : GetCaptionRADR(item, list);
-						string text3 = $"{item.ValueHst} {"%"}";
-						string text4 = $"{item.HoldTime} {DR60Configurator.Util.Properties.Resources.Millisecond_Unit}";
-						string text5 = $"{item.Dfil} {DR60Configurator.Util.Properties.Resources.Dfil_Unit}";
+						string source = item.LnAssociated.prefix + item.LnAssociated.lnClass + item.LnAssociated.inst;
+						string radrCaption = item.Instance == 0 ? string.Format("{0} ---", (object)"RADR") : GetCaptionRADR(item, thresholds);
+						string hysteresis = $"{item.ValueHst} {"%"}";
+						string holdTime = $"{item.HoldTime} {DR60Configurator.Util.Properties.Resources.Millisecond_Unit}";
+						string dfil = $"{item.Dfil} {DR60Configurator.Util.Properties.Resources.Dfil_Unit}";
 						// Only phase-A or single entries get a row. The B and C siblings appear in
 						// that row's caption instead.
 						if (!item.Name.Contains("phsB") && !item.Name.Contains("phsC"))
 						{
-							pDFFields.Rows.Add(new List<string>
+							fields.Rows.Add(new List<string>
 							{
-								text,
+								source,
 								Extra.Utility.GetThresholdName(item),
-								text2,
-								text3,
-								text4,
-								text5
+								radrCaption,
+								hysteresis,
+								holdTime,
+								dfil
 							});
 						}
 					}
-					pDFFields.HasUnicodeHex = true;
-					pDFFields.IsTable = true;
-					pDFSection.IsHorizontal = true;
-					pDFSection.Fields.Add(pDFFields);
+					fields.HasUnicodeHex = true;
+					fields.IsTable = true;
+					section.IsHorizontal = true;
+					section.Fields.Add(fields);
 				}
 				else
 				{
-					pDFSection.Field = DR60Configurator.Util.Properties.Resources.No_settings;
+					section.Field = DR60Configurator.Util.Properties.Resources.No_settings;
 				}
 			}
 			catch (Exception exception)
 			{
 				logger.ErrorException("Error loading the Thresholds's section to the configuration report.", exception);
 			}
-			return pDFSection;
+			return section;
 		}
 	}
 }
