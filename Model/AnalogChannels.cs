@@ -186,13 +186,13 @@ namespace DR60Configurator.Model
             // instance, so a node not seen in LoadInputs throws here.
             channel.NominalValue.ParameterValue = nominalValues[inputNode.prefix + inputNode.lnClass + inputNode.inst];
             channel.SecondaryValue = new SDIParameter(inputNode, DR60Configurator.Util.Properties.Resources.Secondary_Value, secondaryValueName);
-            var value2 = channel.SecondaryValue.ParameterValue;
+            var secondaryValue = channel.SecondaryValue.ParameterValue;
             // A voltage channel without a stored secondary rating is fixed at 115 V by pinning
             // both its minimum and maximum to that value.
-            if (!value2.HasValue && inputNode.lnClass == "TVTR")
+            if (!secondaryValue.HasValue && inputNode.lnClass == "TVTR")
             {
                 channel.SecondaryValue.ParameterValue = 115;
-                channel.SecondaryValue.ParameterMin = channel.SecondaryValue.ParameterMax = value2 = channel.SecondaryValue.ParameterValue;
+                channel.SecondaryValue.ParameterMin = channel.SecondaryValue.ParameterMax = secondaryValue = channel.SecondaryValue.ParameterValue;
                 channel.SecondaryValue.ParameterUnit = "V";
             }
             channel.Ratio = new SDIParameter(inputNode, DR60Configurator.Util.Properties.Resources.Ratio, "Rat");

@@ -1450,7 +1450,7 @@ namespace DR60Configurator.Model
             List<PDFSection> sections = new List<PDFSection>();
             PDFSection pdfSection = new PDFSection();
             Dictionary<string, string> dictionary = new Dictionary<string, string>();
-            PDFFields pDFFields = new PDFFields();
+            PDFFields pdfFields = new PDFFields();
 
             try
             {
@@ -1474,19 +1474,19 @@ namespace DR60Configurator.Model
                 if (circuits.Count > 0)
                 {
                     //Creates a title field for the data of general parameters.
-                    pDFFields.TitleFields = ObjectResources.Analog_Circuits;
-                    pDFFields.TextFields = dictionary; // General Parameters data.
-                    pdfSection.Fields.Add(pDFFields);
+                    pdfFields.TitleFields = ObjectResources.Analog_Circuits;
+                    pdfFields.TextFields = dictionary; // General Parameters data.
+                    pdfSection.Fields.Add(pdfFields);
 
                     int i = 1;
 
                     foreach (AnalogCircuitObject circuit in circuits)
                     {
-                        pDFFields = new PDFFields();
+                        pdfFields = new PDFFields();
                         dictionary = new Dictionary<string, string>();
 
-                        pDFFields.TitleFields = string.Format("{0} {1}", ObjectResources.Analog_Circuit, i);
-                        pDFFields.StyleTitleFields = PDFManager.Style_HeadingTitle1;
+                        pdfFields.TitleFields = string.Format("{0} {1}", ObjectResources.Analog_Circuit, i);
+                        pdfFields.StyleTitleFields = PDFManager.Style_HeadingTitle1;
 
                         dictionary.Add(ObjectResources.Description, circuit.Name);
 
@@ -1495,19 +1495,19 @@ namespace DR60Configurator.Model
                             dictionary.Add(ObjectResources.Open_Delta, LanguageProperties.Enabled);
                         }
 
-                        pDFFields.TextFields = dictionary;
-                        pDFFields.StyleTextFields = PDFManager.Style_FC3;
+                        pdfFields.TextFields = dictionary;
+                        pdfFields.StyleTextFields = PDFManager.Style_FC3;
 
-                        pdfSection.Fields.Add(pDFFields);
+                        pdfSection.Fields.Add(pdfFields);
 
                         // Input Configuration
                         if (circuit.CurrentInputs != null)
                         {
-                            pDFFields = new PDFFields();
+                            pdfFields = new PDFFields();
                             dictionary = new Dictionary<string, string>();
 
-                            pDFFields.TitleFields = ObjectResources.Current;
-                            pDFFields.StyleTitleFields = PDFManager.Style_HeadingTitle2;
+                            pdfFields.TitleFields = ObjectResources.Current;
+                            pdfFields.StyleTitleFields = PDFManager.Style_HeadingTitle2;
 
                             tLN phaseA = circuit.CurrentInputs.PhaseA;
                             tLN phaseB = circuit.CurrentInputs.PhaseB;
@@ -1541,20 +1541,20 @@ namespace DR60Configurator.Model
                             if (dictionary.Count > 0)
                             {
                                 dictionary.Add(nominalValue, String.Format("{0} {1}", circuit.CurrentInputs.NominalValue, LanguageProperties.A));
-                                pDFFields.TextFields = dictionary;
-                                pDFFields.StyleTextFields = PDFManager.Style_FC4;
+                                pdfFields.TextFields = dictionary;
+                                pdfFields.StyleTextFields = PDFManager.Style_FC4;
 
-                                pdfSection.Fields.Add(pDFFields);
+                                pdfSection.Fields.Add(pdfFields);
                             }
                         }
 
                         if (circuit.VoltageInputs != null)
                         {
-                            pDFFields = new PDFFields();
+                            pdfFields = new PDFFields();
                             dictionary = new Dictionary<string, string>();
 
-                            pDFFields.TitleFields = ObjectResources.Voltage;
-                            pDFFields.StyleTitleFields = PDFManager.Style_HeadingTitle2;
+                            pdfFields.TitleFields = ObjectResources.Voltage;
+                            pdfFields.StyleTitleFields = PDFManager.Style_HeadingTitle2;
 
                             tLN phaseA = circuit.VoltageInputs.PhaseA;
                             tLN phaseB = circuit.VoltageInputs.PhaseB;
@@ -1584,27 +1584,27 @@ namespace DR60Configurator.Model
                             if (dictionary.Count > 0)
                             {
                                 dictionary.Add(nominalValue, String.Format("{0} {1}", circuit.VoltageInputs.NominalValue, LanguageProperties.V));
-                                pDFFields.TextFields = dictionary;
-                                pDFFields.StyleTextFields = PDFManager.Style_FC4;
+                                pdfFields.TextFields = dictionary;
+                                pdfFields.StyleTextFields = PDFManager.Style_FC4;
 
-                                pdfSection.Fields.Add(pDFFields);
+                                pdfSection.Fields.Add(pdfFields);
                             }
                         }
 
                         // Measures.
                         if (circuit.Measures.Count > 0)
                         {
-                            pDFFields = new PDFFields
+                            pdfFields = new PDFFields
                             {
                                 ValueFields = new List<string>(),
                                 IsTable = true
                             };
 
                             rowFields = new List<string>();
-                            pDFFields.Rows = new List<List<string>>();
-                            pDFFields.LeftIndentTable = "2cm";
-                            pDFFields.SizeColumn = new List<int> { 4, 8 };
-                            pDFFields.HeaderFields = new List<string>
+                            pdfFields.Rows = new List<List<string>>();
+                            pdfFields.LeftIndentTable = "2cm";
+                            pdfFields.SizeColumn = new List<int> { 4, 8 };
+                            pdfFields.HeaderFields = new List<string>
                             {
                                 ObjectResources.Measurements,
                                 ObjectResources.Advanced_Settings
@@ -1616,10 +1616,10 @@ namespace DR60Configurator.Model
 
                                 rowFields.AddRange(new List<string> { composedName, GetAdvancedSettings(measure) });
 
-                                pDFFields.Rows.Add(rowFields);
+                                pdfFields.Rows.Add(rowFields);
                                 rowFields = new List<string>();
                             }
-                            pdfSection.Fields.Add(pDFFields);
+                            pdfSection.Fields.Add(pdfFields);
                         }
 
                         i++;
@@ -1636,7 +1636,7 @@ namespace DR60Configurator.Model
                     if (channels.Count > 0)
                     {
                         pdfSection = new PDFSection();
-                        pDFFields = new PDFFields();
+                        pdfFields = new PDFFields();
                         dictionary = new Dictionary<string, string>();
 
                         pdfSection.Fields = new List<PDFFields>();
@@ -1650,13 +1650,13 @@ namespace DR60Configurator.Model
                             ObjectResources.Compensation
                         });
 
-                        pDFFields.Rows = new List<List<string>>();
+                        pdfFields.Rows = new List<List<string>>();
                         foreach (AnalogChannelObject channel in channels)
                         {
                             string input = String.Format("{0} {1} ", channel.Input, channel.Inst);
                             // Channels with the same input label appear only once. The first one
                             // wins.
-                            int isRepeat = pDFFields.Rows.Where(o => o.First() == input).Count();
+                            int isRepeat = pdfFields.Rows.Where(o => o.First() == input).Count();
 
                             if (isRepeat == 0)
                             {
@@ -1669,17 +1669,17 @@ namespace DR60Configurator.Model
                                                     String.Format("{0:0.0#}", channel.Ratio.ParameterValueFormatted),
                                                     String.Format("{0:0.0#}", channel.Compensation.ParameterValueFormatted) + " %"
                                                    });
-                                pDFFields.Rows.Add(rowFields);
+                                pdfFields.Rows.Add(rowFields);
                                 rowFields = new List<string>();
                             }
                         }
-                        pDFFields.HeaderFields = contents;
-                        pDFFields.TextFields = dictionary;
-                        pDFFields.IsTable = true;
-                        pDFFields.TitleFields = ObjectResources.Analog_Channels;
+                        pdfFields.HeaderFields = contents;
+                        pdfFields.TextFields = dictionary;
+                        pdfFields.IsTable = true;
+                        pdfFields.TitleFields = ObjectResources.Analog_Channels;
 
                         pdfSection.IsHorizontal = true;
-                        pdfSection.Fields.Add(pDFFields);
+                        pdfSection.Fields.Add(pdfFields);
                         sections.Add(pdfSection);
                     }
                 }
