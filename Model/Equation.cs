@@ -102,7 +102,7 @@ namespace DR60Configurator.Model
 
                     // Description comments are keyed as "DESC" plus the equation name, e.g. "DESC
                     // EQ1".
-                    string descKey = string.Format("{0} {1}", (object)"DESC", (object)eq.Name);
+                    string descKey = string.Format("{0} {1}", "DESC", eq.Name);
 
                     // An empty description removes any stored comment instead of saving an empty
                     // one.

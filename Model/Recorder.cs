@@ -156,7 +156,7 @@ namespace DR60Configurator.Model
                 measures = recorder.LoadMeasures();
                 List<string> newMeasures = new List<string>();
 
-                string deviceRef = $"@{"MET"}/";
+                string deviceRef = "@MET/";
                 foreach (string signal in measures)
                 {
                     if (signal.Contains(deviceRef))

@@ -80,7 +80,7 @@ namespace DR60Configurator.Model
                     {
                         string dr60Fw = isSignedFw ? "sudo /bin/signed_firmware_update {0}" : "sudo /bin/firmware_update {0}";
 
-                        string _command = isDowngrade ? $"{dr60Fw} {"--ignore-downgrade"}" : dr60Fw;
+                        string _command = isDowngrade ? $"{dr60Fw} --ignore-downgrade" : dr60Fw;
 
                         // The name is quoted so spaces or shell characters in it reach the command
                         // as a single argument.

@@ -333,7 +333,7 @@ namespace DR60Configurator.Model
 				{
 					// Transducer sources are always repointed to the GenSv.instMag.f attribute of
 					// their channel.
-					value = $"@{lDevice.inst}/{lnAssociated.prefix}{lnAssociated.lnClass}{lnAssociated.inst}{".GenSv.instMag.f"}";
+					value = $"@{lDevice.inst}/{lnAssociated.prefix}{lnAssociated.lnClass}{lnAssociated.inst}.GenSv.instMag.f";
 					srcRefDoi.DAI.FirstOrDefault((tDAI p) => p.name == "setSrcRef").Val[0].Value = value;
 				}
 			}
@@ -996,7 +996,7 @@ namespace DR60Configurator.Model
 		/// </summary>
 		private string GetShortAddrValue(int inst, string indexDO, string indexDA)
 		{
-			return $"{'4'}|{inst - 1}|{indexDO}|{indexDA}";
+			return $"4|{inst - 1}|{indexDO}|{indexDA}";
 		}
 
 		private string GetCircuitTypeFromLN(string lnType)
@@ -1258,8 +1258,8 @@ namespace DR60Configurator.Model
 					foreach (ThresholdObject item in thresholds)
 					{
 						string source = item.LnAssociated.prefix + item.LnAssociated.lnClass + item.LnAssociated.inst;
-						string radrCaption = item.Instance == 0 ? string.Format("{0} ---", (object)"RADR") : GetCaptionRADR(item, thresholds);
-						string hysteresis = $"{item.ValueHst} {"%"}";
+						string radrCaption = item.Instance == 0 ? string.Format("{0} ---", "RADR") : GetCaptionRADR(item, thresholds);
+						string hysteresis = $"{item.ValueHst} %";
 						string holdTime = $"{item.HoldTime} {DR60Configurator.Util.Properties.Resources.Millisecond_Unit}";
 						string dfil = $"{item.Dfil} {DR60Configurator.Util.Properties.Resources.Dfil_Unit}";
 						// Only phase-A or single entries get a row. The B and C siblings appear in

@@ -30,7 +30,7 @@ namespace DR60Configurator.Util
         }
 
         #region CopyrightText
-        private static string CopyrightText { get => $"© {"2026"} {"GE Dratevik"} {Resources.And_or_its_affiliates} {AllRightText}"; }
+        private static string CopyrightText { get => $"© 2026 GE Dratevik {Resources.And_or_its_affiliates} {AllRightText}"; }
         #endregion
 
         private static string AllRightText { get => Components.LanguageResources.Properties.Resources.All_rights_reserved; }
@@ -294,7 +294,7 @@ namespace DR60Configurator.Util
         {
             Section section = doc.AddSection();
 
-            section.AddParagraph($"{"DR60 Configurator"} {DR60Utility.GetSoftwareVersion()}", Style_CoverTitle);
+            section.AddParagraph($"DR60 Configurator {DR60Utility.GetSoftwareVersion()}", Style_CoverTitle);
 
             section.AddParagraph($"{Resources.Configuration_Version} {configVersion}", Style_CoverSubTitle);
             
@@ -386,7 +386,7 @@ namespace DR60Configurator.Util
                 footer.AddFormattedText(CopyrightText, Style_Footer1);
                 footer.AddLineBreak();
 
-                footer.AddFormattedText($"{"DR60 Configurator"} {DR60Utility.GetSoftwareVersion()}", Style_Footer1);
+                footer.AddFormattedText($"DR60 Configurator {DR60Utility.GetSoftwareVersion()}", Style_Footer1);
                 // The tab moves the page number to the right tab stop at 16 cm set in the Footer
                 // style.
                 footer.AddTab();
