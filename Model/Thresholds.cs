@@ -915,9 +915,9 @@ namespace DR60Configurator.Model
 		private tDOI CreateDOIChTrg(int inst)
 		{
 			List<tDAI> list = new List<tDAI>();
-			list.Add(SCLObjectManagerBase.CreateDAI("stVal", GetShortAddrValue(inst, "0", "0")));
-			list.Add(SCLObjectManagerBase.CreateDAI("t", GetShortAddrValue(inst, "0", "1")));
-			list.Add(SCLObjectManagerBase.CreateDAI("q", GetShortAddrValue(inst, "0", "2")));
+			list.Add(SCLObjectManagerBase.CreateDAI("stVal", GetShortAddrValue(inst, DR60Constants.RADR_CHTRG_ADDR, DR60Constants.RADR_CHTRG_STVAL_ADDR)));
+			list.Add(SCLObjectManagerBase.CreateDAI("t", GetShortAddrValue(inst, DR60Constants.RADR_CHTRG_ADDR, DR60Constants.RADR_CHTRG_T_ADDR)));
+			list.Add(SCLObjectManagerBase.CreateDAI("q", GetShortAddrValue(inst, DR60Constants.RADR_CHTRG_ADDR, DR60Constants.RADR_CHTRG_Q_ADDR)));
 			return SCLObjectManagerBase.CreateDOI("ChTrg", null, null, list);
 		}
 
@@ -925,52 +925,52 @@ namespace DR60Configurator.Model
 		{
 			List<tDAI> list = new List<tDAI>();
 			string value = DR60Configurator.Util.Constants.LevMod[LevMod];
-			list.Add(SCLObjectManagerBase.CreateDAI("setVal", GetShortAddrValue(inst, "1", "0"), null, value));
+			list.Add(SCLObjectManagerBase.CreateDAI("setVal", GetShortAddrValue(inst, DR60Constants.RADR_LEVMOD_ADDR, "0"), null, value));
 			return SCLObjectManagerBase.CreateDOI("LevMod", null, null, list);
 		}
 
 		private tDOI CreateDOIHiTrgLev(decimal value, int inst)
 		{
-			return CreateDOIwithSDIList("2", "HiTrgLev", value, "0.00", inst);
+			return CreateDOIwithSDIList(DR60Constants.RADR_HITRGLEV_ADDR, "HiTrgLev", value, "0.00", inst);
 		}
 
 		private tDOI CreateDOILoTrgLev(decimal value, int inst)
 		{
-			return CreateDOIwithSDIList("3", "LoTrgLev", value, "0.00", inst);
+			return CreateDOIwithSDIList(DR60Constants.RADR_LOTRGLEV_ADDR, "LoTrgLev", value, "0.00", inst);
 		}
 
 		private tDOI CreateDOIHiHstLev(decimal? valueHst, int inst)
 		{
 			decimal value = valueHst ?? HysteresisMinimumValue();
-			return CreateDOIwithSDIList("5", "HiHstLev", value, "0.0", inst);
+			return CreateDOIwithSDIList(DR60Constants.RADR_HIHSTLEV_ADDR, "HiHstLev", value, "0.0", inst);
 		}
 
 		private tDOI CreateDOILoHstLev(decimal? valueHst, int inst)
 		{
 			decimal value = valueHst ?? HysteresisMinimumValue();
-			return CreateDOIwithSDIList("6", "LoHstLev", value, "0.0", inst);
+			return CreateDOIwithSDIList(DR60Constants.RADR_LOHSTLEV_ADDR, "LoHstLev", value, "0.0", inst);
 		}
 
 		private tDOI CreateDOIDebTmms(int? valueDebTmms, int inst)
 		{
 			int value = valueDebTmms ?? HoldTimeMinimumValue();
-			return CreateDOIwithDAIList("7", "DebTmms", value, inst);
+			return CreateDOIwithDAIList(DR60Constants.RADR_DEBTMMS_ADDR, "DebTmms", value, inst);
 		}
 
 		private tDOI CreateDOID(bool isDerivative, int inst)
 		{
-			return CreateDOIwithDAIList("4", "D", isDerivative, inst);
+			return CreateDOIwithDAIList(DR60Constants.RADR_D_ADDR, "D", isDerivative, inst);
 		}
 
 		private tDOI CreateDOIDFil(int? valueDFil, int inst, string Name, bool isDerivative)
 		{
 			int value = valueDFil ?? DFilDefaultValue(Name, isDerivative);
-			return CreateDOIwithDAIList("8", "DFil", value, inst);
+			return CreateDOIwithDAIList(DR60Constants.RADR_DFIL_ADDR, "DFil", value, inst);
 		}
 
 		private tDOI CreateDOISRCREF(string setSrcRef, int inst)
 		{
-			return CreateDOIwithDAIList("10", "SrcRef", setSrcRef, inst, "setSrcRef");
+			return CreateDOIwithDAIList(DR60Constants.RADR_SRCREF_ADDR, "SrcRef", setSrcRef, inst, "setSrcRef");
 		}
 
 		private tDOI CreateDOIwithSDIList(string radrAddr, string doname, decimal value, string format, int inst)
