@@ -230,7 +230,7 @@ namespace DR60Configurator.Model
         protected static tDOI CreateDOIHzRtg(int lnAddress, string value)
         {
             // HzRtg is stored as an integer ("i") magnitude, while Rat and Cor use floats ("f").
-            tDAI da_setMag = SCLObjectManagerBase.CreateDAI("i", string.Format("{0}|{1}|{2}|{3}", (int)DataAttributeServiceType.SET_MAG, lnAddress, 1, 0), null, value, null);
+            tDAI da_setMag = SCLObjectManagerBase.CreateDAI("i", string.Format("{0}|{1}|{2}|{3}", (int)DataAttributeServiceType.SET_MAG, lnAddress, DR60Constants.DOI_HZRTG_ADDR, 0), null, value, null);
             tSDI sdi = SCLObjectManagerBase.CreateSDI("setMag", null, new List<tDAI>() { da_setMag }, null);
 
             return SCLObjectManagerBase.CreateDOI("HzRtg", null, new List<tSDI>() { sdi }, null);
@@ -238,7 +238,7 @@ namespace DR60Configurator.Model
 
         protected static tDOI CreateDOIRat(int lnAddress, string value)
         {
-            tDAI da_setMag = SCLObjectManagerBase.CreateDAI("f", string.Format("{0}|{1}|{2}|{3}", (int)DataAttributeServiceType.SET_MAG, lnAddress, 3, 0), null, value, null);
+            tDAI da_setMag = SCLObjectManagerBase.CreateDAI("f", string.Format("{0}|{1}|{2}|{3}", (int)DataAttributeServiceType.SET_MAG, lnAddress, DR60Constants.DOI_RAT_ADDR, 0), null, value, null);
             tSDI sdi = SCLObjectManagerBase.CreateSDI("setMag", null, new List<tDAI>() { da_setMag }, null);
 
             return SCLObjectManagerBase.CreateDOI("Rat", null, new List<tSDI>() { sdi }, null);
@@ -246,7 +246,7 @@ namespace DR60Configurator.Model
 
         protected static tDOI CreateDOICor(int lnAddress, string value)
         {
-            tDAI da_setMag = SCLObjectManagerBase.CreateDAI("f", $"{(int)DataAttributeServiceType.SET_MAG}|{lnAddress}|5|0", null, value, null);
+            tDAI da_setMag = SCLObjectManagerBase.CreateDAI("f", $"{(int)DataAttributeServiceType.SET_MAG}|{lnAddress}|{DR60Constants.DOI_COR_ADDR}|0", null, value, null);
             tSDI sdi = SCLObjectManagerBase.CreateSDI("setMag", null, new List<tDAI>() { da_setMag }, null);
 
             return SCLObjectManagerBase.CreateDOI("Cor", null, new List<tSDI>() { sdi }, null);
@@ -258,13 +258,13 @@ namespace DR60Configurator.Model
         /// </summary>
         protected static tDOI CreateDOID(int lnAddress, string value)
         {
-            tDAI da = SCLObjectManagerBase.CreateDAI("setVal", $"{(int)DataAttributeServiceType.SET_MAG}|{lnAddress}|4|0", null, value, null);
+            tDAI da = SCLObjectManagerBase.CreateDAI("setVal", $"{(int)DataAttributeServiceType.SET_MAG}|{lnAddress}|{DR60Constants.DOI_D_ADDR}|0", null, value, null);
             return SCLObjectManagerBase.CreateDOI("D", null, null, new List<tDAI>() { da });
         }
 
         protected static tDOI CreateDOISynId(int lnAddress, string value)
         {
-            tDAI da = SCLObjectManagerBase.CreateDAI("setVal", $"{(int)DataAttributeServiceType.SET_MAG}|{lnAddress}|7|0", null, value, null);
+            tDAI da = SCLObjectManagerBase.CreateDAI("setVal", $"{(int)DataAttributeServiceType.SET_MAG}|{lnAddress}|{DR60Constants.DOI_SYNID_ADDR}|0", null, value, null);
             return SCLObjectManagerBase.CreateDOI("SynId", null, null, new List<tDAI>() { da });
         }
         #endregion
