@@ -29,11 +29,11 @@ namespace DR60Configurator.Model
             {
                 if (connection != null && connection.IsConnected)
                 {
-                    string text = string.Empty;
-                    result = (DR60Result)connection.RunCommand(command, ref text);
+                    string output = string.Empty;
+                    result = (DR60Result)connection.RunCommand(command, ref output);
                     if (result == DR60Result.SUCCESS)
                     {
-                        textFromStdout = text;
+                        textFromStdout = output;
                     }
                 }
                 else
@@ -75,16 +75,16 @@ namespace DR60Configurator.Model
                     //Send the file
                     result = (DR60Result)connection.SendFile(Path.GetFileName(fileName), fileName);
                     //If the file was sent do the update
-                    string text = string.Empty;
+                    string output = string.Empty;
                     if(result == DR60Result.SUCCESS)
                     {
                         string dr60Fw = isSignedFw ? "sudo /bin/signed_firmware_update {0}" : "sudo /bin/firmware_update {0}";
 
-                        string _command = isDowngrade ? $"{dr60Fw} --ignore-downgrade" : dr60Fw;
+                        string updateCommand = isDowngrade ? $"{dr60Fw} --ignore-downgrade" : dr60Fw;
 
                         // The name is quoted so spaces or shell characters in it reach the command
                         // as a single argument.
-                        result = (DR60Result)connection.RunCommand(string.Format(_command, QuoteArgument(Path.GetFileName(fileName))), ref text);
+                        result = (DR60Result)connection.RunCommand(string.Format(updateCommand, QuoteArgument(Path.GetFileName(fileName))), ref output);
                     }
                 }
                 else
@@ -150,11 +150,11 @@ namespace DR60Configurator.Model
             DR60Result result = DR60Result.CONNECTION_ERROR;
             try
             {
-                string text = string.Empty;
+                string output = string.Empty;
                 if (connection != null && connection.IsConnected)
                 {
                     //Ignore any answer, dont check output
-                    result = (DR60Result)connection.RunCommand("sudo /sbin/reboot > /dev/null 2>&1 &", ref text);                                         
+                    result = (DR60Result)connection.RunCommand("sudo /sbin/reboot > /dev/null 2>&1 &", ref output);                                         
                 }
                 else
                 {
