@@ -49,7 +49,7 @@ namespace DR60Configurator.Extra
                 ParameterObject po = new ParameterObject();
 
                 // Template names are the node name prefixed with "ASG_", for example "ASG_ARtg".
-                string parameterID = string.Format("{0}_", "ASG");
+                string parameterID = "ASG_";
                 // These rated values are stored as integers under DAI "i"; every other node uses
                 // the float DAI "f".
                 if (node.name == "ARtg" || node.name == "ASecRTG" ||

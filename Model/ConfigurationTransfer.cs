@@ -344,7 +344,7 @@ namespace DR60Configurator.Model
                 {
                     // Get the DR60's MD5
                     string stdOut = string.Empty;
-                    res = (DR60Result)connection.RunCommand(string.Format("sudo /usr/bin/md5sum {0}", "/config/cfg.cid"), ref stdOut);
+                    res = (DR60Result)connection.RunCommand("sudo /usr/bin/md5sum /config/cfg.cid", ref stdOut);
 
                     if (res == DR60Result.OK)
                     {
@@ -454,7 +454,7 @@ namespace DR60Configurator.Model
                 string stdout = string.Empty;
                 // Checks that the device holds a configuration file before downloading it. A
                 // device without one ends as BACKUP_FAIL.
-                result = RunCommand.Execute(Parameters.CommunicationConnection, string.Format("{0} {1}", "sudo /bin/ls", "/config/cfg.cid"), ref stdout);
+                result = RunCommand.Execute(Parameters.CommunicationConnection, "sudo /bin/ls /config/cfg.cid", ref stdout);
 
                 if (result == DR60Result.OK)
                 {

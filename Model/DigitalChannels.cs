@@ -358,7 +358,7 @@ namespace DR60Configurator.Model
             if (lstPrivate == null)
                 return;
 
-            string errorMessage = string.Format("Unable to load data from the {0} private section.", "REASON_BINARY_INPUTS");
+            string errorMessage = "Unable to load data from the REASON_BINARY_INPUTS private section.";
             // The private section is cached in a field so that SavePrivateData can later write
             // back into the same object that was read here; SavePrivateData does nothing until
             // this has run and found a section.
@@ -372,7 +372,7 @@ namespace DR60Configurator.Model
                     return;
                 }
 
-                string voltageAttribute = string.Format("{0}C", "voltageLevel");
+                string voltageAttribute = "voltageLevelC";
 
                 // Only the C voltage attribute is read back, and it becomes the level for every
                 // input whose DOI has no levelSelect attribute.
@@ -398,7 +398,7 @@ namespace DR60Configurator.Model
 
         private void SavePrivateData()
         {
-            string errorMessage = string.Format("Unable to save data in the {0} private section.", "REASON_BINARY_INPUTS");
+            string errorMessage = "Unable to save data in the REASON_BINARY_INPUTS private section.";
 
             try
             {
@@ -572,7 +572,7 @@ namespace DR60Configurator.Model
         /// <summary>
         /// Private Data Section name
         /// </summary>
-        private string nodeName = string.Format("{0}:{1}", "eGE", "BinaryInputs"); // eGE:BinaryInputs
+        private string nodeName = "eGE:BinaryInputs";
         #endregion
     }
 }

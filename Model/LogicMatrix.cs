@@ -346,7 +346,7 @@ namespace DR60Configurator.Model
             try
             {
                 // Save comments
-                string text = string.Format("{0} {1}", "DESC", "EQ");
+                string text = "DESC EQ";
                 // Equation description comments ("DESC EQ...") are kept as they were, because the
                 // matrix does not edit them.
                 foreach (string key in Parameters.ActiveStructuredTextConfiguration.Comments.Keys.Where(o => o.StartsWith(text)).ToList())
@@ -839,7 +839,7 @@ namespace DR60Configurator.Model
                             inputText += inputList[i];
                             if (i != inputList.Count - 1)
                             {
-                                inputText += string.Format(" {0} ", "OR");
+                                inputText += " OR ";
                             }
                         }
                         textFields.Add(Resources.Expression, inputText);

@@ -21,8 +21,8 @@ namespace DR60Configurator.Model
 
         protected static readonly Dictionary<string, string> ClcMth = new Dictionary<string, string>
         {
-            {"P", string.Format("{0}-{1}", "P", "CLASS")},
-            {"M", string.Format("{0}-{1}", "M", "CLASS")}
+            {"P", "P-CLASS"},
+            {"M", "M-CLASS"}
         };
 
         private static Logger logger = LogManager.GetLogger("Model.PMU");
@@ -621,7 +621,7 @@ namespace DR60Configurator.Model
                     {
                         case "Hz":
                         case "HzRte":
-                            fcdaObjectLst.Add(FCDAModel.CreateFCDA(node, baseLdName, doi.name, string.Format("{0}.{1}", "instMag", "f"), fc));
+                            fcdaObjectLst.Add(FCDAModel.CreateFCDA(node, baseLdName, doi.name, "instMag.f", fc));
                             break;
 
                         case "PhV":
@@ -633,10 +633,8 @@ namespace DR60Configurator.Model
 
                         case "Vol":
                         case "Amp":
-                            fcdaObjectLst.Add(FCDAModel.CreateFCDA(node, baseLdName, doi.name, string.Format("{0}.{1}.{2}",
-                                "cVal", "mag", "f"), fc));
-                            fcdaObjectLst.Add(FCDAModel.CreateFCDA(node, baseLdName, doi.name, string.Format("{0}.{1}.{2}",
-                                "cVal", "ang", "f"), fc));
+                            fcdaObjectLst.Add(FCDAModel.CreateFCDA(node, baseLdName, doi.name, "cVal.mag.f", fc));
+                            fcdaObjectLst.Add(FCDAModel.CreateFCDA(node, baseLdName, doi.name, "cVal.ang.f", fc));
                             break;
                     }
                 }
@@ -667,8 +665,8 @@ namespace DR60Configurator.Model
 
             var fcdaList = new List<FCDAObject>
             {
-                FCDAModel.CreateFCDA(node, ldInst, string.Format("{0}.{1}", doName, phase), string.Format("{0}.{1}.{2}", "cVal", "mag", "f"), fc),
-                FCDAModel.CreateFCDA(node, ldInst, string.Format("{0}.{1}", doName, phase), string.Format("{0}.{1}.{2}", "cVal", "ang", "f"), fc)
+                FCDAModel.CreateFCDA(node, ldInst, string.Format("{0}.{1}", doName, phase), "cVal.mag.f", fc),
+                FCDAModel.CreateFCDA(node, ldInst, string.Format("{0}.{1}", doName, phase), "cVal.ang.f", fc)
             };
             return fcdaList;
         }

@@ -472,7 +472,7 @@ namespace DR60Configurator.Model
         /// </summary>
         private tDOI CreateInRef(string name, string value, int lnAddr, int lnInst, int inRefAddr)
         {
-            string valKind = $"{lnAddr}|{lnInst-1}|{inRefAddr}|{0}"; // LNAddress|LNInst-1|DOIAddress|DAIAddress
+            string valKind = $"{lnAddr}|{lnInst-1}|{inRefAddr}|0"; // LNAddress|LNInst-1|DOIAddress|DAIAddress
 
             tDAI srcRef = SCLObjectManagerBase.CreateDAI("setSrcRef", valKind, null, value);
             var inRef = SCLObjectManagerBase.CreateDOI(name, null, null, new List<tDAI> { srcRef });

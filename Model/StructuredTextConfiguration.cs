@@ -252,14 +252,14 @@ namespace DR60Configurator.Model
                 {
                     if (Equations.Values.ToList().Exists(o => o != string.Empty))
                     {
-                        writer.Write(string.Format("\t{0}\n", "VAR"));
+                        writer.Write("\tVAR\n");
 
                         foreach (string variable in Equations.Keys)
                         {
                             writer.Write(string.Format("\t\t{0} : {1};\n", variable, "BOOL"));
                         }
 
-                        writer.Write(string.Format("\t{0}\n", "END_VAR"));
+                        writer.Write("\tEND_VAR\n");
 
                         foreach (KeyValuePair<string, string> expression in Equations)
                         {
@@ -309,9 +309,9 @@ namespace DR60Configurator.Model
 
             try
             {
-                output.Write(string.Format("{0} {1}\n", "PROGRAM", "compile"));
+                output.Write("PROGRAM compile\n");
 
-                output.Write(string.Format("\t{0}\n", "VAR"));
+                output.Write("\tVAR\n");
                 if (equation.ExpressionValue.Contains("EQ"))
                 {
                     string[] variables = equation.ExpressionValue.Split(' ');
@@ -324,7 +324,7 @@ namespace DR60Configurator.Model
                     }
                 }
                 output.Write(string.Format("\t\t{0} : {1};\n", equation.Name, "BOOL"));
-                output.Write(string.Format("\t{0}\n", "END_VAR"));
+                output.Write("\tEND_VAR\n");
 
                 output.Write(string.Format("\t{0} := {1};\n", equation.Name, equation.ExpressionValue));
 
@@ -791,7 +791,7 @@ namespace DR60Configurator.Model
         private void UpdateCommentList()
         {
             List<string> limitList = new List<string>();
-            string riseLimit = string.Format("{0} ( {1}", "RISE", "LIMIT");
+            string riseLimit = "RISE ( LIMIT";
 
             List<string> recorders = new List<string>();
 

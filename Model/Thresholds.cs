@@ -1258,7 +1258,7 @@ namespace DR60Configurator.Model
 					foreach (ThresholdObject item in thresholds)
 					{
 						string source = item.LnAssociated.prefix + item.LnAssociated.lnClass + item.LnAssociated.inst;
-						string radrCaption = item.Instance == 0 ? string.Format("{0} ---", "RADR") : GetCaptionRADR(item, thresholds);
+						string radrCaption = item.Instance == 0 ? "RADR ---" : GetCaptionRADR(item, thresholds);
 						string hysteresis = $"{item.ValueHst} %";
 						string holdTime = $"{item.HoldTime} {DR60Configurator.Util.Properties.Resources.Millisecond_Unit}";
 						string dfil = $"{item.Dfil} {DR60Configurator.Util.Properties.Resources.Dfil_Unit}";
