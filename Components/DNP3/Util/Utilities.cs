@@ -40,7 +40,7 @@ namespace Components.DNP3.Util
         {
             // Keeps the same folder and base name with an .xml extension, so station.cid becomes
             // station.xml.
-            return Path.Combine(Path.GetDirectoryName(cidFileName), $"{Path.GetFileNameWithoutExtension(cidFileName)}{".xml"}");
+            return Path.Combine(Path.GetDirectoryName(cidFileName), $"{Path.GetFileNameWithoutExtension(cidFileName)}.xml");
         }
     }
 }
