@@ -452,7 +452,7 @@ namespace Components.Base.View
         {
             // Only an optional minus and digits are allowed, so "+5", " 5" and a lone "-" are
             // rejected. A negative number must be typed in front of existing digits.
-            numberRegex = new Regex(String.Format(@"^-?[0-9]+$"));
+            numberRegex = new Regex(@"^-?[0-9]+$");
             numberStyles = NumberStyles.Integer;
             numberFormat = "0";
         }
