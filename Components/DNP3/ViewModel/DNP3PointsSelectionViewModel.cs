@@ -38,8 +38,7 @@ namespace Components.DNP3.ViewModel
 			List<PointViewModel> list = new List<PointViewModel>();
 
 			dataPoints.ForEach(obj => {
-				var temp = viewModelConstructor(obj);
-				list.Add(temp);
+				list.Add(viewModelConstructor(obj));
 			});
 
 			return list;
