@@ -15,13 +15,13 @@ namespace Components.Base.Util
         /// <returns>List of Enumeration</returns>
         public static List<T> Enumerators<T>()
         {
-            List<T> _ienumerators = new List<T>();
+            List<T> values = new List<T>();
 
             foreach (var enumValue in Enum.GetValues(typeof(T)))
             {
-                _ienumerators.Add((T)enumValue);
+                values.Add((T)enumValue);
             }
-            return _ienumerators;
+            return values;
         }
 
         /// <summary>

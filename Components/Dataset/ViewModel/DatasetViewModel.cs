@@ -601,7 +601,7 @@ namespace Components.Dataset.ViewModel
                     // none.
                     if (this.allowOrderedQualityOnFastGoose && datasetName.ToLower() == defaultDatasetName.ToLower() && item.Data.DAName != "stVal")
                     {
-                        FCDAObjectViewModel stvalItem = this.SelectedFCDAItemSource.FirstOrDefault(item2 => item2.Data.DAName == "stVal");
+                        FCDAObjectViewModel stvalItem = this.SelectedFCDAItemSource.FirstOrDefault(o => o.Data.DAName == "stVal");
                         if (stvalItem == null)
                         {
                             this.SelectedFCDAItemSource.Add(item);

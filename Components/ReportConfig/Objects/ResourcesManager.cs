@@ -70,8 +70,8 @@ namespace Components.ReportConfig.Objects
       int index = key.LastIndexOf(SuffixSeparator);
       if (index < 0)
       {
-        var message1 = string.Format("Unable to find type of file (suffix) from resource: {0}", key);
-        (new DefaultTraceListener() { TraceOutputOptions = TraceOptions.None }).Fail(message1);
+        var message = string.Format("Unable to find type of file (suffix) from resource: {0}", key);
+        (new DefaultTraceListener() { TraceOutputOptions = TraceOptions.None }).Fail(message);
         return "txt";
       }
       // Takes the text after the last "__", so "a__b__xsl" gives "xsl".
