@@ -821,20 +821,20 @@ namespace Components.GOOSE.Model
                 // "2", and so on.
                 tLN lgosNode = lnLGOS.FirstOrDefault(o => o.inst == index);
                 if (lgosNode == null || lgosNode.DOI == null) return;
-                tDOI setSrcRef = lgosNode.DOI.FirstOrDefault(o => o.name == "GoCBRef");
-                if (setSrcRef == null || setSrcRef.DAI == null) return;
-                tDAI daI = setSrcRef.DAI.FirstOrDefault(o => o.name == "setSrcRef");
-                if (daI == null) return;
+                tDOI goCBRef = lgosNode.DOI.FirstOrDefault(o => o.name == "GoCBRef");
+                if (goCBRef == null || goCBRef.DAI == null) return;
+                tDAI setSrcRefDai = goCBRef.DAI.FirstOrDefault(o => o.name == "setSrcRef");
+                if (setSrcRefDai == null) return;
                 if (setSrcRefValue != null)
                 {
                     // The value is replaced with exactly one Val. A null reference removes the
                     // value entirely.
-                    daI.Val = new tVal[1];
-                    daI.Val[0] = SCLObjectManagerBase.CreateVal(setSrcRefValue);
+                    setSrcRefDai.Val = new tVal[1];
+                    setSrcRefDai.Val[0] = SCLObjectManagerBase.CreateVal(setSrcRefValue);
                 }
                 else
                 {
-                    daI.Val = null;
+                    setSrcRefDai.Val = null;
                 }
             }
             catch (Exception ex) { logger.Error(string.Format("Unable to save LGOS setSrcRef value (LGOS inst {0})", index), ex); }

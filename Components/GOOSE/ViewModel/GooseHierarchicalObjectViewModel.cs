@@ -91,13 +91,13 @@ namespace Components.GOOSE.ViewModel
 
                 // From an FCDA node, three steps up (control block, IED, subnetwork) reach the
                 // subnetwork node, whose Text is the subnetwork name.
-                SubNetworkObject subWork = fcdaObject.Parent.SubNetWorks.Find(o => o.Name == parent.Parent.Parent.Text);
+                SubNetworkObject subNetwork = fcdaObject.Parent.SubNetWorks.Find(o => o.Name == parent.Parent.Parent.Text);
 
-                if (subWork == null)
+                if (subNetwork == null)
                     return;
 
                 // Only the first attribute of a single-attribute entry is used for linking.
-                LoadDataAttribute(subWork, fcdaObject.ListDA[0], lstGooseSubscriber, supportSubNetworkName);
+                LoadDataAttribute(subNetwork, fcdaObject.ListDA[0], lstGooseSubscriber, supportSubNetworkName);
             }
         }
 
@@ -110,9 +110,9 @@ namespace Components.GOOSE.ViewModel
             this.Text = daObject.DAName;
             this.Parent = parent;
 
-            SubNetworkObject subWork = daObject.Parent.Parent.SubNetWorks.Find(o => o.Name == parent.Parent.Parent.Parent.Text);
+            SubNetworkObject subNetwork = daObject.Parent.Parent.SubNetWorks.Find(o => o.Name == parent.Parent.Parent.Parent.Text);
 
-            if (subWork == null)
+            if (subNetwork == null)
                 return;
 
             // Writes this attribute's name into the shared FCD object, which LoadDataAttribute
@@ -120,7 +120,7 @@ namespace Components.GOOSE.ViewModel
             // before the load.
             daObject.Parent.DAName = daObject.DAName;
 
-            LoadDataAttribute(subWork, daObject, lstGooseSubscriber, supportSubNetworkName);
+            LoadDataAttribute(subNetwork, daObject, lstGooseSubscriber, supportSubNetworkName);
         }
 
         #endregion

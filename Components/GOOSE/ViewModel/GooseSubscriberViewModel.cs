@@ -464,9 +464,9 @@ namespace Components.GOOSE.ViewModel
                                     // appended, into one IED.
                                     if (iedList.Exists(o => o.name == newIed.name))
                                     {
-                                        var iedS = iedList.FirstOrDefault(o => o.name == newIed.name);
-                                        iedS.dataSetRef = iedS.dataSetRef.Concat(newIed.dataSetRef).ToArray();
-                                        iedS.gseControl = iedS.gseControl.Concat(newIed.gseControl).ToArray();
+                                        var existingIed = iedList.FirstOrDefault(o => o.name == newIed.name);
+                                        existingIed.dataSetRef = existingIed.dataSetRef.Concat(newIed.dataSetRef).ToArray();
+                                        existingIed.gseControl = existingIed.gseControl.Concat(newIed.gseControl).ToArray();
                                     }
                                     else
                                     {
