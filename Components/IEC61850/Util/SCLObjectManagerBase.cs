@@ -961,7 +961,7 @@ namespace Components.IEC61850.Util
                 // Bounded to 10 passes, each one level deeper into SDO nesting. A DO type is
                 // marked only when no remaining LNodeType DO and no SDO of an unmarked DOType
                 // still uses it. The next pass then checks the SDO types of the types just marked.
-                for (int j = 10; doList.Count > 0 && j > 0; j--)
+                for (int j = Constants.MAX_DO_SUBLEVELS; doList.Count > 0 && j > 0; j--)
                 {
                     var doNodeToRemove = new List<tDOType>();
 
@@ -1045,7 +1045,7 @@ namespace Components.IEC61850.Util
 
                 // Same bounded pass scheme as the DOType sweep, applied to DATypes through Struct
                 // BDAs.
-                for (int i = 10; doDaList.Count > 0 && i > 0; i--)
+                for (int i = Constants.MAX_DA_SUBLEVELS; doDaList.Count > 0 && i > 0; i--)
                 {
                     var daNodeToRemove = new List<tDAType>();
 
