@@ -53,11 +53,11 @@ namespace Components.Radius.ViewModel
                     // least 3. Both cases are capped by TimeoutMaximum.
                     if (server == "127.0.0.1")
                     {
-                        TimeoutMinimum = 1;
+                        TimeoutMinimum = Util.Constants.MINIMUM_RADIUS_TIMEOUT_FOR_LOOPBACK;
                     }
                     else
                     {
-                        TimeoutMinimum = 3;
+                        TimeoutMinimum = Util.Constants.MINIMUM_RADIUS_TIMEOUT;
                     }
                 }
             }
@@ -159,17 +159,17 @@ namespace Components.Radius.ViewModel
 
 		public Int32 TimeoutMaximum
 		{
-			get => 60;
+			get => Util.Constants.MAXIMUM_RADIUS_TIMEOUT;
 		}
 
 		public Int32 SecretMinLength
 		{
-			get => 3;
+			get => Util.Constants.MINIMUM_RADIUS_SECRET_LENGTH;
 		}
 
 		public int SecretMaxLength
 		{
-			get => 127;
+			get => Util.Constants.MAXIMUM_RADIUS_SECRET_LENGTH;
 		}
 
 		/// <summary>

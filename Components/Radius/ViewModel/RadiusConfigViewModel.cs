@@ -434,7 +434,7 @@ namespace Components.Radius.ViewModel
 
 			// The total timeout across all rows is capped at 270. For example, five rows at 60
 			// give 300 and are rejected.
-			if (Rows.Select(row => row.Timeout).Sum() > 270)
+			if (Rows.Select(row => row.Timeout).Sum() > Util.Constants.MAX_TOTAL_RADIUS_TIMEOUT)
 			{
 				GetService<IMessageBoxService>().ShowErrorMessage(Resources.Timeout_sum_exceeded);
 				return false;
