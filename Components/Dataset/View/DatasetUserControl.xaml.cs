@@ -46,7 +46,7 @@ namespace Components.Dataset.View
             previousText = new Dictionary<string, string>();
         }
 
-        public void Load(OpenSCL.Object activeConfiguration, tLDevice device, string defaultDatasetName, int allowedDatasetMaxAttributes, int allowedDatasetMaxNumber, int maxLengthDatasetName = 32, bool allowOrderedQualityOnFastGoose = false, bool loadLN0 = true)
+        public void Load(OpenSCL.Object activeConfiguration, tLDevice device, string defaultDatasetName, int allowedDatasetMaxAttributes, int allowedDatasetMaxNumber, int maxLengthDatasetName = Util.Constants.DEFAULT_MAX_LENGTH_DATASET_NAME, bool allowOrderedQualityOnFastGoose = false, bool loadLN0 = true)
         {
             this.activeConfiguration = activeConfiguration;
             this.device = device;

@@ -755,7 +755,7 @@ namespace Components.GOOSE.Model
             {
                 // The indexes run 0–31 and the labels "GOOSE 1"–"GOOSE 32". Value and quality
                 // share the same index.
-                return Enumerable.Range(1, 32).ToList().Select(t => new GooseSubscriberObject()
+                return Enumerable.Range(1, Util.Constants.GOOSE_INPUTS_MU320).ToList().Select(t => new GooseSubscriberObject()
                 {
                     Index = t - 1,
                     IndexQuality = t - 1,
