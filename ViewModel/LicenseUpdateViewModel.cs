@@ -431,10 +431,10 @@ namespace DR60Configurator.ViewModel
                 // The timestamp has one-second resolution, so two backups in the same second would
                 // use the same names.
                 string dateTime = DateTime.Now.ToString("_ddMMyyyy_HHmmss");
-                string cidBackupFile = $"{Path.Combine(Constants.CID_BACKUP_PATH, "configuration" + dateTime)}{".cid"}";
-                string stFileName = $"{Path.Combine(Constants.CID_BACKUP_PATH, "configuration" + dateTime)}{".st"}";
-                string extRefFileName = $"{Path.Combine(Constants.CID_BACKUP_PATH, "configuration" + dateTime)}{".extref"}";
-                string dnp3FileName = $"{Path.Combine(Constants.CID_BACKUP_PATH, "configuration" + dateTime)}{".xml"}";
+                string cidBackupFile = $"{Path.Combine(Constants.CID_BACKUP_PATH, "configuration" + dateTime)}.cid";
+                string stFileName = $"{Path.Combine(Constants.CID_BACKUP_PATH, "configuration" + dateTime)}.st";
+                string extRefFileName = $"{Path.Combine(Constants.CID_BACKUP_PATH, "configuration" + dateTime)}.extref";
+                string dnp3FileName = $"{Path.Combine(Constants.CID_BACKUP_PATH, "configuration" + dateTime)}.xml";
 
                 oldConfiguration = null;
                 oldLogicConfiguration = null;

@@ -23,7 +23,7 @@ namespace DR60Configurator.ViewModel
                 // Instance 0 shows a placeholder caption instead of looking up the RADR caption.
                 if (Threshold.Instance == 0)
                 {
-                    return $"{"RADR"} ---";
+                    return "RADR ---";
                 }
                 else
                 {

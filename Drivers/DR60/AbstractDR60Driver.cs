@@ -1373,7 +1373,7 @@ namespace Drivers.DR60
                         xmlList.LoadXml(sww.ToString());
 
                         XmlNodeList nodeCollection = xmlList.ChildNodes;
-                        string inputsCommon3Node = $"{"eGE"}:BinaryInputs";
+                        string inputsCommon3Node = "eGE:BinaryInputs";
                         // The serialized document is expected to hold exactly the XML declaration
                         // and the eGE:BinaryInputs element. Any other shape leaves the section
                         // unchanged.
