@@ -377,7 +377,7 @@ namespace DR60DriverBase
             {
                 // The part after "Ed2." becomes the file name; a resource name with nothing after
                 // that marker throws IndexOutOfRange.
-                string schemaFileName = resourceName.Split(new string[] { string.Format("{0}.", "Ed2") }, StringSplitOptions.RemoveEmptyEntries)[1];
+                string schemaFileName = resourceName.Split(new string[] { "Ed2." }, StringSplitOptions.RemoveEmptyEntries)[1];
                 string schemaFilePath = Path.Combine(Constants.SCL_SCHEMA_PATH, schemaFileName);
 
                 using (Stream resourceStream = assembly.GetManifestResourceStream(resourceName))

@@ -437,7 +437,7 @@ namespace DR60Configurator.ViewModel
                     // shown.
                     throw new Exception(string.Format(Resources.The_network_interface_should_be_on_a_different_subnet_of_the_network_interface, port1, port2))
                       {
-                          Data = { { "ParameterName", string.Format("{0}_{1}", "IpAddress", "ETH0") } }
+                          Data = { { "ParameterName", "IpAddress_ETH0" } }
                       };
 
                 }

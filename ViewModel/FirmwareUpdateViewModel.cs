@@ -125,7 +125,7 @@ namespace DR60Configurator.ViewModel
         private void SelectFileClick()
         {
             // Empty from the dialog means it was cancelled, and the current file is kept.
-            var extensions = string.Format("{0}|{1}", ".sfw", ".fw");
+            var extensions = ".sfw|.fw";
             var ret = GetService<IMessageBoxService>().OpenFileDialog(extensions, "DR60 Signed Firmware Files |*.sfw|DR60 Firmware Files |*.fw|All Files|*.*");
             if (ret != string.Empty)
             {
@@ -763,10 +763,10 @@ namespace DR60Configurator.ViewModel
             try
             {
                 var backupName = DateTime.Now.ToString("_ddMMyyyy_HHmmss");
-                var cidFilePath = string.Format("{0}{1}", Path.Combine(Constants.CID_BACKUP_PATH, "configuration" + backupName), ".cid");
-                var stFilePath = string.Format("{0}{1}", Path.Combine(Constants.CID_BACKUP_PATH, "configuration" + backupName), ".st");
-                var extRefFilePath = string.Format("{0}{1}", Path.Combine(Constants.CID_BACKUP_PATH, "configuration" + backupName), ".extref");
-                var dnp3FilePath = string.Format("{0}{1}", Path.Combine(Constants.CID_BACKUP_PATH, "configuration" + backupName), ".xml");
+                var cidFilePath = string.Format("{0}.cid", Path.Combine(Constants.CID_BACKUP_PATH, "configuration" + backupName));
+                var stFilePath = string.Format("{0}.st", Path.Combine(Constants.CID_BACKUP_PATH, "configuration" + backupName));
+                var extRefFilePath = string.Format("{0}.extref", Path.Combine(Constants.CID_BACKUP_PATH, "configuration" + backupName));
+                var dnp3FilePath = string.Format("{0}.xml", Path.Combine(Constants.CID_BACKUP_PATH, "configuration" + backupName));
 
                 oldConfiguration = null;
                 oldLogicConfiguration = null;

@@ -385,7 +385,7 @@ namespace DR60Configurator.ViewModel
 
                 XmlDocument xd = scm.Load(fileName);
 
-                XmlNode iedNode = xd.SelectSingleNode(string.Format("//scl:{0}", "IED"), scm.XMLManager);
+                XmlNode iedNode = xd.SelectSingleNode("//scl:IED", scm.XMLManager);
 
                 // A missing IED node or empty configVersion gives zero, which the check below
                 // rejects; the value is parsed with the invariant culture so a decimal point works
@@ -1235,7 +1235,7 @@ namespace DR60Configurator.ViewModel
                             this.GetService<IMessageBoxService>().ShowErrorMessage($"{Util.Properties.Resources.The_equipment_is_not_ready}\n{Util.Properties.Resources.Please_wait_a_few_minutes_and_try_to_send_the_configuration_again}");
                             break;
                         case DR60Result.CheckConfigStatusFailed:
-                            logger.Info(string.Format("An unexpected error was detected on the equipment. The command '{0}' returned the status '{1}'.", "sudo /bin/checkconfigstatus", "ERROR"));
+                            logger.Info("An unexpected error was detected on the equipment. The command 'sudo /bin/checkconfigstatus' returned the status 'ERROR'.");
                             message = $"{Util.Properties.Resources.An_unexpected_error_was_detected_on_the_equipment_however_this_configuration_will_be_sent}\n{Util.Properties.Resources.If_this_problem_persists_please_try_to_send_a_new_basic_configuration_to_recover_the_equipment}";
                             this.GetService<IMessageBoxService>().ShowInfoMessage(message);
                             // Retries the whole check sequence with checkConfigStatus false so

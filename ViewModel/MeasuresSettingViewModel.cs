@@ -327,20 +327,20 @@ namespace DR60Configurator.ViewModel
                 // three-phase branch of the switch adds.
                 if (isThreePhaseMeter && circuit.CurrentInputs != null && circuit.CurrentInputs.Neutral == null)
                 {
-                    measures[MeasuresType.CompFund] = measures[MeasuresType.CompFund].Where(p => !p.Contains(string.Format("{0}.{1}", "A", "neut"))).ToList();
+                    measures[MeasuresType.CompFund] = measures[MeasuresType.CompFund].Where(p => !p.Contains("A.neut")).ToList();
 
-                    measures[MeasuresType.CompBasic] = measures[MeasuresType.CompBasic].Where(p => !p.Contains(string.Format("{0}.{1}", "ThdA", "neut"))).ToList();
+                    measures[MeasuresType.CompBasic] = measures[MeasuresType.CompBasic].Where(p => !p.Contains("ThdA.neut")).ToList();
 
-                    measures[MeasuresType.CompOthers] = measures[MeasuresType.CompOthers].Where(p => !p.Contains(string.Format("{0}.{1}", "A", "neut"))).ToList();
+                    measures[MeasuresType.CompOthers] = measures[MeasuresType.CompOthers].Where(p => !p.Contains("A.neut")).ToList();
                 }
 
                 if (isThreePhaseMeter && circuit.VoltageInputs != null && circuit.VoltageInputs.Neutral == null)
                 {
-                    measures[MeasuresType.CompFund] = measures[MeasuresType.CompFund].Where(p => !p.Contains(string.Format("{0}.{1}", "PhV", "neut"))).ToList();
+                    measures[MeasuresType.CompFund] = measures[MeasuresType.CompFund].Where(p => !p.Contains("PhV.neut")).ToList();
 
-                    measures[MeasuresType.CompBasic] = measures[MeasuresType.CompBasic].Where(p => !p.Contains(string.Format("{0}.{1}", "ThdPhV", "neut"))).ToList();
+                    measures[MeasuresType.CompBasic] = measures[MeasuresType.CompBasic].Where(p => !p.Contains("ThdPhV.neut")).ToList();
 
-                    measures[MeasuresType.CompOthers] = measures[MeasuresType.CompOthers].Where(p => !p.Contains(string.Format("{0}.{1}", "PhV", "neut"))).ToList();
+                    measures[MeasuresType.CompOthers] = measures[MeasuresType.CompOthers].Where(p => !p.Contains("PhV.neut")).ToList();
                 }
 
                 // Create children

@@ -111,7 +111,7 @@ namespace Connections.Kermit
             }
             catch (Exception ex)
             {
-                logger.ErrorException(string.Format("Error disconnecting from {0}", "Kermit"), ex);
+                logger.ErrorException("Error disconnecting from Kermit", ex);
                 return Result.Failed;
             }
             finally
