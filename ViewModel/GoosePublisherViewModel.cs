@@ -848,7 +848,7 @@ namespace DR60Configurator.ViewModel
             this.GoosePublisherItemSource = this.goosePublisher.LoadGoosePublisher();
             // Gives the first value to the network interface field. Because the field was null,
             // this assignment neither prompts nor applies anything to the blocks.
-            this.NetworkInterface = "ETH0".ToLower();
+            this.NetworkInterface = "eth0";
 
             // The screen starts in selection mode with the edit panel hidden.
             this.SelectPanelEnabled = true;

@@ -932,8 +932,8 @@ namespace DR60Configurator.ViewModel
             DestinationAddress = pmuCommunication.IPAddress;
             // The interface is compared without regard to case. A value other than eth0 or eth1
             // leaves both boxes unchecked.
-            Ethernet1 = pmuCommunication.NetworkInterface.ToUpper() == "ETH0".ToUpper() ? true : false;
-            Ethernet2 = pmuCommunication.NetworkInterface.ToUpper() == "ETH1".ToUpper() ? true : false;
+            Ethernet1 = pmuCommunication.NetworkInterface.ToUpper() == "ETH0" ? true : false;
+            Ethernet2 = pmuCommunication.NetworkInterface.ToUpper() == "ETH1" ? true : false;
             HDRSelected = pmuCommunication.PeriodicalFrameHDRType;
             CFG1Selected = pmuCommunication.PeriodicalFrameCFG1Type;
             CFG2Selected = pmuCommunication.PeriodicalFrameCFG2Type;
@@ -1058,7 +1058,7 @@ namespace DR60Configurator.ViewModel
                 pmuCommunication.IPAddress = DestinationAddress;
                 // eth1 is saved only for multicast with Ethernet 2 checked; every other case saves
                 // eth0.
-                pmuCommunication.NetworkInterface = IsMulticast && Ethernet2 ? "ETH1".ToLower() : "ETH0".ToLower();
+                pmuCommunication.NetworkInterface = IsMulticast && Ethernet2 ? "eth1" : "eth0";
             
                 // The SCL is written immediately; cancelling afterwards does not undo a stream
                 // that has already been saved.

@@ -183,9 +183,9 @@ namespace DR60Configurator.ViewModel
             {
                 foreach (tSampledValueControl item in ((IEC61850.SCL.tLN0)bseDevice.LN0).SampledValueControl)
                 {
-                    if (item.networkInterface.ToLower() == "ETH1".ToLower())
+                    if (item.networkInterface.ToLower() == "eth1")
                     {
-                        item.networkInterface = "ETH0".ToLower();
+                        item.networkInterface = "eth0";
                         return true;
                     }
                 }
