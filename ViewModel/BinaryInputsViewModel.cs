@@ -155,10 +155,10 @@ namespace DR60Configurator.ViewModel
                 // the field named in Data["ParameterName"].
                 digitalChannels.ValidateBinaryInputs();
 
-                string message2 = string.Format("{0}\n{1}\n{2}", Resources.This_configuration_will_change_the_measurement_range_of_all_binary_inputs, Resources.Pay_attention_to_apply_signals_within_level_range, Resources.Would_you_like_to_continue);
+                string message = string.Format("{0}\n{1}\n{2}", Resources.This_configuration_will_change_the_measurement_range_of_all_binary_inputs, Resources.Pay_attention_to_apply_signals_within_level_range, Resources.Would_you_like_to_continue);
                 // The user is asked to confirm only when the level differs from the loaded one;
                 // answering No leaves nothing saved.
-                if ((AlertVisible) && (GetService<IMessageBoxService>().ShowQuestionMessage(message2, false) == MessageBoxResult.No))
+                if ((AlertVisible) && (GetService<IMessageBoxService>().ShowQuestionMessage(message, false) == MessageBoxResult.No))
                     return;
 
                 // Level is written to every input just before saving, so all inputs always share

@@ -1472,15 +1472,15 @@ namespace DR60Configurator.ViewModel
         {
             try
             {
-                decimal cfg1 = decimal.Parse(
+                decimal configMajorVersion = decimal.Parse(
                     Extra.Utility.GetMajorVersion(Parameters.ActiveConfiguration.ConfigVersion.ToString(CultureInfo.InvariantCulture)),
                     NumberStyles.AllowDecimalPoint,
                     CultureInfo.InvariantCulture);
                 // Only the major part of both versions is compared, so minor revisions are
                 // accepted; any parse failure, including a missing device version, counts as not
                 // supported.
-                decimal cfg2 = decimal.Parse(Extra.Utility.GetMajorVersion(EquipmentInfo.CfgVer), NumberStyles.AllowDecimalPoint, CultureInfo.InvariantCulture);
-                return cfg2 == cfg1 ? DR60Result.Success : DR60Result.ConfigurationVersionNotSupported;
+                decimal deviceMajorVersion = decimal.Parse(Extra.Utility.GetMajorVersion(EquipmentInfo.CfgVer), NumberStyles.AllowDecimalPoint, CultureInfo.InvariantCulture);
+                return deviceMajorVersion == configMajorVersion ? DR60Result.Success : DR60Result.ConfigurationVersionNotSupported;
             }
             catch
             {

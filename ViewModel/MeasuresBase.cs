@@ -144,31 +144,31 @@ namespace DR60Configurator.ViewModel
                     {
                         row.SourceAssociated = source;
 
-                        foreach (ThresholdObject item2 in item.Value)
+                        foreach (ThresholdObject loadedThreshold in item.Value)
                         {
                             // A loaded threshold is kept only if the row's own list has a
                             // threshold with the same Name, LevMod and IsDerivative; others are
                             // ignored.
-                            if (row.ThresholdList.ToList().Find(o => (o.Name == item2.Name) && (o.LevMod == item2.LevMod) && (o.IsDerivative == item2.IsDerivative)) != null)
-                                havingValue.Add(item2);
+                            if (row.ThresholdList.ToList().Find(o => (o.Name == loadedThreshold.Name) && (o.LevMod == loadedThreshold.LevMod) && (o.IsDerivative == loadedThreshold.IsDerivative)) != null)
+                                havingValue.Add(loadedThreshold);
                         }
                     }
 
                     if (havingValue.Count > 0)
                     {
-                        foreach (ThresholdObject item2 in havingValue)
+                        foreach (ThresholdObject loadedThreshold in havingValue)
                         {
-                            ThresholdObject th = row.ThresholdList.ToList().Find(o => (o.Name == item2.Name) && (o.LevMod == item2.LevMod) && (o.IsDerivative == item2.IsDerivative));
-                            th.ValueCfg = item2.ValueCfg;
-                            th.ValueUI = item2.ValueUI;
-                            th.DeviceAssociated = item2.DeviceAssociated;
-                            th.LnAssociated = item2.LnAssociated;
-                            th.SrcRefValue = item2.SrcRefValue;
-                            th.Instance = item2.Instance;
-                            th.HoldTime = item2.HoldTime;
-                            th.ValueHst = item2.ValueHst;
-                            th.Dfil = item2.Dfil;
-                            th.IsDerivative = item2.IsDerivative;
+                            ThresholdObject th = row.ThresholdList.ToList().Find(o => (o.Name == loadedThreshold.Name) && (o.LevMod == loadedThreshold.LevMod) && (o.IsDerivative == loadedThreshold.IsDerivative));
+                            th.ValueCfg = loadedThreshold.ValueCfg;
+                            th.ValueUI = loadedThreshold.ValueUI;
+                            th.DeviceAssociated = loadedThreshold.DeviceAssociated;
+                            th.LnAssociated = loadedThreshold.LnAssociated;
+                            th.SrcRefValue = loadedThreshold.SrcRefValue;
+                            th.Instance = loadedThreshold.Instance;
+                            th.HoldTime = loadedThreshold.HoldTime;
+                            th.ValueHst = loadedThreshold.ValueHst;
+                            th.Dfil = loadedThreshold.Dfil;
+                            th.IsDerivative = loadedThreshold.IsDerivative;
                         }
 
                         // Self-assignment, presumably to run the setter's change handling after

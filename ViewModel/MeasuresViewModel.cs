@@ -293,7 +293,7 @@ namespace DR60Configurator.ViewModel
 
                     FrameworkElementFactory header = new FrameworkElementFactory(typeof(StackPanel));
 
-                    FrameworkElementFactory text = new FrameworkElementFactory(typeof(TextBlock));
+                    FrameworkElementFactory captionText = new FrameworkElementFactory(typeof(TextBlock));
 
                     FrameworkElementFactory run1 = new FrameworkElementFactory(typeof(Run));
                     run1.SetValue(Run.TextProperty, measures.GetHeaderPart1(index));
@@ -303,9 +303,9 @@ namespace DR60Configurator.ViewModel
                     FrameworkElementFactory run3 = new FrameworkElementFactory(typeof(Run));
                     run3.SetValue(Run.TextProperty, " ");
 
-                    text.AppendChild(run1);
-                    text.AppendChild(run2);
-                    text.AppendChild(run3);
+                    captionText.AppendChild(run1);
+                    captionText.AppendChild(run2);
+                    captionText.AppendChild(run3);
 
                     FrameworkElementFactory phaseIcon = new FrameworkElementFactory(typeof(Image));
                     string iconSource = UpperIcon;
@@ -331,23 +331,23 @@ namespace DR60Configurator.ViewModel
                     phaseIcon.SetValue(Image.HeightProperty, height);
                     phaseIcon.SetValue(Image.WidthProperty, width);
 
-                    FrameworkElementFactory text2 = new FrameworkElementFactory(typeof(TextBlock));
+                    FrameworkElementFactory unitText = new FrameworkElementFactory(typeof(TextBlock));
                     FrameworkElementFactory run4 = new FrameworkElementFactory(typeof(Run));
                     // The unit is shown in parentheses and left out when empty.
                     string unit = (measures.GetUnit(index) == "") ? string.Empty : string.Format(" ({0})", measures.GetUnit(index));
                     run4.SetValue(Run.TextProperty, unit);
-                    text2.AppendChild(run4);
+                    unitText.AppendChild(run4);
 
                     header.SetValue(StackPanel.OrientationProperty, Orientation.Horizontal);
                     header.SetValue(FrameworkElement.ToolTipProperty, phase);
-                    header.AppendChild(text);
+                    header.AppendChild(captionText);
                     header.AppendChild(phaseIcon);
-                    header.AppendChild(text2);
+                    header.AppendChild(unitText);
 
-                    DataTemplate View = new DataTemplate();
+                    DataTemplate headerTemplate = new DataTemplate();
 
-                    View.VisualTree = header;
-                    column.HeaderTemplate = View;
+                    headerTemplate.VisualTree = header;
+                    column.HeaderTemplate = headerTemplate;
                     column.SetValue(DataGridColumn.MinWidthProperty, 60.0);
                     dataGrid_Measures.Columns.Add(column);
                 }
