@@ -68,12 +68,12 @@ namespace DR60Configurator.ViewModel
                 // switches to the combined level list.
                 List<string> boardModels = new List<string>
                 {
-                    DriverUtility.GetBoardModel(Parameters.SelectedPartNumber, 6),
-                    DriverUtility.GetBoardModel(Parameters.SelectedPartNumber, 8),
-                    DriverUtility.GetBoardModel(Parameters.SelectedPartNumber, 10),
-                    DriverUtility.GetBoardModel(Parameters.SelectedPartNumber, 12),
-                    DriverUtility.GetBoardModel(Parameters.SelectedPartNumber, 14),
-                    DriverUtility.GetBoardModel(Parameters.SelectedPartNumber, 16)
+                    DriverUtility.GetBoardModel(Parameters.SelectedPartNumber, Util.DR60Constants.CORTEC_SLOT_C_POSITION),
+                    DriverUtility.GetBoardModel(Parameters.SelectedPartNumber, Util.DR60Constants.CORTEC_SLOT_D_POSITION),
+                    DriverUtility.GetBoardModel(Parameters.SelectedPartNumber, Util.DR60Constants.CORTEC_SLOT_E_POSITION),
+                    DriverUtility.GetBoardModel(Parameters.SelectedPartNumber, Util.DR60Constants.CORTEC_SLOT_F_POSITION),
+                    DriverUtility.GetBoardModel(Parameters.SelectedPartNumber, Util.DR60Constants.CORTEC_SLOT_G_POSITION),
+                    DriverUtility.GetBoardModel(Parameters.SelectedPartNumber, Util.DR60Constants.CORTEC_SLOT_H_POSITION)
                 };
 
                 // With B1 or B2 boards only two keys exist, 24 (shown as 24/48V) and 250 (shown as
@@ -82,18 +82,18 @@ namespace DR60Configurator.ViewModel
                 {
                     return new Dictionary<int, string>
                     {
-                        {24,  string.Format("{0}/{1}{2}", 24, 48, Components.LanguageResources.Properties.Resources.V) },
-                        {250, string.Format("{0}/{1}{2}", 125, 250, Components.LanguageResources.Properties.Resources.V) }
+                        {Util.DR60Constants.VOLTAGE_LEVEL_24,  string.Format("{0}/{1}{2}", Util.DR60Constants.VOLTAGE_LEVEL_24, Util.DR60Constants.VOLTAGE_LEVEL_48, Components.LanguageResources.Properties.Resources.V) },
+                        {Util.DR60Constants.VOLTAGE_LEVEL_250, string.Format("{0}/{1}{2}", Util.DR60Constants.VOLTAGE_LEVEL_125, Util.DR60Constants.VOLTAGE_LEVEL_250, Components.LanguageResources.Properties.Resources.V) }
                     };
                 }
                 else
                 {
                     return new Dictionary<int, string>
                     {
-                        {24,  string.Format("{0}{1}", 24, Components.LanguageResources.Properties.Resources.V) },
-                        {48,  string.Format("{0}{1}", 48, Components.LanguageResources.Properties.Resources.V) },
-                        {125, string.Format("{0}{1}", 125, Components.LanguageResources.Properties.Resources.V) },
-                        {250, string.Format("{0}{1}", 250, Components.LanguageResources.Properties.Resources.V) }
+                        {Util.DR60Constants.VOLTAGE_LEVEL_24,  string.Format("{0}{1}", Util.DR60Constants.VOLTAGE_LEVEL_24, Components.LanguageResources.Properties.Resources.V) },
+                        {Util.DR60Constants.VOLTAGE_LEVEL_48,  string.Format("{0}{1}", Util.DR60Constants.VOLTAGE_LEVEL_48, Components.LanguageResources.Properties.Resources.V) },
+                        {Util.DR60Constants.VOLTAGE_LEVEL_125, string.Format("{0}{1}", Util.DR60Constants.VOLTAGE_LEVEL_125, Components.LanguageResources.Properties.Resources.V) },
+                        {Util.DR60Constants.VOLTAGE_LEVEL_250, string.Format("{0}{1}", Util.DR60Constants.VOLTAGE_LEVEL_250, Components.LanguageResources.Properties.Resources.V) }
                     };
                 }
             }
@@ -185,7 +185,7 @@ namespace DR60Configurator.ViewModel
             digitalChannels.LoadBinaryInputs();
             LoadInputs();          
             // With no inputs loaded, the level defaults to 250.
-            oldLevel = (Inputs.Count > 0) ? Inputs[0].Level : 250;
+            oldLevel = (Inputs.Count > 0) ? Inputs[0].Level : Util.DR60Constants.VOLTAGE_LEVEL_250;
             // Since oldLevel equals Level here, the alert starts hidden.
             Level = oldLevel;
             RaisePropertiesChanged();            

@@ -149,16 +149,16 @@ namespace Drivers.DR60
                 DR60Constants.ACTIVE_TRANSDUCER_INPUTS = 32;
 
                 // The sixth character selects which network ports to keep. See SetHardwareOptions.
-                SetHardwareOptions(xmlDoc, cortec.Substring(5, 1));
+                SetHardwareOptions(xmlDoc, cortec.Substring(DR60Constants.CORTEC_HARDWARE_POSITION, 1));
 
                 // Each board model is read at an even offset, from 6 to 16, one for each of slots
                 // 1 to 6.
-                string slot1 = DriverUtility.GetBoardModel(cortec, 6);
-                string slot2 = DriverUtility.GetBoardModel(cortec, 8);
-                string slot3 = DriverUtility.GetBoardModel(cortec, 10);
-                string slot4 = DriverUtility.GetBoardModel(cortec, 12);
-                string slot5 = DriverUtility.GetBoardModel(cortec, 14);
-                string slot6 = DriverUtility.GetBoardModel(cortec, 16);
+                string slot1 = DriverUtility.GetBoardModel(cortec, DR60Constants.CORTEC_SLOT_C_POSITION);
+                string slot2 = DriverUtility.GetBoardModel(cortec, DR60Constants.CORTEC_SLOT_D_POSITION);
+                string slot3 = DriverUtility.GetBoardModel(cortec, DR60Constants.CORTEC_SLOT_E_POSITION);
+                string slot4 = DriverUtility.GetBoardModel(cortec, DR60Constants.CORTEC_SLOT_F_POSITION);
+                string slot5 = DriverUtility.GetBoardModel(cortec, DR60Constants.CORTEC_SLOT_G_POSITION);
+                string slot6 = DriverUtility.GetBoardModel(cortec, DR60Constants.CORTEC_SLOT_H_POSITION);
 
                 // A B3 or B4 board in any slot marks the hardware as revision "B". Any other mix
                 // gives "A".
@@ -193,7 +193,7 @@ namespace Drivers.DR60
 
                 // Characters 18 and 19 hold the trend flag and a single hex recording key. See
                 // SetPrimaryFunctions.
-                string primaryOption = cortec.Substring(18, 2);
+                string primaryOption = cortec.Substring(DR60Constants.CORTEC_PRIMARY_FUNCTIONS_POSITION, 2);
                 SetPrimaryFunctions(defaultConfigurationObject, primaryOption);
 
                 // These checks use the counters left by SetInputsOutputs. When every board of a
@@ -543,7 +543,7 @@ namespace Drivers.DR60
                         {
                             // levelSelect true means the 24 level. Every other level is stored as
                             // false.
-                            level.Val[0].Value = (input.Level == 24).ToString().ToLower();
+                            level.Val[0].Value = (input.Level == DR60Constants.VOLTAGE_LEVEL_24).ToString().ToLower();
                         }
                     }
                 }
@@ -655,15 +655,15 @@ namespace Drivers.DR60
 
                 // 250 is the default when no input has a levelSelect. Otherwise the last input
                 // that has one decides the level for all slots: true gives 24, false gives 250.
-                Int32 level = 250;
+                Int32 level = DR60Constants.VOLTAGE_LEVEL_250;
                 foreach (tDOI doi in ggioDigitalLN.DOI)
                 {
                     tDAI levelSelect = doi.DAI.FirstOrDefault(o => o.name == Constants.LEVEL_SELECT);
                     if (levelSelect != null && levelSelect.Val != null)
                     {
                         level = Boolean.Parse(levelSelect.Val[0].Value)
-                                ? 24
-                                : 250;
+                                ? DR60Constants.VOLTAGE_LEVEL_24
+                                : DR60Constants.VOLTAGE_LEVEL_250;
                     }
 
                     // levelSelect is removed from every DOI, whether or not it had a value.
