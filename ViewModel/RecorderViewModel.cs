@@ -75,10 +75,10 @@ namespace DR60Configurator.ViewModel
             {
                 return new Dictionary<int, string>()
                 {
-                    {6,  $"{6} {Resources.Hours}"},
-                    {12, $"{12} {Resources.Hours}"},
-                    {18, $"{18} {Resources.Hours}"},
-                    {24, $"{24} {Resources.Hours}"},
+                    {6,  $"6 {Resources.Hours}"},
+                    {12, $"12 {Resources.Hours}"},
+                    {18, $"18 {Resources.Hours}"},
+                    {24, $"24 {Resources.Hours}"},
                     {0,  Resources.In_Minutes}
                 };
             }

@@ -100,10 +100,9 @@ namespace DR60Configurator.ViewModel
         }
 
         /// <summary>
-        /// The interpolated constants render as "0 - 3000000", matching the range checked in
-        /// ValidateTimerValue.
+        /// Matches the range checked in ValidateTimerValue.
         /// </summary>
-        public string ToolTipValue => $"{0} - {3000000}";
+        public string ToolTipValue => "0 - 3000000";
 
         public bool IsOnEnabled
         {
