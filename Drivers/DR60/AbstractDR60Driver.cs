@@ -678,10 +678,10 @@ namespace Drivers.DR60
                 // The section is copied from newConfig first. SaveBinaryInputsPrivateData only
                 // replaces an existing BinaryInputs element and never creates one.
                 List<tPrivate> privateList = oldConfig.Devices[0].Private.ToList();
-                tPrivate inputsCommon3Private = newConfig.Devices[0].Private.FirstOrDefault(o => o.type == Constants.REASON_BINARY_INPUTS);
-                if (inputsCommon3Private != null)
+                tPrivate binaryInputsPrivate = newConfig.Devices[0].Private.FirstOrDefault(o => o.type == Constants.REASON_BINARY_INPUTS);
+                if (binaryInputsPrivate != null)
                 {
-                    privateList.Add(inputsCommon3Private);
+                    privateList.Add(binaryInputsPrivate);
                 }
 
                 oldConfig.Devices[0].Private = privateList.ToArray();
@@ -1336,14 +1336,14 @@ namespace Drivers.DR60
 
                 // The type is upper-cased before comparing, which matches only if the constant
                 // itself is upper case.
-                tPrivate inputsCommon3Private = configuration.Devices[0].Private.FirstOrDefault(o => o.type.ToUpper() == Constants.REASON_BINARY_INPUTS);
-                if (inputsCommon3Private == null || inputsCommon3Private.Any == null || inputsCommon3Private.Any.Length == 0)
+                tPrivate binaryInputsPrivate = configuration.Devices[0].Private.FirstOrDefault(o => o.type.ToUpper() == Constants.REASON_BINARY_INPUTS);
+                if (binaryInputsPrivate == null || binaryInputsPrivate.Any == null || binaryInputsPrivate.Any.Length == 0)
                 {
                     Logger.Info($"{exceptionMessage}: [section not found].");
                     return;
                 }
 
-                tBinaryInputs inputsCommon3 = new tBinaryInputs
+                tBinaryInputs binaryInputs = new tBinaryInputs
                 {
                     voltageLevelC = level,
                     voltageLevelD = level,
@@ -1369,28 +1369,28 @@ namespace Drivers.DR60
                 {
                     using (XmlWriter writer = XmlWriter.Create(sww))
                     {
-                        xsSubmit.Serialize(writer, inputsCommon3, ns);
+                        xsSubmit.Serialize(writer, binaryInputs, ns);
                         xmlList.LoadXml(sww.ToString());
 
                         XmlNodeList nodeCollection = xmlList.ChildNodes;
-                        string inputsCommon3Node = "eGE:BinaryInputs";
+                        string binaryInputsNodeName = "eGE:BinaryInputs";
                         // The serialized document is expected to hold exactly the XML declaration
                         // and the eGE:BinaryInputs element. Any other shape leaves the section
                         // unchanged.
-                        if (nodeCollection.Count == 2 && nodeCollection[1].Name == inputsCommon3Node)
+                        if (nodeCollection.Count == 2 && nodeCollection[1].Name == binaryInputsNodeName)
                         {
                             Int32 indexToReplace = -1;
                             // With duplicates, the last matching element is replaced.
-                            for (int i = 0; i < inputsCommon3Private.Any.Count(); i++)
+                            for (int i = 0; i < binaryInputsPrivate.Any.Count(); i++)
                             {
-                                if (inputsCommon3Private.Any[i].Name == inputsCommon3Node)
+                                if (binaryInputsPrivate.Any[i].Name == binaryInputsNodeName)
                                 {
                                     indexToReplace = i;
                                 }
                             }
                             if (indexToReplace >= 0)
                             {
-                                inputsCommon3Private.Any[indexToReplace] = nodeCollection[1];
+                                binaryInputsPrivate.Any[indexToReplace] = nodeCollection[1];
                             }
                         }
                     }
