@@ -406,8 +406,8 @@ namespace DR60Configurator.ViewModel
                 if (fileName != Parameters.SelectedICD)
                 {
                     string cortec = string.Empty;
-                    XmlNode pmuNode = xd.SelectSingleNode(String.Format("//scl:{0}[@{1}='{2}']/scl:{3}[@{4}='{5}']", "LDevice", "inst", "BSE", "LN", "lnClass", "LPHD"), scm.XMLManager);
-                    cortec = pmuNode.SelectSingleNode(String.Format("descendant::scl:{0}[@{1}='{2}']/scl:{3}", "DAI", "name", "model", "Val"), scm.XMLManager).FirstChild.Value;
+                    XmlNode pmuNode = xd.SelectSingleNode("//scl:LDevice[@inst='BSE']/scl:LN[@lnClass='LPHD']", scm.XMLManager);
+                    cortec = pmuNode.SelectSingleNode("descendant::scl:DAI[@name='model']/scl:Val", scm.XMLManager).FirstChild.Value;
 
                     // The model code with its last two fields removed must be exactly 23
                     // characters, otherwise the file is rejected as not supported.
