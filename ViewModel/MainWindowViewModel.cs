@@ -406,8 +406,8 @@ namespace DR60Configurator.ViewModel
                 if (fileName != Parameters.SelectedICD)
                 {
                     string cortec = string.Empty;
-                    XmlNode pmuNode = xd.SelectSingleNode("//scl:LDevice[@inst='BSE']/scl:LN[@lnClass='LPHD']", scm.XMLManager);
-                    cortec = pmuNode.SelectSingleNode("descendant::scl:DAI[@name='model']/scl:Val", scm.XMLManager).FirstChild.Value;
+                    XmlNode lphdNode = xd.SelectSingleNode("//scl:LDevice[@inst='BSE']/scl:LN[@lnClass='LPHD']", scm.XMLManager);
+                    cortec = lphdNode.SelectSingleNode("descendant::scl:DAI[@name='model']/scl:Val", scm.XMLManager).FirstChild.Value;
 
                     // The model code with its last two fields removed must be exactly 23
                     // characters, otherwise the file is rejected as not supported.
