@@ -253,7 +253,6 @@ namespace DR60Configurator.ViewModel.UI
 				AddPropertyChangeEvent(PrecisionProperty, OnPrecisionChanged);
 				AddPropertyChangeEvent(NameProperty, OnNameValueChanged);
 				AddPropertyChangeEvent(CanEmptyProperty, OnCanEmptyChanged);
-				OnValueChanged(this, EventArgs.Empty);
 			}
 
 			UpdateToolTip();

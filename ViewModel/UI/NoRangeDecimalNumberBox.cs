@@ -280,7 +280,6 @@ namespace DR60Configurator.ViewModel.UI
 			RemovePropertyChangeEvent(TransformPositiveToNegativeProperty, OnTransformPositiveToNegativeChanged);
 			AddPropertyChangeEvent(ValueProperty, OnValueChanged);
 			AddPropertyChangeEvent(TransformPositiveToNegativeProperty, OnTransformPositiveToNegativeChanged);
-			OnValueChanged(this, EventArgs.Empty);
 		}
 
 		private void OnUnloaded(object sender, RoutedEventArgs e)

@@ -192,7 +192,6 @@ namespace DR60Configurator.ViewModel.UI
                 AddPropertyChangeEvent(ValueProperty, OnValueChanged);
                 AddPropertyChangeEvent(NameValueProperty, OnNameValueChanged);
                 AddPropertyChangeEvent(CanEmptyProperty, OnCanEmptyChanged);
-                OnValueChanged(this, EventArgs.Empty);
             }
             UpdateToolTip();
         }
