@@ -30,16 +30,10 @@ namespace DR60Configurator.View
         private AnalogChannelsViewModel analogChannelsViewModel = new AnalogChannelsViewModel();
 
         /// <summary>
-        /// Text keyed by a box's Name, so boxes that share a name share one entry. The input
-        /// check uses previousTextByBox instead.
-        /// </summary>
-        private Dictionary<string, string> previousText = new Dictionary<string, string>();
-
-        /// <summary>
         /// Last accepted text for each text box instance, so rows with same-named boxes keep
         /// separate entries.
         /// </summary>
-        private Dictionary<TextBox, string> previousTextByBox = new Dictionary<TextBox, string>();
+        private Dictionary<TextBox, string> previousText = new Dictionary<TextBox, string>();
 
         public AnalogChannelsUserControl()
         {
@@ -86,7 +80,7 @@ namespace DR60Configurator.View
                 // With no earlier text the box is cleared. Typing "12a" after "12" gives back
                 // "12".
                 textBox.Text =
-                    previousTextByBox.ContainsKey(textBox) ? previousTextByBox[textBox] : string.Empty;
+                    previousText.ContainsKey(textBox) ? previousText[textBox] : string.Empty;
 
                 // Replacing Text moves the caret, so it is put back at the end to let typing
                 // continue.
@@ -95,7 +89,7 @@ namespace DR60Configurator.View
             }
             else
             {
-                previousTextByBox[textBox] = textBox.Text;
+                previousText[textBox] = textBox.Text;
             }
 
         }
@@ -128,7 +122,6 @@ namespace DR60Configurator.View
         {
             // Earlier text must not be restored into the boxes of newly loaded circuits.
             this.previousText.Clear();
-            this.previousTextByBox.Clear();
             analogChannelsViewModel.Load(Circuits: circuits,showAlert: showAlert);
             // With the alert shown, OK and Cancel are usable before any edit starts.
             if (showAlert)

@@ -17,15 +17,9 @@ namespace DR60Configurator.View
     {
         #region Fields
         /// <summary>
-        /// Last accepted text per TextBox name. Every row's template box shares one name, so all
-        /// rows share one entry.
-        /// </summary>
-        private readonly Dictionary<string, string> previousText = new Dictionary<string, string>();
-
-        /// <summary>
         /// Last accepted text per TextBox instance, so each row's box keeps its own value.
         /// </summary>
-        private readonly Dictionary<TextBox, string> previousTextByBox = new Dictionary<TextBox, string>();
+        private readonly Dictionary<TextBox, string> previousText = new Dictionary<TextBox, string>();
         #endregion
 
 		#region Constructor
@@ -89,7 +83,7 @@ namespace DR60Configurator.View
             {
                 // Restores the last accepted text for this box, or clears it if none was accepted
                 // yet. Assigning Text re-raises TextChanged, which then stores the restored value.
-                textBox.Text = this.previousTextByBox.ContainsKey(textBox) ? this.previousTextByBox[textBox] : string.Empty;
+                textBox.Text = this.previousText.ContainsKey(textBox) ? this.previousText[textBox] : string.Empty;
                 // Puts the caret at the end after the text is replaced.
                 textBox.SelectionStart = textBox.Text.Length;
                 e.Handled = true;
@@ -97,7 +91,7 @@ namespace DR60Configurator.View
             else
             {
                 // Accepted text becomes the value to fall back to on the next rejected edit.
-                this.previousTextByBox[textBox] = textBox.Text;
+                this.previousText[textBox] = textBox.Text;
             }
         }
 
@@ -118,7 +112,6 @@ namespace DR60Configurator.View
             // Forgets stored fallbacks so values from an earlier load can't come back on the next
             // rejected edit.
             this.previousText.Clear();
-            this.previousTextByBox.Clear();
             this.binaryInputsViewModel.Load();
         }
 
