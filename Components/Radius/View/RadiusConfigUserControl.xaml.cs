@@ -28,24 +28,16 @@ namespace Components.Radius.View
 		private IRadiusConnectionService radiusConnectionService;
 
         /// <summary>
-        /// Last accepted text per TextBox name, restored when a keystroke introduces a disallowed
-        /// character. Keyed by control name and row, so each server cell keeps its own entry.
+        /// Last accepted text per TextBox, restored when a keystroke introduces a disallowed
+        /// character. Keyed by the box itself, so each server cell keeps its own entry.
         /// </summary>
-        private readonly Dictionary<String, String> previousText;
-
-        private readonly System.Runtime.CompilerServices.ConditionalWeakTable<Object, String> rowKeys = new System.Runtime.CompilerServices.ConditionalWeakTable<Object, String>();
-
-        private String GetPreviousTextKey(TextBox textBox)
-        {
-            Object owner = textBox.DataContext ?? textBox;
-            return textBox.Name + "#" + rowKeys.GetValue(owner, o => Guid.NewGuid().ToString("N"));
-        }
+        private readonly Dictionary<TextBox, String> previousText;
 
 		#region Constructors
 
 		public RadiusConfigUserControl()
 		{
-		    previousText = new Dictionary<string, string>();
+		    previousText = new Dictionary<TextBox, string>();
 			InitializeComponent();
 		}
 
@@ -188,12 +180,11 @@ namespace Components.Radius.View
                 regEx = new System.Text.RegularExpressions.Regex(@"[^0-9\.]"); // No letters
             }
 
-            String key = GetPreviousTextKey(textBox);
             if (!String.IsNullOrEmpty(textBox.Text) && regEx.IsMatch(textBox.Text))
             {
                 // Rejected input falls back to the last accepted value, or to empty if this box
                 // has none yet, with the caret placed at the end.
-                textBox.Text = (previousText.ContainsKey(key) ? previousText[key] : String.Empty);
+                textBox.Text = (previousText.ContainsKey(textBox) ? previousText[textBox] : String.Empty);
                 textBox.SelectionStart = textBox.Text.Length;
                 e.Handled = true;
             }
@@ -201,7 +192,7 @@ namespace Components.Radius.View
             {
                 // Stored only after the text passed the filter, so the restore value is never a
                 // rejected string.
-                previousText[key] = textBox.Text;
+                previousText[textBox] = textBox.Text;
             }
 
 			//Force binding update, because  UpdateSourceTrigger="PropertyChanged" is not working in Style triggers
