@@ -733,7 +733,7 @@ namespace DR60Configurator.Model
                     }
                     dai.Val[0].Value = values[num].ToString();
                 }
-                doi.DAI = SCLObjectManagerBase.CreateDOI(doName, null, null, newDais).DAI;
+                doi.DAI = newDais.ToArray();
             }
             catch (Exception ex)
             {
