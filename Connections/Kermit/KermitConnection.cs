@@ -247,8 +247,9 @@ namespace Connections.Kermit
 
                 // Creates the local target folder when it is missing, so the receive does not fail
                 // because of an absent directory.
-                if (!string.IsNullOrEmpty(System.IO.Path.GetDirectoryName(localFilePath)) && !System.IO.Directory.Exists(System.IO.Path.GetDirectoryName(localFilePath)))
-                    System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(localFilePath));
+                string fileDirectory = System.IO.Path.GetDirectoryName(localFilePath);
+                if (!string.IsNullOrEmpty(fileDirectory) && !System.IO.Directory.Exists(fileDirectory))
+                    System.IO.Directory.CreateDirectory(fileDirectory);
 
                 FileSize = 0;
                 FileSizeTransferred = 0;
