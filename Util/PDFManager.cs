@@ -432,12 +432,16 @@ namespace DR60Configurator.Util
             {
                 if (!string.IsNullOrEmpty(pdfPage.TitlePage))
                 {
-                    MigraDocCore.DocumentObjectModel.Section section = SetVerticalOrientation(document);
+                    MigraDocCore.DocumentObjectModel.Section section;
                     // The page's orientation comes from its first section. This throws if
                     // SectionPage is empty, and the title is then dropped and only logged.
                     if (pdfPage.SectionPage.First().IsHorizontal)
                     {
                         section = SetHorizontalOrientation(document);
+                    }
+                    else
+                    {
+                        section = SetVerticalOrientation(document);
                     }
                     //Title
                     Paragraph? header = section.AddParagraph(pdfPage.TitlePage, "Heading1");

@@ -322,6 +322,10 @@ namespace Tests
             Assert.Equal(new[] { Resources.General, Resources.Analog, Resources.Binary, Resources.Communication, Resources.Synchronization, Resources.Recording, Resources.Triggering },
                 report.Outlines.Skip(2).Select(o => o.Title));
             Assert.Contains(report.Outlines[4].Outlines, o => o.Title == Resources.Binary_Inputs);
+
+            // a landscape page after a landscape page opens no empty portrait section (a blank page)
+            var landscape = new[] { "A", "B" }.Select(t => new DR60Configurator.Util.PDFPage { TitlePage = t, SectionPage = new List<DR60Configurator.Util.PDFSection> { new DR60Configurator.Util.PDFSection { Subtitle = t + "1", IsHorizontal = true } } }).ToList();
+            Assert.DoesNotContain(DR60Configurator.Util.PDFManager.CreateDocument(landscape).Sections.Cast<MigraDocCore.DocumentObjectModel.Section>(), s => s.Elements.Count == 0);
         }
     }
 }
