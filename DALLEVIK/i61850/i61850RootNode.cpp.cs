@@ -538,12 +538,12 @@ namespace DALLEVIK.i61850 {
 		}
 		public virtual unsafe String SCLNamespace {
 			get {
-				return Marshal.PtrToStringAnsi(new IntPtr(Module1.ctu((dallevik.i61850RootNode*)m_pNode)));
+				return Marshal.PtrToStringAnsi(new IntPtr(Module1.ctw((dallevik.i61850RootNode*)m_pNode)));
 			}
 			set {
 				IntPtr hGlobal = Marshal.StringToHGlobalAnsi(value);
 				sbyte* s = (sbyte*)hGlobal.ToPointer();
-				Module1.ctt((dallevik.i61850RootNode*)m_pNode, s);
+				Module1.ctv((dallevik.i61850RootNode*)m_pNode, s);
 				IntPtr toFree = new IntPtr(s);
 				Marshal.FreeHGlobal(toFree);
 				
