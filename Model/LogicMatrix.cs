@@ -335,6 +335,11 @@ namespace DR60Configurator.Model
         /// </summary>
         public static bool Save(MatrixDataGrid matrix)
         {
+            // A grid without columns is what a failed Load returns; saving it would erase every
+            // stored link.
+            if (matrix.ColumnHeaders.Count == 0)
+                return false;
+
             // Content and comments are rebuilt from scratch and replace the stored ones, so a
             // column with no linked rows drops out of the saved content entirely.
             Dictionary<string, List<string>> records = new Dictionary<string, List<string>>();

@@ -318,6 +318,14 @@ namespace Tests
             logic.Content["DIGOUT2"] = logic.Content["DIGOUT2"].Select(o => o == "LIMIT7" ? "LIMIT0" : o).ToList();
             logic.Comments.Remove("LIMIT7");
 
+            // a recorder without Mod stVal fails the load, and its empty grid does not erase the stored links
+            tDOI mod = Parameters.ActiveConfiguration.GetLDevice("REC").LN.First(o => o.lnType == "RDRE_WAVEFORM_TYPE" && o.inst == "1").DOI.First(o => o.name == "Mod");
+            tDAI[] modAttributes = mod.DAI;
+            mod.DAI = new tDAI[0];
+            Assert.False(LogicMatrix.Save(LogicMatrix.Load()));
+            Assert.Equal(new[] { "LIMIT0", "LIMIT1", "LIMIT2" }, logic.Content["DIGOUT2"]);
+            mod.DAI = modAttributes;
+
             // "Remove all" ends the thresholds edit: a later Cancel keeps thresholds and logic removed
             var box = TestMessageBox.Register();
             var thresholdsView = new DR60Configurator.ViewModel.ThresholdsViewModel();
