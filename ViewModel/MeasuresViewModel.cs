@@ -448,7 +448,7 @@ namespace DR60Configurator.ViewModel
             }
             else
             {
-                Bind.StringFormat = "{0:###;-0:###}";
+                Bind.StringFormat = "{0:###;-###}";
 
                 // The threshold value has no a max value limited.
                 factory = new FrameworkElementFactory(typeof(NoRangeNumberBox));
