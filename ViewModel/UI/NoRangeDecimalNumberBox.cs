@@ -41,10 +41,11 @@ namespace DR60Configurator.ViewModel.UI
 		}
 
 		/// <summary>
-		/// Matches only a run of minus signs followed by a non-digit, non-dot character. Any other
-		/// rejection falls to decimal.Parse in IsTextValid.
+		/// Matches any character other than a digit, minus or dot, a run of minus signs followed by
+		/// a non-digit, non-dot character, and a second dot. Any other rejection falls to
+		/// decimal.Parse in IsTextValid.
 		/// </summary>
-		readonly Regex numberRegex = new Regex(@"-+[^0-9.]");
+		readonly Regex numberRegex = new Regex(@"[^-0-9.]|-+[^0-9.]|\..*\.");
 
 		private Error error;
 		private Brush defaultForeground;
@@ -329,7 +330,7 @@ namespace DR60Configurator.ViewModel.UI
 			}
 
 			// previousText is updated before parsing, so text that passes the regex but fails to
-			// parse still becomes the revert target.
+			// parse, such as a lone "-", still becomes the revert target.
 			previousText = Text;
 			try
 			{
