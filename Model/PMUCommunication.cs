@@ -138,9 +138,7 @@ namespace DR60Configurator.Model
             catch (Exception ex)
             {
                 logger.ErrorException("Error creating SMV node (PMU).", ex);
-                // On failure an empty node is returned, so Save still adds an entry, without name
-                // or address.
-                smvComm = new tSMV();
+                throw;
             }
 
             return smvComm;
@@ -177,7 +175,7 @@ namespace DR60Configurator.Model
             catch (Exception ex)
             {
                 logger.ErrorException("Error creating SampledValueControl node (PMU).", ex);
-                svControl = new tSampledValueControl();
+                throw;
             }
 
             return svControl;

@@ -14,8 +14,8 @@ namespace Components.SampledValue.Model
         private static NLog.Logger logger = NLog.LogManager.GetLogger("Components.SampledValue.Model.SampleValue");
 
         /// <summary>
-        /// Builds a block from a record. On any exception it returns an empty block, never null, so
-        /// callers cannot tell failure from success.
+        /// Builds a block from a record. An exception is logged and passed on, so a save that
+        /// calls this leaves the device unchanged.
         /// </summary>
         public static tSampledValueControl CreateSampledValueControl(SampledValueObject data)
         {
@@ -54,7 +54,7 @@ namespace Components.SampledValue.Model
             catch (Exception ex)
             {
                 logger.ErrorException("Error creating SampledValueControl node.", ex);
-                sampleValue = new tSampledValueControl();
+                throw;
             }
             return sampleValue;
         }
