@@ -71,9 +71,8 @@ namespace DR60Configurator.Model
 
                         if (doiNamPlt != null)
                         {
-                            // Throws if NamPlt has no "d" attribute; the exception ends the whole
-                            // load, not just this channel.
-                            channel.Name = doiNamPlt.DAI.FirstOrDefault(p => p.name == "d").Val[0].Value ?? string.Empty;
+                            // A NamPlt without a "d" attribute leaves the name empty.
+                            channel.Name = doiNamPlt.DAI.FirstOrDefault(p => p.name == "d")?.Val[0].Value ?? string.Empty;
                         }
 
                         channel.Input = node.lnClass;
@@ -83,7 +82,7 @@ namespace DR60Configurator.Model
 
                         if (doiGenSv != null)
                         {
-                            channel.Unit = doiGenSv.SDI.FirstOrDefault(p => p.name == "units").DAI.FirstOrDefault(o => o.name == "SIUnit").Val[0].Value.ToString();
+                            channel.Unit = doiGenSv.SDI.FirstOrDefault(p => p.name == "units")?.DAI.FirstOrDefault(o => o.name == "SIUnit")?.Val[0].Value.ToString();
                             channel.ScaleFactor = new DAIParameter(doiGenSv, Resources.Scale_Factor, "sVC", "scaleFactor");
                             channel.Offset = new DAIParameter(doiGenSv, Resources.Offset, "sVC", "offset");
                         }

@@ -300,6 +300,12 @@ namespace Tests
             transducers = new TransducerChannelsViewModel();
             transducers.Load();
             Assert.Equal(new decimal?[] { 2.5m, -0.75m }, new[] { transducers.Rows[0].ScaleFactor.ParameterValue, transducers.Rows[0].Offset.ParameterValue });
+            // a channel whose name plate has no "d" still loads, and so do the channels after it
+            tDOI namePlate = Parameters.ActiveConfiguration.GetLDevice("MET").LN.First(l => l.lnClass == "TGSN").DOI.First(d => d.name == "NamPlt");
+            namePlate.DAI = namePlate.DAI.Where(a => a.name != "d").ToArray();
+            var channels = new TransducerChannels();
+            channels.Load();
+            Assert.Equal(transducers.Rows.Count, channels.Channels.Count);
 
             trend.AggregationPeriod = trend.AggregationPeriodMax + 1;
             Assert.Throws<System.Exception>(() => trend.Save());
