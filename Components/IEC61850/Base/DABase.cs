@@ -61,9 +61,10 @@ namespace Components.IEC61850.Base
 
         public void LoadShortAddress(tDOI Doi)
         {
-            // Throws if the attribute is absent from the DOI, because the lookup result is
-            // dereferenced without a check.
-            sAddr = SCLObjectManagerBase.GetDataAttribute(Doi, name).sAddr;
+            // An attribute absent from the DOI keeps its current short address.
+            tDAI daiObject = SCLObjectManagerBase.GetDataAttribute(Doi, name);
+            if (daiObject != null)
+                sAddr = daiObject.sAddr;
         }
     }
 }
