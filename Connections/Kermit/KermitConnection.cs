@@ -272,7 +272,7 @@ namespace Connections.Kermit
             }
         }
         /// <summary>
-        /// This does not take the lock, so it can abort while a transfer on another thread
+        /// This does not wait for the lock, so it can abort while a transfer on another thread
         /// holds it.
         /// </summary>
         public Result CancelFileTransfer()
@@ -281,7 +281,12 @@ namespace Connections.Kermit
             {
                 if (connection == null || !connection.IsConnected())
                 {
-                    Disconnect();
+                    // A transfer that holds the lock ends on the lost link and disconnects itself.
+                    if (Semaphore.WaitOne(0))
+                    {
+                        Disconnect();
+                        Semaphore.ReleaseMutex();
+                    }
                     return Result.ConnectionClosed;
                 }
 
