@@ -82,7 +82,7 @@ namespace DR60Configurator.Model
 
                         if (doiGenSv != null)
                         {
-                            channel.Unit = doiGenSv.SDI.FirstOrDefault(p => p.name == "units")?.DAI.FirstOrDefault(o => o.name == "SIUnit")?.Val[0].Value.ToString();
+                            channel.Unit = GetUnit(node);
                             channel.ScaleFactor = new DAIParameter(doiGenSv, Resources.Scale_Factor, "sVC", "scaleFactor");
                             channel.Offset = new DAIParameter(doiGenSv, Resources.Offset, "sVC", "offset");
                         }
